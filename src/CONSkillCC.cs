@@ -1,0 +1,25 @@
+using UnityEngine;
+using System.Collections;
+
+// Crowd control on a character: a Catch hit holds it in Catch for CATCH_TIME seconds.
+public class CONSkillCC : MonoBehaviour
+{
+    public const float CATCH_TIME = 1f;
+
+    public CONEntity _myEn;
+
+    public void addBD(BaseHitData inData)
+    {
+        if (inData._hitType == eHitType.Catch)
+        {
+            ((CONCharacter)_myEn).setStatus(eCharacterStatus.Catch);
+            StartCoroutine(catchOut());
+        }
+    }
+
+    IEnumerator catchOut()
+    {
+        yield return new WaitForSeconds(CATCH_TIME);
+        ((CONCharacter)_myEn).setStatus(eCharacterStatus.CatchOut);
+    }
+}

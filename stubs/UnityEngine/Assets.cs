@@ -1,0 +1,68 @@
+// Stand-in for Unity's asset and renderer types: Sprite, TextAsset, Material, ScriptableObject, Camera, Animator, ParticleSystem (engine not available here).
+using System;
+
+namespace UnityEngine
+{
+    public class Sprite : Object { }
+    public class Material : Object { }
+    public class ScriptableObject : Object { }
+
+    public class TextAsset : Object
+    {
+        public TextAsset() { }
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; internal set; } = "";
+        public override string ToString() { return text; }
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main
+        {
+            get
+            {
+                foreach (Component c in EngineLoop.Live())
+                    if (c is Camera cam && cam.enabled && cam.gameObject.activeInHierarchy && cam.CompareTag("MainCamera")) return cam;
+                return null;
+            }
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string _name;
+        public float normalizedTime { get; internal set; }
+        public float length { get { return 1f; } }
+        public bool IsName(string name) { return _name == name; }
+    }
+
+    // No animation clips here: each "Trigger=State" entry of _transitions moves to State on SetTrigger;
+    // a state's normalizedTime grows by 1 per second since it was entered.
+    public class Animator : Behaviour
+    {
+        [SerializeField] string[] _transitions = new string[0];
+        [SerializeField] string _state = "Entry";
+        float _enteredAt;
+
+        public void SetTrigger(string name)
+        {
+            foreach (string t in _transitions)
+            {
+                string[] p = t.Split('=');
+                if (p[0] == name) { _state = p[1]; _enteredAt = Time.time; return; }
+            }
+        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo { _name = _state, normalizedTime = Time.time - _enteredAt };
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+}

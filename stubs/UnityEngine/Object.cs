@@ -1,0 +1,73 @@
+// Stand-in for Unity's Object base class, its statics and the serialization attributes (engine not available here).
+using System;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Game.Tests")]
+[assembly: InternalsVisibleTo("Example")]
+
+namespace UnityEngine
+{
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public Type m_Type0; public RequireComponent(Type type) { m_Type0 = type; } }
+
+    public class Object
+    {
+        string _name;
+        internal bool _destroyed;
+        internal bool _dontDestroyOnLoad;
+
+        public virtual string name { get { return _name; } set { _name = value; } }
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
+        public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
+        public override bool Equals(object other) { return other is Object o ? this == o : other == null && _destroyed; }
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        static bool IsNull(Object o) { return o is null || o._destroyed; }
+        public static bool operator ==(Object a, Object b)
+        {
+            if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t) { if (!IsNull(obj)) EngineLoop.DestroyLater(obj, t); }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineLoop.DestroyNow(obj); }
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject._dontDestroyOnLoad = true;
+        }
+
+        public static T Instantiate<T>(T original) where T : Object { return Cloner.Clone(original, null, false, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Cloner.Clone(original, parent, false, null); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return Cloner.Clone(original, parent, worldPositionStays, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Cloner.Clone(original, null, false, position); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return Cloner.Clone(original, parent, false, position); }
+
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (Component c in EngineLoop.Live())
+                if (type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy) return c;
+            return null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var list = new System.Collections.Generic.List<T>();
+            foreach (Component c in EngineLoop.Live())
+                if (c is T t && c.gameObject.activeInHierarchy) list.Add(t);
+            return list.ToArray();
+        }
+    }
+}

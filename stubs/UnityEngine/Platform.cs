@@ -1,0 +1,60 @@
+// Stand-in for Unity's Application, Screen, SystemInfo and Input with their enums (engine not available here).
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum SystemLanguage { English = 10, Korean = 23, Unknown = 42 }
+    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public static class Application
+    {
+        // persistentDataPath: TD_PERSISTENT_PATH if set (read on each access), else _persistentDataPath
+        // (tests may set it), else "persistent" beside the build.
+        internal static string _persistentDataPath;
+        internal static bool _quitRequested;
+        internal static readonly List<string> _openedUrls = new List<string>();
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string p = Environment.GetEnvironmentVariable("TD_PERSISTENT_PATH");
+                if (string.IsNullOrEmpty(p)) p = _persistentDataPath ?? Path.Combine(AppContext.BaseDirectory, "persistent");
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+        public static RuntimePlatform platform { get; internal set; } = OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
+        public static int targetFrameRate { get; set; } = -1;
+        public static void OpenURL(string url) { _openedUrls.Add(url); Debug.Log("OpenURL: " + url); }
+        public static void Quit() { _quitRequested = true; Debug.Log("Application.Quit"); }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; internal set; } = 1920;
+        public static int height { get; internal set; } = 1080;
+        public static float dpi { get; internal set; } = 96f;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+    }
+
+    public static class SystemInfo
+    {
+        public static DeviceType deviceType { get; internal set; } = DeviceType.Desktop;
+        public static string deviceUniqueIdentifier { get; internal set; } = "standin-device-0001";
+    }
+
+    public static class Input
+    {
+        internal static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool GetKey(KeyCode key) { return _held.Contains(key); }
+    }
+}
