@@ -438,9 +438,7 @@ public class UIBuildTower : UIPopup
                 if(!_cellList[_selectCell._idx - 1]._have)
                 {
                     UserItemData.RemoveGem(_selectCell._needGemIdx, GetNeedGemCnt(_selectCell._indexName));
-                    // This branch passes the stone cost as a positive value, while the other
-                    // branch passes it negated.
-                    GameSceneClass._gUiCurrency.UpdateEnhanceStone(GetNeedStoneCnt(_selectCell._indexName), true);
+                    GameSceneClass._gUiCurrency.UpdateEnhanceStone(-GetNeedStoneCnt(_selectCell._indexName), true);
                     GameSceneClass._gLobbyUiRoot.buildTower((ePrefabs)Enum.Parse(typeof(ePrefabs), _selectCell._indexName));
                     _particle.transform.position = _selectCell.transform.position;
                     _particle.SetActive(false);

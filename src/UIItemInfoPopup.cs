@@ -578,8 +578,8 @@ public class UIItemInfoPopup : UIPopup
             (DBLoader.GetEquipmentData(_item._iNo).NeedPrice * (_item._upgradeCnt + 1)) <= UserData._myJewel)
         {
             // 보석 + 나무.
-            GameSceneClass._gUiCurrency.UpdateJewel((DBLoader.GetEquipmentData(_item._iNo).NeedPrice * (_item._upgradeCnt + 1)), true);
-            GameSceneClass._gUiCurrency.UpdateWood((DBLoader.GetEquipmentData(_item._iNo).NeedPrice * (_item._upgradeCnt + 1)), true);
+            GameSceneClass._gUiCurrency.UpdateJewel(-(DBLoader.GetEquipmentData(_item._iNo).NeedPrice * (_item._upgradeCnt + 1)), true);
+            GameSceneClass._gUiCurrency.UpdateWood(-(DBLoader.GetEquipmentData(_item._iNo).NeedPrice * (_item._upgradeCnt + 1)), true);
 
             // Range(0, 101) gives 0–100, and success requires percent > roll. For example, 90 %
             // succeeds on rolls 0–89: 90 of 101 values.
@@ -665,8 +665,8 @@ public class UIItemInfoPopup : UIPopup
         int need = (DBLoader.itemEtcDts[0].IdentityPrice * DBLoader.GetEquipmentData(_item._iNo).Tier);
         if (need <= UserData._myWood && need <= UserData._myJewel)
         {
-            GameSceneClass._gUiCurrency.UpdateJewel(need, true);
-            GameSceneClass._gUiCurrency.UpdateWood(need, true);
+            GameSceneClass._gUiCurrency.UpdateJewel(-need, true);
+            GameSceneClass._gUiCurrency.UpdateWood(-need, true);
             // Stat Random Add.
             _item._unknown = false;
             SetOption(_item, false);

@@ -93,7 +93,7 @@ public class UIKeyPopup : UIPopup {
             GameSceneClass._gUIItemBoxBoard.UpdateKey();
             // Charged as the new count times KeyNeedStone, which equals the cost shown before the
             // increment.
-            GameSceneClass._gUiCurrency.UpdateEnhanceStone(UserItemData._keyMaxUpgradeCnt * DBLoader.itemEtcDts[0].KeyNeedStone, true);
+            GameSceneClass._gUiCurrency.UpdateEnhanceStone(-(UserItemData._keyMaxUpgradeCnt * DBLoader.itemEtcDts[0].KeyNeedStone), true);
             Init();
         }
     }

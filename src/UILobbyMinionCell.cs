@@ -169,7 +169,7 @@ public class UILobbyMinionCell : MonoBehaviour
         _btnCnt++;
         MGSound.instance.playEff("effect_etc_coin");
 
-        GameSceneClass._gUiCurrency.UpdateGold(needGold, true);
+        GameSceneClass._gUiCurrency.UpdateGold(-needGold, true);
         UserData.SetMinionLevel(_minionType, UserData.GetMinionLevel(_minionType) + 1);
 
         // A bow level-up also spawns one extra bowman.
@@ -207,7 +207,7 @@ public class UILobbyMinionCell : MonoBehaviour
     /// </summary>
     private void OnCallbackLv10()
     {
-        GameSceneClass._gUiCurrency.UpdateGold(GameSceneClass._gLevelUpBtn._priceLv10, true);
+        GameSceneClass._gUiCurrency.UpdateGold(-GameSceneClass._gLevelUpBtn._priceLv10, true);
         UserData.SetMinionLevel(_minionType, UserData.GetMinionLevel(_minionType) + 10);
 
         if (_minionType == ePrefabs.MinionHumanBow)
@@ -228,7 +228,7 @@ public class UILobbyMinionCell : MonoBehaviour
 
     private void OnCallbackLv100()
     {
-        GameSceneClass._gUiCurrency.UpdateGold(GameSceneClass._gLevelUpBtn._priceLv100, true);
+        GameSceneClass._gUiCurrency.UpdateGold(-GameSceneClass._gLevelUpBtn._priceLv100, true);
         UserData.SetMinionLevel(_minionType, UserData.GetMinionLevel(_minionType) + 100);
 
         if (_minionType == ePrefabs.MinionHumanBow)
@@ -299,7 +299,7 @@ public class UILobbyMinionCell : MonoBehaviour
         md.enhanceLv += 1;
         
 
-        GameSceneClass._gUiCurrency.UpdateEnhanceStone(finalStoneNum, true);
+        GameSceneClass._gUiCurrency.UpdateEnhanceStone(-finalStoneNum, true);
         UserData.SetMinionData(_minionType);
 
         GameSceneClass._gMGGame._gStageManager.LevelUpMinion(_minionType);

@@ -723,7 +723,7 @@ public class UIRootLobby : MonoBehaviour {
 
 					// Gold is spent before the level rises. The price shown afterwards comes from
 					// refreshUpgradePrice using the new level.
-					GameSceneClass._gUiCurrency.UpdateGold(_towerUpgradeGold, true);
+					GameSceneClass._gUiCurrency.UpdateGold(-_towerUpgradeGold, true);
 
                     // update Data
                     UserData._GateLevel++;
@@ -773,7 +773,7 @@ public class UIRootLobby : MonoBehaviour {
                 if(UserData._myRealEnhanceStone >= _stoneCost) {
                     UserData._myGateData.enhanceLv++;
 
-                    GameSceneClass._gUiCurrency.UpdateEnhanceStone(_stoneCost, true);
+                    GameSceneClass._gUiCurrency.UpdateEnhanceStone(-_stoneCost, true);
 
                     // Saves the enhanceNeedNum field, which nothing in this class assigns.
                     UserData._myGateData.enhanceNeedNum = enhanceNeedNum;
@@ -1440,7 +1440,7 @@ public class UIRootLobby : MonoBehaviour {
     /// </summary>
     void OnCallbackLv10() {
         if(UserData._myRealGold >= GameSceneClass._gLevelUpBtn._priceLv10) {
-            GameSceneClass._gUiCurrency.UpdateGold(GameSceneClass._gLevelUpBtn._priceLv10, true);
+            GameSceneClass._gUiCurrency.UpdateGold(-GameSceneClass._gLevelUpBtn._priceLv10, true);
 
             // update Data
             UserData._GateLevel += 10;
@@ -1471,7 +1471,7 @@ public class UIRootLobby : MonoBehaviour {
 
     void OnCallbackLv100() {
         if(UserData._myRealGold >= GameSceneClass._gLevelUpBtn._priceLv100) {
-            GameSceneClass._gUiCurrency.UpdateGold(GameSceneClass._gLevelUpBtn._priceLv100, true);
+            GameSceneClass._gUiCurrency.UpdateGold(-GameSceneClass._gLevelUpBtn._priceLv100, true);
 
             // update Data
             UserData._GateLevel += 100;

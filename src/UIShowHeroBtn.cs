@@ -257,7 +257,7 @@ public class UIShowHeroBtn : MonoBehaviour
                 ShowLevelUpBtn();
             }
 
-            GameSceneClass._gUiCurrency.UpdateGold(levelupCost, true);
+            GameSceneClass._gUiCurrency.UpdateGold(-levelupCost, true);
 
             UserData._myHeroData[eHeroName]._myLv++;
 
@@ -321,12 +321,12 @@ public class UIShowHeroBtn : MonoBehaviour
     private void OnCallbackLv10()
     {
         // The price comes from the level-up popup and is charged before LevelUp runs.
-        GameSceneClass._gUiCurrency.UpdateGold(GameSceneClass._gLevelUpBtn._priceLv10, true);
+        GameSceneClass._gUiCurrency.UpdateGold(-GameSceneClass._gLevelUpBtn._priceLv10, true);
         LevelUp(10);
     }
     private void OnCallbackLv100()
     {
-        GameSceneClass._gUiCurrency.UpdateGold(GameSceneClass._gLevelUpBtn._priceLv100, true);
+        GameSceneClass._gUiCurrency.UpdateGold(-GameSceneClass._gLevelUpBtn._priceLv100, true);
         LevelUp(100);
     }
 
@@ -425,7 +425,7 @@ public class UIShowHeroBtn : MonoBehaviour
         {
             UICursorData._pickHeroName = eHeroName;
 
-            GameSceneClass._gUiCurrency.UpdateEnhanceStone(needStone, true);
+            GameSceneClass._gUiCurrency.UpdateEnhanceStone(-needStone, true);
 
             UserData._myHeroData[eHeroName]._enhanceLv++;
 

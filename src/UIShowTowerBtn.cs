@@ -181,7 +181,7 @@ public class UIShowTowerBtn : MonoBehaviour
             }
 
             MGSound.instance.playEff("effect_etc_coin", 1f, false);
-            GameSceneClass._gUiCurrency.UpdateGold(this.levelupCost, true);
+            GameSceneClass._gUiCurrency.UpdateGold(-this.levelupCost, true);
             UserData._myTowerData[eTowerName]._myLv++;
 
             if (detailPopupObj != null && detailPopupObj.gameObject.activeSelf)
@@ -262,12 +262,12 @@ public class UIShowTowerBtn : MonoBehaviour
     void OnCallbackLv10()
     {
         // Gold is deducted here before LevelUp runs, using the price held by the popup.
-        GameSceneClass._gUiCurrency.UpdateGold(GameSceneClass._gLevelUpBtn._priceLv10, true);
+        GameSceneClass._gUiCurrency.UpdateGold(-GameSceneClass._gLevelUpBtn._priceLv10, true);
         this.LevelUp(10);
     }
     void OnCallbackLv100()
     {
-        GameSceneClass._gUiCurrency.UpdateGold(GameSceneClass._gLevelUpBtn._priceLv100, true);
+        GameSceneClass._gUiCurrency.UpdateGold(-GameSceneClass._gLevelUpBtn._priceLv100, true);
         this.LevelUp(100);
     }
     public void btnClickEquip()
@@ -309,7 +309,7 @@ public class UIShowTowerBtn : MonoBehaviour
         if (UserData._myRealEnhanceStone >= needStone)
         {
             UICursorData._pickTowerName = eTowerName;
-            GameSceneClass._gUiCurrency.UpdateEnhanceStone(needStone, true);
+            GameSceneClass._gUiCurrency.UpdateEnhanceStone(-needStone, true);
             UserData._myTowerData[eTowerName]._enhanceLv++;
             updateTowerData();
             // detailPopupObj is used here without a null check, unlike the level-up paths.

@@ -346,8 +346,8 @@ public class UITowerDetailPopup : MonoBehaviour
         // Same price formula as SetText; it is taken from both jewel and wood because both were
         // checked there.
         int priceJewel = DBLoader.GetUpgradeData("TowerReinforce" + UserData._myTowerData[UICursorData._pickTowerName]._starGrade).CostFirst * (reinforce1Lv + 1);
-        GameSceneClass._gUiCurrency.UpdateJewel(priceJewel, true);
-        GameSceneClass._gUiCurrency.UpdateWood(priceJewel, true);
+        GameSceneClass._gUiCurrency.UpdateJewel(-priceJewel, true);
+        GameSceneClass._gUiCurrency.UpdateWood(-priceJewel, true);
         UserData._myTowerData[UICursorData._pickTowerName]._reinforce1Lv++;
         UserData._myTowerData[UICursorData._pickTowerName]._obtainNum -= reinforce1NeedNum;
 
@@ -362,8 +362,8 @@ public class UITowerDetailPopup : MonoBehaviour
         }
 
         int priceJewel = DBLoader.GetUpgradeData("TowerReinforce" + UserData._myTowerData[UICursorData._pickTowerName]._starGrade).CostFirst * (reinforce2Lv + 1);
-        GameSceneClass._gUiCurrency.UpdateJewel(priceJewel, true);
-        GameSceneClass._gUiCurrency.UpdateWood(priceJewel, true);
+        GameSceneClass._gUiCurrency.UpdateJewel(-priceJewel, true);
+        GameSceneClass._gUiCurrency.UpdateWood(-priceJewel, true);
         UserData._myTowerData[UICursorData._pickTowerName]._reinforce2Lv++;
         UserData._myTowerData[UICursorData._pickTowerName]._obtainNum -= reinforce2NeedNum;
 
