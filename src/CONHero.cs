@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 // A hero: moves like a footman once sent out, and casts its skill (SkillReady, Skill, SkillOut)
-// when pushed (set to SkillReady). The skill hits every enemy in the attack area (at the target for ranged heroes)
-// with the skill damage.
+// when the hero manager sets SkillReady. The skill hits every enemy in the attack area, placed on
+// the target (or in front of the hero when it has none), with the skill damage.
 public class CONHero : CONCharacter
 {
     public const int SKILL_MAX_HIT = 99;

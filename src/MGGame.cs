@@ -1,7 +1,7 @@
 using UnityEngine;
 using MGHero;
 
-// 전투 매니저 모음. 로비 씬에 놓여 Awake에서 GameSceneClass._gMGGame으로 등록된다.
+// 전투 매니저 모음. 로비 씬에 놓여 Awake에서 GameSceneClass._gMGGame으로 등록되고 충돌 매니저도 붙인다.
 // 스테이지는 로비 UI(_gLobbyUiRoot)가 Awake를 마친 뒤인 Start에서 만든다.
 public class MGGame : MonoBehaviour
 {
@@ -14,6 +14,10 @@ public class MGGame : MonoBehaviour
 	{
 		GameSceneClass._gMGGame = this;
 		GameSceneClass._gMGPool = new MGPool();
+		if(GameSceneClass._gColManager == null)
+		{
+			gameObject.AddComponent<MGUCCollider2D>();
+		}
 
 		_gHeroManager = new MGHeroManager();
 		_gTeamManager = new MGTeamManager();

@@ -41,10 +41,10 @@ public class MGWaveManager
 		_groupIdx = 0;
 	}
 
-	// 다음 웨이브의 그룹 수 : 웨이브마다 하나씩 늘어 MonGroupMax 까지
+	// 다음 웨이브의 그룹 수 (MonGroupMax)
 	public void SetNextWaveGroupNum()
 	{
-		UserData._myWaveData.groupMaxCount = Mathf.Clamp(UserData._myWaveData.idx, 1, DBLoader.extraValDts[0].MonGroupMax);
+		UserData._myWaveData.groupMaxCount = DBLoader.extraValDts[0].MonGroupMax;
 		PlayerPrefEx.setClass<WaveData>("_myWaveData", UserData._myWaveData);
 	}
 

@@ -76,7 +76,7 @@ namespace MGHero {
 			this._coolList.Add(cool);
 		}
 
-		public bool isCoolDown(ePrefabs inKind, eTeam inTeam) {
+		bool isCoolDown(ePrefabs inKind, eTeam inTeam) {
 			return this._coolList.Exists(c => c._heroKind == inKind && c._team == inTeam);
 		}
 

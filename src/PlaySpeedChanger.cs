@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class PlaySpeedChanger
+{
+    public static void Set(float inRate)
+    {
+        Time.timeScale = inRate;
+    }
+}
