@@ -38,7 +38,7 @@ namespace EnumGame
 	public enum eStageStatus { None, FadeOut, ChangeBg, FadeIn, Done }
 	public enum eTargetLevel { AllGround, GroundOnly, BaseOnly }
 	public enum eTowerSlot { Top1, Bottom1, Top2, Bottom2, Top3, Bottom3 }
-	public enum eTutorialKind { BaseLvup, BowmanLvup, TowerLvup, Return }
+	public enum eTutorialKind { BaseLvup, BowmanLvup, TowerLvup, Return, HeroLvup }
 	public enum eWorkerType { GoldWorker, WoodWorker, JewelWorker, Enhance }
 }
 

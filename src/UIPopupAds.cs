@@ -84,7 +84,7 @@ public class UIPopupAds : MonoBehaviour
     void RewardDone()
     {
         Debug.Log("RewardDone");
-        GameSceneClass._gUiCurrency.UpdateGold(rewardGold);
+        GameSceneClass._gUiCurrency.UpdateGold(rewardGold, true);
 
         GameSceneClass._gLobbyUiRoot._adsPopupObj.gameObject.SetActive(false);
 

@@ -311,6 +311,7 @@ public class UIShowTowerBtn : MonoBehaviour
             UICursorData._pickTowerName = eTowerName;
             GameSceneClass._gUiCurrency.UpdateEnhanceStone(-needStone, true);
             UserData._myTowerData[eTowerName]._enhanceLv++;
+            UserData._myTowerData[eTowerName]._accumulatedStone += (int)needStone;
             updateTowerData();
             // detailPopupObj is used here without a null check, unlike the level-up paths.
             detailPopupObj.refreshTowerPopupData(null,false);

@@ -177,6 +177,18 @@ public static class Util
 		Timing.RunCoroutine(_CallFuncAfterTime(time, func));
 	}
 
+	// owner 의 코루틴으로 실행 : owner 가 꺼지거나 파괴되면 취소
+	public static void CallFuncAfterTime(float time, Action func, MonoBehaviour owner)
+	{
+		owner.StartCoroutine(_WaitAndCall(time, func));
+	}
+
+	private static IEnumerator _WaitAndCall(float time, Action func)
+	{
+		yield return new WaitForSeconds(time);
+		func();
+	}
+
 	private static IEnumerator<float> _CallFuncAfterTime(float time, Action func)
 	{
 		yield return Timing.WaitForSeconds(time);

@@ -16,6 +16,7 @@ namespace UIRootTopBars
 		public GameObject _moreBtnObj;
 		public GameObject _pauseBtnObj;
 		public GameObject _pausePopupObj;
+		private float _playTimeScale = 1f;
 
 		void Awake()
 		{
@@ -65,13 +66,14 @@ namespace UIRootTopBars
 			if (Global._gameStat == eGameStatus.Playing)
 			{
 				Global._gameStat = eGameStatus.Paused;
+				_playTimeScale = Time.timeScale;
 				Time.timeScale = 0f;
 				_pausePopupObj.SetActive(true);
 			}
 			else
 			{
 				Global._gameStat = eGameStatus.Playing;
-				PlaySpeedChanger.Set(1);
+				PlaySpeedChanger.Set(_playTimeScale);
 				_pausePopupObj.SetActive(false);
 			}
 		}

@@ -1,0 +1,4 @@
+// Named by the using line of UIPopupAds.
+namespace TitanTower.Reward
+{
+}
