@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -13,6 +14,7 @@ public abstract class TestWorld : IDisposable
 	protected TestWorld()
 	{
 		EngineLoop.Reset();
+		SceneManager._active = "";
 		Directory.CreateDirectory(_dir);
 		Application._persistentDataPath = _dir;
 		PlayerPrefs.Reload();
