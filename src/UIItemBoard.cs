@@ -33,7 +33,10 @@ public class UIItemBoard : UIBoard
 
 	void OnEnable()
 	{
-		OnTab(_tabIdx);
+		// 새 상자가 있으면 상자 탭부터
+		if (UserItemData._newBox == 1) _tabIdx = 2;
+		if (_tab[_tabIdx].isOn) OnTab(_tabIdx);
+		else _tab[_tabIdx].isOn = true;
 	}
 
 	public void OnTab(int idx)

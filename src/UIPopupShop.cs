@@ -60,7 +60,7 @@ public class UIPopupShop : UIPopup
         }
         if (cell._shopData.Name.Contains("work_1") == true)
         {
-            UpdateIcon(eShopPopup.Work2);
+            UpdateIcon(eShopPopup.Work1);
         }
         if (cell._shopData.Name.Contains("work_2") == true)
         {

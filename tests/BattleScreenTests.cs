@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using EnumGame;
 using UIRootGames;
 using UIRootTopBars;
 using UnityEngine;
@@ -22,7 +23,6 @@ public class BattleScreenTests : TestWorld
 
 	public BattleScreenTests()
 	{
-		UIGameAwake.bInitGame = false;
 		new GameObject("GameAwake").AddComponent<UIGameAwake>();
 	}
 
@@ -84,6 +84,7 @@ public class BattleScreenTests : TestWorld
 			t._pausePopupObj = (_pause = Scene<UIShowPause>(t.transform, p => p._myButtons = new[] { Btn(p, "ResumeButton"), Btn(p, "RestartButton"), Btn(p, "MainMenuButton") }, false)).gameObject;
 		});
 		Scene<UIhowCurrencys.UIShowCurrency>(_top.transform);
+		new GameObject("MGNetwork").AddComponent<MGNetwork>();
 		new GameObject("MGGame").AddComponent<MGGame>();
 		new GameObject("MGAi").AddComponent<MGAi>();
 		new GameObject("MGBg").AddComponent<MGBg>();
@@ -118,13 +119,11 @@ public class BattleScreenTests : TestWorld
 		Frames(1);
 	}
 
-	static void SaveSetting(string key, int v) { PlayerPrefEx.setInt(key, v); }
-
 	[Fact]
 	public void BattleScreenStartsWithOneButtonPerDeckHeroAndLockedAutoControls()
 	{
-		UserData._autoSkillOnOff = 1; SaveSetting("_autoSkillOnOff", 1);
-		UserData._autoBattleOnOff = 1; SaveSetting("_autoBattleOnOff", 1);
+		UserData._autoSkillOnOff = 1; PlayerPrefEx.setInt("_autoSkillOnOff", 1);
+		UserData._autoBattleOnOff = 1; PlayerPrefEx.setInt("_autoBattleOnOff", 1);
 		StartBattle(14, ePrefabs.Paladin, ePrefabs.Hunter);
 
 		Transform slots = _game._heroSlotObj.transform;
@@ -256,5 +255,99 @@ public class BattleScreenTests : TestWorld
 		for (int i = 0; i < 600 && SceneManager._active != "MainScene"; i++) Frames(1);
 		Assert.Equal("MainScene", SceneManager._active);
 		Assert.Equal(eSceneName.Lobby, MGScene.instance._curScene);
+	}
+
+	// Rules the jobs rest on
+
+	[Fact]
+	public void SpeedCycleReachesOnlyTheRatesThePlayerOwns()
+	{
+		StartBattle(1, ePrefabs.Paladin);
+		UserData._FirstReturn = 1;
+		for (int i = 0; i < 3; i++) _game._speedBtn.onClick.Invoke();
+		Assert.Equal(0, UserData._currentSpeedRateIdx);
+		UserData._speed3Cnt = 1;
+		for (int i = 0; i < 4; i++) _game._speedBtn.onClick.Invoke();
+		Assert.Equal(3f, Time.timeScale);
+		UserData._speedInfinite = 0; UserData._speed3Cnt = 0;
+		_speed.gameObject.SetActive(false);
+		_speed.gameObject.SetActive(true);
+		Assert.Equal(1, PlayerPrefEx.getInt("_currentSpeedRateIdx"));
+		Assert.Equal(1.5f, Time.timeScale);
+	}
+
+	[Fact]
+	public void LostBattleShowsLoseWithoutResourcesAndAFullStoreShowsZero()
+	{
+		StartBattle(1, ePrefabs.Paladin);
+		UserData._myWood = 100000;
+		GameSceneClass._gMGGame._gStageManager.defeatMessage(eTeam.Team1);
+		Assert.Equal("YOU LOSE", _game._winText.text);
+		Frames(130);
+		Assert.True(_result.gameObject.activeSelf);
+		Assert.Equal(Global.getText("Popup_GameResult_Lose_name"), _result._winText.text);
+		Assert.Equal("-", _result._oreText.text);
+		Assert.Equal("0", _result._woodText.text);
+		Assert.Equal(Environments._colorLightRed, _result._imgBack.color);
+		Assert.False(_result._boxList[0].activeSelf);
+
+		Click(_result.transform, "NextButton");
+		Frames(1);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIRootLoading>());
+	}
+
+	[Fact]
+	public void EscapeOutsideABattleOnlyOpensTheQuitPopup()
+	{
+		StartBattle(1, ePrefabs.Paladin);
+		Global._nowGameMode = eNowGameMode.GateLobby;
+		Time.timeScale = 2f;
+		Input._held.Add(KeyCode.Escape);
+		Frames(1);
+		Input._held.Clear();
+		Assert.True(_quit.gameObject.activeSelf);
+		Assert.Equal(eGameStatus.Playing, Global._gameStat);
+		Click(_quit.transform, "NoButton");
+		Assert.False(_quit.gameObject.activeSelf);
+		Assert.Equal(2f, Time.timeScale);
+	}
+
+	[Fact]
+	public void PausePopupResumesAtTheSameSpeedOrLeavesForTheLobby()
+	{
+		StartBattle(1, ePrefabs.Paladin);
+		_game._speedBtn.onClick.Invoke();
+		_top.setGameStatus();
+		Assert.Equal(0f, Time.timeScale);
+		Click(_pause.transform, "ResumeButton");
+		Assert.Equal(eGameStatus.Playing, Global._gameStat);
+		Assert.Equal(1.5f, Time.timeScale);
+		Assert.False(_pause.gameObject.activeSelf);
+
+		UserData._myAutoBalData.playCount = 0;
+		_top.setGameStatus();
+		Click(_pause.transform, "MainMenuButton");
+		Assert.Equal(0, UserData._myAutoBalData.playCount);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIRootLoading>());
+	}
+
+	[Fact]
+	public void BuffBarShowsOwnedBoostsAndInfinity()
+	{
+		UserData._autoManaCnt = 3; UserData._speed2Cnt = 0; UserData._speed3Cnt = 0; UserData._speedInfinite = 1;
+		UIEtcBuffBar bar = Scene<UIEtcBuffBar>(null);
+		Assert.Equal("3", bar._automanaCountText.text);
+		Assert.False(bar._speed25Obj.activeSelf);
+		Assert.Equal("∞", bar._speed3CountText.text);
+	}
+
+	[Fact]
+	public void FpsLabelShowsTheFramesOfTheLastSecond()
+	{
+		UIShowFPS fps = Scene<UIShowFPS>(null, f => f.gameObject.AddComponent<FPSCounter>());
+		Frames(7, 0.125f);
+		Assert.Equal("FPS:0", fps._myFPS.text);
+		Frames(2, 0.125f);
+		Assert.Equal("FPS:8", fps._myFPS.text);
 	}
 }

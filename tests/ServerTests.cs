@@ -107,8 +107,12 @@ public class ServerTests : TestWorld
 	public void NewNicknameIsSavedAndShownTakenOneWarnsEmptyDoesNothing()
 	{
 		Post("check_nickname", "{\"ca_uid\":\"other\",\"nickname\":\"Taken\"}");
-		var currency = Make<UIhowCurrencys.UIShowCurrency>();
-		currency._nickNameText = Make<Text>();
+		GameObject curGo = Hidden("Currency");
+		var currency = curGo.AddComponent<UIhowCurrencys.UIShowCurrency>();
+		currency._nickNameText = Child<Text>(curGo); currency._enhanceLvText = Child<Text>(curGo);
+		currency._myGoldText = Child<Text>(curGo); currency._myWoodText = Child<Text>(curGo);
+		currency._myJewelText = Child<Text>(curGo); currency._myEnhanceStoneText = Child<Text>(curGo);
+		curGo.SetActive(true);
 		GameObject profileGo = Hidden("Profile");
 		var profile = profileGo.AddComponent<UIPopupMyProfile>();
 		profile._nicknameText = Child<Text>(profileGo); profile._totalEnhLvText = Child<Text>(profileGo);

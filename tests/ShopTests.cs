@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using TitanTower.Server;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -16,17 +18,11 @@ public class ShopTests : TestWorld
 
 	public ShopTests()
 	{
-		DBLoader.Load();
-		Global._textDic.Clear();
 		foreach (var s in DBLoader.stringDts) Global._textDic[s.id] = s.Eng;
 		DBLoader.setSpriteDic(Resources.LoadAll<Sprite>("UI/ETC/"));
 		UserData._myWaveData = new WaveData { _myBestWaveIdx = 5 };
-		UserData._myBldgData.Clear();
-		UserData._myRealGold = 0; UserData._myWood = 0; UserData._myJewel = 0; UserItemData._keyCnt = 0;
-		UserData._workerSpeed = UserData._buildInstantly = UserData._speed3Cnt = UserData._autoManaCnt = 0;
-		UserData._speedInfinite = UserData._autoManaInfinite = UserData._payCount = 0;
-		UserData._set1BuyCheck = UserData._set2BuyCheck = UserData._set3BuyCheck = 0;
 		UnityPurchasing.purchasesAsked.Clear();
+		MGSound.instance.init();
 		MGPurchaser.instance.generate();
 
 		var cur = Inactive<UIhowCurrencys.UIShowCurrency>();
@@ -62,12 +58,18 @@ public class ShopTests : TestWorld
 		return go;
 	}
 
+	static GameObject Hidden(GameObject go)
+	{
+		go.SetActive(false);
+		return go;
+	}
+
 	static GameObject[] Children(GameObject parent, int n)
 	{
 		return Enumerable.Range(0, n).Select(i => Child(parent, "Icon" + i)).ToArray();
 	}
 
-	// The component on an inactive object with every object field of the scene set (arrays get n entries; n < 0 sets none).
+	// The component on an inactive object with every object field of the scene set (markers start hidden; arrays get n entries; n < 0 sets none).
 	static T Inactive<T>(int n = 2) where T : Component
 	{
 		var go = new GameObject(typeof(T).Name);
@@ -75,10 +77,10 @@ public class ShopTests : TestWorld
 		var c = go.AddComponent<T>();
 		foreach (var f in typeof(T).GetFields().Where(f => n >= 0 && f.GetValue(c) == null))
 		{
-			if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(go, f.Name));
+			if (f.FieldType == typeof(GameObject)) f.SetValue(c, Hidden(Child(go, f.Name)));
 			else if (f.FieldType == typeof(GameObject[])) f.SetValue(c, Children(go, n));
 			else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(go, f.Name).transform);
-			else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace.StartsWith("UnityEngine"))
+			else if (typeof(Component).IsAssignableFrom(f.FieldType) && (f.FieldType.Namespace ?? "").StartsWith("UnityEngine"))
 				f.SetValue(c, Child(go, f.Name).AddComponent(f.FieldType));
 		}
 		return c;
@@ -173,6 +175,7 @@ public class ShopTests : TestWorld
 		Assert.Equal(1800, UserData._workerSpeed);
 		Assert.True(_townSub._goWorkerSpeed.activeSelf);
 		Assert.True(_town._goSpeedX2.activeSelf);
+		Assert.True(_purchased._iconObjs[(int)UIPopupShop.eShopPopup.Work1].activeSelf);
 		Buy("speed_2");
 		Assert.Equal(250, UserData._speed3Cnt);
 		Buy("mana_2");
@@ -218,25 +221,42 @@ public class ShopTests : TestWorld
 	}
 
 	[Fact]
+	public void SalePackageButtonOffersPackageByOwnedItems()
+	{
+		var package = GameSceneClass._gUIShopPackagePopup = Inactive<UIShopPackagePopup>();
+		_townSub.OnClickSalePackage();
+		Assert.True(package.gameObject.activeSelf);
+		Assert.Equal(("Package 1", "$4.99", "$9.99"), (package._txtTitle.text, package._txtPrice.text, package._txtSalePrice.text));
+		UserData._speed3Cnt = 1;
+		_townSub.OnClickSalePackage();
+		Assert.Equal("Package 2", package._txtTitle.text);
+		UserData._speedInfinite = UserData._autoManaInfinite = 1;
+		_townSub.OnClickSalePackage();
+		Assert.Equal("Package 4", package._txtTitle.text);
+	}
+
+	[Fact]
 	public void AndroidReceiptRefusedByServerGivesNothing()
 	{
 		var platform = Application.platform;
-		var url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		var server = new GameServer();
+		Environment.SetEnvironmentVariable(ServerConnection.URL_SETTING, server.Start());
 		Application.platform = RuntimePlatform.Android;
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		try
 		{
-			GameSceneClass._gNetworkManager = Inactive<MGNetwork>(-1);
+			Make<MGNetwork>();
 			Buy("gold_3");
-			Assert.Equal(0, UserData._myRealGold);
-			Assert.Equal(0, UserData._payCount);
+			Assert.True(_popup.gameObject.activeSelf);
+			for (int i = 0; i < 1000 && _popup.gameObject.activeSelf; i++) { Frames(1); Thread.Sleep(5); }
 			Assert.False(_popup.gameObject.activeSelf);
 			Assert.False(_purchased.gameObject.activeSelf);
+			Assert.Equal((0, 0), (UserData._myRealGold, UserData._payCount));
 		}
 		finally
 		{
 			Application.platform = platform;
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+			Environment.SetEnvironmentVariable(ServerConnection.URL_SETTING, null);
+			server.Stop();
 		}
 	}
 }

@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
+using EnumGame;
 using NiobiumStudios;
 using Spine.Unity;
 using UIhowCurrencys;
@@ -12,11 +12,17 @@ public class TownTests : TestWorld
 {
 	public TownTests()
 	{
-		UserData.init();
-		UserTownData.Init();
+		Load();
 		UserData._myRealGold = 100000;
 		UserData._myWood = 900;
 		UserData._myJewel = 900;
+	}
+
+	// What the loading screen does: saved progress and the town's art.
+	static void Load()
+	{
+		UserData.init();
+		UserTownData.Init();
 		DBLoader.setSpineBldgAssetDic(Resources.LoadAll<SkeletonDataAsset>("TownSpine"));
 		DBLoader.setSpriteDic(Resources.LoadAll<Sprite>("UI/ETC"));
 		DBLoader.setSpriteDic(Resources.LoadAll<Sprite>("UI/IconTown"));
@@ -32,7 +38,7 @@ public class TownTests : TestWorld
 				continue;
 			if (t == typeof(Sprite)) { f.SetValue(c, new Sprite()); continue; }
 			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) continue;
-			GameObject go = new GameObject(f.Name);
+			GameObject go = new GameObject(f.Name, typeof(RectTransform));
 			object v = t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t);
 			go.transform.SetParent(c.transform, false);
 			f.SetValue(c, v);
@@ -57,6 +63,7 @@ public class TownTests : TestWorld
 
 	static UIRootTown BuildTown()
 	{
+		Scene<MGSound>();
 		Scene<UIRootTopBars.UIRootTopBar>();
 		Scene<UIShowCurrency>();
 		Scene<UIRootTownSub>(s => s._townBtnObj.AddComponent<Button>());
@@ -112,10 +119,8 @@ public class TownTests : TestWorld
 		Assert.Empty(EngineLoop.errors);
 
 		// Restart: the saved end time comes back; the clock stand-in can't wait 120s, so it is moved back.
-		EngineLoop.Reset();
-		PlayerPrefs.Reload();
-		UserData.init();
-		UserTownData.Init();
+		Restart();
+		Load();
 		hut = UserData.GetBldg("bldg_workerhut");
 		Assert.Equal(1, hut._slotNo);
 		Assert.True(hut._endTime > Util.GetUnixTime());
@@ -183,6 +188,7 @@ public class TownTests : TestWorld
 	[Fact]
 	public void TimedRewardClaimedInLobbyIsPaidOnce()
 	{
+		Scene<MGSound>();
 		Scene<UIShowCurrency>();
 		TimedRewards timed = Scene<TimedRewards>(t => t.rewards.Add(new Reward { unit = "Wood&Ore", reward = 30 }));
 		UIRootLobby lobby = Scene<UIRootLobby>(l => l._lobbyBoards = new[] { Scene<UIBoard>(null, false) }, false);

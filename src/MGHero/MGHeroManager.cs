@@ -47,6 +47,7 @@ namespace MGHero {
 			}
 
 			hero.setPosition(this.getLobbyPos(idx, hero));
+			UserData._myHeroData[inKind]._myDeckNum = idx + 1;
 			hero.initChar(UserData._myHeroData[inKind]._myLv, UserData._myHeroData[inKind]._enhanceLv);
 			return hero;
 		}

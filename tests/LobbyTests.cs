@@ -1,0 +1,445 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UIRootGames;
+using UIRootTopBars;
+using UIhowCurrencys;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Xunit;
+using EnumGame;
+using B = UIRootLobby.eLobbyButtons;
+
+public class LobbyTests : TestWorld
+{
+	UIRootLobby _lobby;
+	UIRootTopBar _top;
+	UIShowCurrency _cur;
+	UIBuildTower _build;
+	UIRootGame _game;
+	GameObject[] _boards;
+
+	static readonly ePrefabs[] Heroes = { ePrefabs.Paladin, ePrefabs.Hunter, ePrefabs.Warrior, ePrefabs.Archer, ePrefabs.Monk, ePrefabs.FrostMage };
+
+	// Saved progress as the previous session left it in PlayerPrefs.
+	static void SaveProgress(int wave, double gold, int jewel, int wood, double stone, int gate = 3, int firstReturn = 1, params ePrefabs[] towers)
+	{
+		DBLoader.Load();
+		PlayerPrefEx.setString("_myRealGold", gold.ToString()); PlayerPrefEx.setInt("_myGold", -1);
+		PlayerPrefEx.setString("_myRealEnhanceStone", stone.ToString()); PlayerPrefEx.setInt("_myEnhanceStone", -1);
+		PlayerPrefEx.setInt("_myJewel", jewel); PlayerPrefEx.setInt("_myWood", wood);
+		PlayerPrefEx.setInt("_GateLevel", gate); PlayerPrefEx.setInt("_FirstReturn", firstReturn);
+		PlayerPrefEx.setClass("_myWaveData", new WaveData { idx = wave, _myBestWaveIdx = wave, monLevel = 1, groupMaxCount = 3, groupPtrnType = 1, monSpwanType = 1 });
+		var heroes = new Dictionary<ePrefabs, HeroData>();
+		foreach (ePrefabs h in Heroes) heroes[h] = new HeroData(h) { _bOwned = h == ePrefabs.Paladin || h == ePrefabs.Hunter || h == ePrefabs.Warrior };
+		PlayerPrefEx.setDic("_myHeroData", heroes);
+		PlayerPrefEx.setList("_myHeroDeckList", new List<ePrefabs> { ePrefabs.Paladin, ePrefabs.Hunter });
+		var tw = new Dictionary<ePrefabs, TowerData>();
+		for (ePrefabs t = ePrefabs.RedTower1; t <= ePrefabs.GreenTower3; t++) tw[t] = new TowerData(t) { _bOwned = Array.IndexOf(towers, t) >= 0 };
+		PlayerPrefEx.setDic("_myTowerData", tw);
+	}
+
+	// Each UI, art or engine field gets its own child object, as the scene holds them; buttons carry their image.
+	static T Wire<T>(T c) where T : Component
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			Type t = f.FieldType;
+			if (f.GetValue(c) != null || f.IsNotSerialized || t.Namespace == null || !(t.Namespace.StartsWith("UnityEngine") || t.Namespace.StartsWith("Spine"))) continue;
+			if (t == typeof(Sprite)) { f.SetValue(c, new Sprite()); continue; }
+			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) continue;
+			GameObject go = new GameObject(f.Name);
+			if (t == typeof(Button)) go.AddComponent<Image>();
+			go.transform.SetParent(c.transform, false);
+			f.SetValue(c, t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t));
+		}
+		return c;
+	}
+
+	static T Add<T>(Transform parent, string name = null, bool active = true, Action<T> set = null) where T : Component
+	{
+		GameObject go = new GameObject(name ?? typeof(T).Name);
+		go.SetActive(false);
+		go.transform.SetParent(parent, false);
+		T c = Wire(go.AddComponent<T>());
+		set?.Invoke(c);
+		go.SetActive(active);
+		return c;
+	}
+
+	static void Persistent(UnityEventBase e, UnityEngine.Object target, string method)
+	{
+		var calls = (List<PersistentCall>)typeof(UnityEventBase).GetField("m_Calls", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(e);
+		calls.Add(new PersistentCall { target = target, method = method });
+	}
+
+	static void Click(Component c) { Click(c.gameObject); }
+	static void Click(GameObject g) { g.GetComponent<Button>().onClick.Invoke(); }
+	void Press(B b) { _lobby._myButtons[(int)b].onClick.Invoke(); }
+
+	// Boot (data, saved progress, managers), then the main scene: UI root, battle UI (off), lobby, top bar, level-up
+	// button, tower build popup and the battle managers.
+	void Open(Action beforeScene = null)
+	{
+		new GameObject("GameAwake").AddComponent<UIGameAwake>();
+		new GameObject("MGNetwork").AddComponent<MGNetwork>();
+		beforeScene?.Invoke();
+		UIRoot root = Add<UIRoot>(null, "UIRoot", true, r => r.gameObject.AddComponent<CanvasScaler>());
+		_game = Add<UIRootGame>(root.transform, "Game", false);
+		_lobby = Add<UIRootLobby>(root.transform, "Lobby", true, l =>
+		{
+			l.popupCloseScreenObj.AddComponent<Button>();
+			l.subPopupShadowObj.AddComponent<Button>();
+			l.mainFrameObj.AddComponent<RectTransform>();
+			Transform frame = l.mainFrameObj.transform;
+			UIBoard castle = Add<UIBoard>(frame, "CastleBoard");
+			UIBoard hero = Add<UIBoard>(frame, "HeroBoard", false);
+			UITowerBoard tower = Add<UITowerBoard>(frame, "TowerBoard", false);
+			l._lobbyBoards = new[] { castle, hero, tower, Add<UIBoard>(frame, "ShopBoard", false) };
+			_boards = new[] { castle.gameObject, hero.gameObject, tower.gameObject, l._lobbyBoards[3].gameObject, new GameObject("ItemBoard") };
+			_boards[4].SetActive(false);
+			_boards[4].transform.SetParent(frame, false);
+			l._gridHeroObj = Add<UIBtnConHeroView>(hero.transform, "GridHero").gameObject;
+			l._gridTowerObj = Add<UIBtnConTowerView>(tower.transform, "GridTower").gameObject;
+			tower._grid = l._gridTowerObj.transform;
+			GameObject[] tabs = { l.tabBtnBaseObj, l.tabBtnHeroObj, l.tabBtnTowerObj, l.tabBtnShopObj, l.tabBtnItemObj };
+			for (int i = 0; i < tabs.Length; i++)
+			{
+				Toggle t = tabs[i].AddComponent<Toggle>();
+				t.group = l.heroTglGrpObj;
+				t.isOn = i == 0;
+				t.interactable = i == 0;
+				Persistent(t.onValueChanged, _boards[i], "SetActive");
+			}
+			l._myButtons = new Button[16];
+			for (int i = 0; i < 16; i++)
+			{
+				l._myButtons[i] = Add<Button>(frame, i == 0 ? "BattleButton" : ((B)i).ToString(), i != (int)B.TowerBuild && (i < (int)B.PickTop1 || i > (int)B.PickBottom3), b => b.gameObject.AddComponent<Image>());
+				if (i == 0) { Add<Text>(l._myButtons[0].transform, "BattleText"); Add<Text>(l._myButtons[0].transform, "waveText"); }
+			}
+			l.heroFaceImgObjs = new Image[5];
+			for (int i = 0; i < 5; i++) l.heroFaceImgObjs[i] = Add<Image>(frame, "Face" + i, false);
+			l._minionCellList = Array.ConvertAll(new[] { ePrefabs.MinionHumanBow, ePrefabs.MinionHumanSword }, m => Add<UILobbyMinionCell>(castle.transform, m.ToString(), true, c =>
+			{
+				c.gameObject.AddComponent<Image>();
+				c.gameObject.AddComponent<Button>();
+				c._minionType = m;
+			}));
+			l.heroDetailPopupObj = Add<UIHeroDetailPopup>(l.subPopupObj.transform, null, false).gameObject;
+			l.towerDetailPopupObj = Add<UITowerDetailPopup>(l.subPopupObj.transform, null, false).gameObject;
+			l._towerRemovePopupObj = Add<UIPopupTowerRemove>(l.transform, null, false).gameObject;
+		});
+		_top = Add<UIRootTopBar>(root.transform, "TopBar", true, t =>
+		{
+			t._buffBarObj = Add<UIEtcBuffBar>(t.transform);
+			t._moreBtnObj.SetActive(false);
+			t._pauseBtnObj.SetActive(false);
+			t._pausePopupObj.SetActive(false);
+		});
+		_cur = Add<UIShowCurrency>(_top.transform);
+		Add<UILevelUp>(root.transform, null, true, u => u.gameObject.AddComponent<CanvasGroup>());
+		_build = Add<UIBuildTower>(root.transform, null, true, b =>
+		{
+			b._tabList = new Button[5];
+			b._tabNewIcon = new GameObject[5];
+			for (int i = 0; i < 5; i++) { b._tabList[i] = Add<Button>(b.transform, "Tab" + i); b._tabNewIcon[i] = new GameObject("New" + i); }
+			for (int i = 0; i < 6; i++) b._cellList.Add(Add<UITowerCell>(b.transform, "Cell" + i));
+		});
+		new GameObject("MGGame").AddComponent<MGGame>();
+		new GameObject("MGAi").AddComponent<MGAi>();
+		new GameObject("MGBg").AddComponent<MGBg>();
+		Frames(2);
+	}
+
+	string BattleText(string child) { return _lobby._myButtons[0].transform.Find(child).GetComponent<Text>().text; }
+
+	static UIShowHeroBtn HeroCard(ePrefabs h) { return GameSceneClass._gLobbyUiRoot._gridHeroObj.transform.Find(h.ToString()).GetComponent<UIShowHeroBtn>(); }
+
+	[Fact]
+	public void LobbyOpensOnSavedProgressAndTabsSwitchBoards()
+	{
+		SaveProgress(5, 12345, 300, 200, 40, 3, 1, ePrefabs.RedTower1);
+		Open();
+
+		Assert.Equal(new[] { "12,345", "300/1,000", "200/1,000", "40" }, new[] { _cur._myGoldText.text, _cur._myJewelText.text, _cur._myWoodText.text, _cur._myEnhanceStoneText.text });
+		Assert.Equal(new[] { "WAVE 5", "BOSS", "3" }, new[] { BattleText("waveText"), BattleText("BattleText"), _lobby._gateLevelText.text });
+		Assert.Equal(Heroes.Length, _lobby._gridHeroObj.transform.childCount);
+		Assert.Equal("RedTower1", _lobby._gridTowerObj.transform.GetChild(0).name);
+		Assert.Equal(new[] { "FaceCut_Paladin", "FaceCut_Hunter" }, new[] { _lobby.heroFaceImgObjs[0].name, _lobby.heroFaceImgObjs[1].name });
+		Assert.False(_lobby.heroFaceImgObjs[2].gameObject.activeSelf);
+		Assert.True(_top._topSubOption.activeSelf);
+
+		Toggle[] tabs = { _lobby.tglBase, _lobby.tglHero, _lobby.tglTower, _lobby.tglShop, _lobby.tglItem };
+		foreach (int i in new[] { 1, 2, 3, 4, 0 })
+		{
+			Assert.True(tabs[i].interactable);
+			tabs[i].isOn = true;
+			for (int j = 0; j < _boards.Length; j++) Assert.Equal(i == j, _boards[j].activeSelf);
+		}
+		Assert.False(HeroCard(ePrefabs.Hunter).lockObj.activeSelf);
+		Assert.True(HeroCard(ePrefabs.Archer).lockObj.activeSelf);
+	}
+
+	[Fact]
+	public void HeroLevelUpSpendsGoldAndTheDetailPopupShowsStatsAndSetsTheDeck()
+	{
+		SaveProgress(5, 150, 0, 0, 0);
+		Open();
+		_lobby.tglHero.isOn = true;
+		Frames(1);
+		UIShowHeroBtn hunter = HeroCard(ePrefabs.Hunter);
+		Assert.Equal("100", hunter.levelupOnCostText.text);
+
+		Click(hunter.levelupOnBtnObj);
+		Assert.Equal(50, UserData._myRealGold);
+		Assert.Equal(2, UserData._myHeroData[ePrefabs.Hunter]._myLv);
+		Assert.Equal(new[] { "2", "140" }, new[] { hunter.levelText.text, hunter.levelupOnCostText.text });
+		Assert.Equal(Color.red, hunter.levelupOnCostText.color);
+		Assert.Equal(2, PlayerPrefEx.getDic<ePrefabs, HeroData>("_myHeroData")[ePrefabs.Hunter]._myLv);
+		Assert.Equal("50", _cur._myGoldText.text);
+
+		Click(hunter.levelupOnBtnObj);
+		Assert.Equal(50, UserData._myRealGold);
+		Assert.Equal(2, UserData._myHeroData[ePrefabs.Hunter]._myLv);
+
+		Click(hunter.transform.Find("Frame"));
+		UIHeroDetailPopup popup = _lobby.heroDetailPopupObj.GetComponent<UIHeroDetailPopup>();
+		Assert.True(popup.gameObject.activeInHierarchy);
+		CONHero hero = GameSceneClass._gMGGame._gHeroManager.getHero(ePrefabs.Hunter, eTeam.Team1);
+		Assert.Equal(Global.getText("UI_Hero_Name_Hunter"), popup.nameText.text);
+		Assert.Equal(hero._myCharDt.getAttackDamage().ToString("0.#"), popup._charDamageText.text);
+		Assert.Equal(hero._myCharDt.getAttackMaxCount().ToString(), popup._txtAttackMaxCount.text);
+		Assert.Equal(hero.getSkillWp().ToString(), popup.manaText.text);
+		Assert.Equal(string.Format(Global.getText("UI_Hero_Skill_Hunter"), hero.getSkillDamage()), popup._skillDetailText.text);
+
+		UIShowHeroBtn warrior = HeroCard(ePrefabs.Warrior);
+		Assert.True(warrior.equipBtnObj.activeSelf);
+		Click(warrior.equipBtnObj);
+		Assert.Equal(new[] { ePrefabs.Paladin, ePrefabs.Hunter, ePrefabs.Warrior }, UserData._myHeroDeckList);
+		Assert.Equal(new[] { ePrefabs.Paladin, ePrefabs.Hunter, ePrefabs.Warrior }, PlayerPrefEx.getList<ePrefabs>("_myHeroDeckList"));
+		Assert.Equal("FaceCut_Warrior", _lobby.heroFaceImgObjs[2].name);
+		Assert.Equal(ePrefabs.Warrior, GameSceneClass._gMGGame._gStageManager._equipHeroEn[2]._myKind);
+		Assert.True(warrior.removeBtnObj.activeSelf);
+
+		Click(warrior.removeBtnObj);
+		Assert.Equal(new[] { ePrefabs.Paladin, ePrefabs.Hunter }, UserData._myHeroDeckList);
+		Assert.False(_lobby.heroFaceImgObjs[2].gameObject.activeSelf);
+		Assert.Null(GameSceneClass._gMGGame._gStageManager._equipHeroEn[2]);
+		Assert.True(warrior.equipBtnObj.activeSelf);
+	}
+
+	[Fact]
+	public void TowerIsBuiltIntoASlotUpgradedInItsPopupAndRemovedForItsReturnStones()
+	{
+		SaveProgress(5, 0, 300, 300, 500);
+		Open();
+		UserItemData._myGemList.Add(new Item { _iNo = _build.GetNeedGemIdx(0, 0) });
+		Press(B.TowerBuild);
+		Assert.Equal("RedTower1", _build._selectCell._indexName);
+		Click(_build._btnBuy);
+		Assert.True(UserData._myTowerData[ePrefabs.RedTower1]._bOwned);
+		Assert.Equal(400, UserData._myRealEnhanceStone);
+		Assert.Empty(UserItemData._myGemList);
+		Assert.False(_build._cellList[0]._have);
+		_build.OnClose();
+
+		_lobby.tglTower.isOn = true;
+		Frames(1);
+		UIShowTowerBtn card = _lobby._gridTowerObj.transform.Find("RedTower1").GetComponent<UIShowTowerBtn>();
+		Click(card.equipBtnObj);
+		Assert.True(_lobby._towerEquipShadowObj.activeSelf);
+		Press(B.PickTop1);
+		Assert.Equal(ePrefabs.RedTower1, UserData._myTowerDeckList[0]);
+		Assert.Equal(1, UserData._myTowerData[ePrefabs.RedTower1]._myDeckNum);
+		CONEntity placed = GameSceneClass._gMGGame._gStageManager._equipTowerEn[0];
+		Assert.Equal(ePrefabs.RedTower1, placed._myKind);
+		Assert.True(card.removeBtnObj.activeSelf);
+
+		Click(card._btnEnhance);
+		Click(card._btnEnhance);
+		TowerData td = UserData._myTowerData[ePrefabs.RedTower1];
+		Assert.Equal(2, td._enhanceLv);
+		Assert.Equal(400 - td._accumulatedStone, UserData._myRealEnhanceStone);
+
+		Click(card.transform.Find("Frame"));
+		UITowerDetailPopup popup = _lobby.towerDetailPopupObj.GetComponent<UITowerDetailPopup>();
+		Assert.True(popup.gameObject.activeInHierarchy);
+		Assert.Equal("10", popup.reinforce1NumText.text);
+		Click(popup.reinforceing1OnButton);
+		Assert.Equal(1, td._reinforce1Lv);
+		Assert.Equal("+1", popup.reinforce1LvText.text);
+		Assert.Equal(290, UserData._myJewel);
+		Assert.Equal(290, UserData._myWood);
+		Assert.Equal("20", popup.reinforce1NumText.text);
+
+		double stones = UserData._myRealEnhanceStone;
+		int refund = td._accumulatedStone / 2;
+		Press(B.TowerRemove);
+		UIPopupTowerRemove remove = _lobby._towerRemovePopupObj.GetComponent<UIPopupTowerRemove>();
+		Assert.Equal(refund.ToString(), remove._enhanceStoneText.text);
+		Click(remove._removeBtn);
+		Frames(1);
+		Assert.Null(_lobby._gridTowerObj.transform.Find("RedTower1"));
+		Assert.False(td._bOwned);
+		Assert.Equal(0, td._enhanceLv + td._reinforce1Lv + td._accumulatedStone + td._myDeckNum);
+		Assert.Equal(ePrefabs.None, UserData._myTowerDeckList[0]);
+		Assert.False(placed.gameObject.activeSelf);
+		Assert.Equal(stones + refund, UserData._myRealEnhanceStone);
+		Assert.Equal(50, UserData._myRealGold);
+		Assert.Equal(290 + 30, UserData._myJewel);
+		Assert.False(PlayerPrefEx.getDic<ePrefabs, TowerData>("_myTowerData")[ePrefabs.RedTower1]._bOwned);
+	}
+
+	[Fact]
+	public void GateBowmanAndMinionUpgradesSpendTheirCostAndRaiseTheirLevel()
+	{
+		SaveProgress(5, 1000, 0, 0, 10);
+		Open(() => UserTownData.SetUpgradeCnt("bldg_barrack_01", 1));
+		Frames(10);
+
+		Press(B.UpgradeGate);
+		Assert.Equal(800, UserData._myRealGold);
+		Assert.Equal(4, UserData._GateLevel);
+		Assert.Equal(4, PlayerPrefEx.getInt("_GateLevel"));
+		Assert.Equal("4", _lobby._gateLevelText.text);
+		Assert.Equal("250", _lobby._upgradeGateText.text);
+		Assert.True(_lobby._myButtons[(int)B.PickBottom2].gameObject.activeSelf);
+		Assert.Equal(Util.GetNumberByKMBT(GamePlayData._baseMaxHp), _lobby._gateHpText.text);
+
+		Press(B.GateEnhance);
+		Assert.Equal(1, UserData._myGateData.enhanceLv);
+		Assert.Equal(9, UserData._myRealEnhanceStone);
+		Assert.Equal(1, PlayerPrefEx.getClass<GateData>("_myGateData").enhanceLv);
+
+		UILobbyMinionCell bow = _lobby._minionCellList[0], sword = _lobby._minionCellList[1];
+		Assert.False(sword._lockObj.activeSelf);
+		Click(bow);
+		Assert.Equal(750, UserData._myRealGold);
+		Assert.Equal(2, UserData.GetMinionLevel(ePrefabs.MinionHumanBow));
+		Assert.Equal("2", bow._txtLv.text);
+		Assert.Equal("70", bow._txtPrice.text);
+
+		Click(sword);
+		Assert.Equal(670, UserData._myRealGold);
+		Assert.Equal(2, UserData.GetMinionLevel(ePrefabs.MinionHumanSword));
+		Assert.Equal(2, PlayerPrefEx.getClass<MinionData>("_FootManData").lv);
+
+		Click(sword._btnEnhance);
+		Assert.Equal(1, UserData.GetMinionData(ePrefabs.MinionHumanSword).enhanceLv);
+		Assert.Equal(8, UserData._myRealEnhanceStone);
+
+		UserData._myRealGold = 0;
+		Press(B.UpgradeGate);
+		Click(bow);
+		Assert.Equal(4, UserData._GateLevel);
+		Assert.Equal(2, UserData.GetMinionLevel(ePrefabs.MinionHumanBow));
+		Assert.Equal(0, UserData._myRealGold);
+	}
+
+	[Fact]
+	public void BattleStartsTheBattleScreen()
+	{
+		SaveProgress(5, 0, 0, 0, 0);
+		Open();
+		Press(B.Battle);
+
+		Assert.Equal(eSceneName.Game, MGScene.instance._curScene);
+		Assert.False(_lobby.gameObject.activeSelf);
+		Assert.True(_game.gameObject.activeSelf);
+		Assert.Same(_game, GameSceneClass._gGameUiRoot);
+		Assert.Equal(2, _game._heroSlotObj.transform.childCount);
+		Assert.True(Global._bDuringStage);
+		Assert.Equal(1, UserData._myAutoBalData.playCount);
+		Assert.False(_top._topSubOption.activeSelf);
+		Assert.True(_top._pauseBtnObj.activeSelf);
+		Frames(5);
+		Assert.Equal(eNowGameMode.BattleGround, Global._nowGameMode);
+	}
+
+	[Fact]
+	public void TopBarPausesAndResumesTheBattleSpeed()
+	{
+		SaveProgress(5, 0, 0, 0, 0);
+		Open();
+		Press(B.Battle);
+		PlaySpeedChanger.Set(2f);
+		_top.setGameStatus();
+		Assert.Equal(eGameStatus.Paused, Global._gameStat);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(_top._pausePopupObj.activeSelf);
+		_top.setGameStatus();
+		Assert.Equal(eGameStatus.Playing, Global._gameStat);
+		Assert.Equal(2f, Time.timeScale);
+		Assert.False(_top._pausePopupObj.activeSelf);
+
+		_top.OnClickMore();
+		Assert.True(_top._moreBtnObj.activeSelf);
+		_top.OffMoreBtn();
+		Assert.False(_top._moreBtnObj.activeSelf);
+	}
+
+	[Fact]
+	public void TabsAndTowerSlotsUnlockByWaveAndGateLevelBeforeTheFirstReturn()
+	{
+		SaveProgress(3, 0, 0, 0, 0, 2, 0);
+		Open();
+		Assert.True(_lobby.tglHero.interactable && _lobby.tglTower.interactable);
+		Assert.False(_lobby.tglShop.interactable || _lobby.tglItem.interactable);
+		Assert.True(_lobby._myButtons[(int)B.TowerBuild].gameObject.activeSelf);
+		Assert.True(_lobby._myButtons[(int)B.PickBottom1].gameObject.activeSelf);
+		Assert.False(_lobby._myButtons[(int)B.PickTop2].gameObject.activeSelf);
+		Assert.Equal(Global.getText("Lobby_Battle_Button"), BattleText("BattleText"));
+
+		Transform tutorial = GameSceneClass._gUiRoot.transform.Find("UITowerTutorial(Clone)");
+		Assert.True(tutorial.gameObject.activeSelf);
+		Click(tutorial);
+		Assert.False(tutorial.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TowerBuildCellsLockHigherGradesAndRefuseWithoutGems()
+	{
+		SaveProgress(5, 0, 0, 0, 500);
+		Open();
+		Press(B.TowerBuild);
+		List<UITowerCell> cells = _build._cellList;
+		Assert.Equal(new[] { "RedTower1", "RedTower2", "RedTower3", "null", "null", "null" }, cells.ConvertAll(c => c._indexName));
+		Assert.False(cells[0]._lock.activeSelf);
+		Assert.True(cells[1]._lock.activeSelf && cells[1]._have);
+		Assert.False(cells[4]._spine.gameObject.activeSelf);
+		Assert.Same(MGRes.instance._grayBtn, _build._btnBuy.image.sprite);
+		Click(_build._btnBuy);
+		Assert.False(UserData._myTowerData[ePrefabs.RedTower1]._bOwned);
+		Assert.Equal(500, UserData._myRealEnhanceStone);
+
+		Click(cells[4]._btn);
+		Assert.Same(cells[0], _build._selectCell);
+		UISimpleAlert alert = GameSceneClass._gUiRoot.GetComponentInChildren<UISimpleAlert>();
+		Assert.Equal(Global.getText("UI_Lobby_Comming"), alert._txtDesc.text);
+		Frames(120);
+		Assert.Null(GameSceneClass._gUiRoot.GetComponentInChildren<UISimpleAlert>());
+
+		_build._tabList[1].onClick.Invoke();
+		Assert.Equal("BlueTower1", _build._selectCell._indexName);
+	}
+
+	[Fact]
+	public void TowerSortCyclesEquippedLevelAndGrade()
+	{
+		SaveProgress(5, 0, 0, 0, 0, 3, 1, ePrefabs.RedTower1, ePrefabs.BlueTower2, ePrefabs.RedTower3);
+		Open();
+		UserData._myTowerData[ePrefabs.RedTower1]._myLv = 5;
+		UserData._myTowerData[ePrefabs.BlueTower2]._myDeckNum = 2;
+		_lobby.tglTower.isOn = true;
+		Frames(1);
+		Func<string> order = () => { var t = _lobby._gridTowerObj.transform; return t.GetChild(0).name + "," + t.GetChild(1).name + "," + t.GetChild(2).name; };
+		Assert.Equal("BlueTower2,RedTower1,RedTower3", order());
+		_lobby.towerConViewObj._sortMode = 1;
+		Press(B.TowerSort);
+		Assert.Equal("RedTower1,RedTower3,BlueTower2", order());
+		Press(B.TowerSort);
+		Assert.Equal("RedTower3,BlueTower2,RedTower1", order());
+		Assert.Equal(0, _lobby.towerConViewObj._sortMode);
+	}
+}
