@@ -11,7 +11,6 @@ using Xunit;
 
 public class BattleScreenTests : TestWorld
 {
-	UIRoot _root;
 	UIRootTopBar _top;
 	UIRootGame _game;
 	UIPopupQuit _quit;
@@ -41,9 +40,9 @@ public class BattleScreenTests : TestWorld
 		return c;
 	}
 
-	static T Scene<T>(Transform parent, Action<T> set = null, bool active = true, string name = null) where T : Component
+	static T Scene<T>(Transform parent, Action<T> set = null, bool active = true) where T : Component
 	{
-		GameObject go = new GameObject(name ?? typeof(T).Name);
+		GameObject go = new GameObject(typeof(T).Name);
 		go.SetActive(false);
 		go.transform.SetParent(parent, false);
 		T c = Wire(go.AddComponent<T>());
@@ -70,14 +69,14 @@ public class BattleScreenTests : TestWorld
 		foreach (ePrefabs k in deck)
 			UserData._myHeroUiData[k] = new HeroUIData { _faceSpr = new[] { Global._sprDic[k.ToString()], Global._sprDic[k + "Off"] } };
 
-		_root = Scene<UIRoot>(null, r =>
+		UIRoot root = Scene<UIRoot>(null, r =>
 		{
 			r.gameObject.AddComponent<CanvasScaler>();
 			_quit = Scene<UIPopupQuit>(r.transform, q => q._myButtons = new[] { Btn(q, "YesButton"), Btn(q, "NoButton") }, false);
 			r.quitPopupObj = _quit.gameObject;
 		});
-		Scene<UIRootLobby>(_root.transform, l => { l._gateHpText = new GameObject().AddComponent<Text>(); GameSceneClass._gLobbyUiRoot = l; }, false);
-		_top = Scene<UIRootTopBar>(_root.transform, t =>
+		Scene<UIRootLobby>(root.transform, l => { l._gateHpText = new GameObject().AddComponent<Text>(); GameSceneClass._gLobbyUiRoot = l; }, false);
+		_top = Scene<UIRootTopBar>(root.transform, t =>
 		{
 			t._bossHpBarObj = Scene<UIShowBossHp>(t.transform, null, false).gameObject;
 			t._buffBarObj = Scene<UIEtcBuffBar>(t.transform);
@@ -90,7 +89,7 @@ public class BattleScreenTests : TestWorld
 		new GameObject("MGBg").AddComponent<MGBg>();
 		Frames(1);
 
-		_game = Scene<UIRootGame>(_root.transform, g =>
+		_game = Scene<UIRootGame>(root.transform, g =>
 		{
 			_autoSkill = Scene<UIEtcAutoSkillButton>(g.transform, b => b.gameObject.AddComponent<Image>());
 			_autoBattle = Scene<UIEtcAutoBattleButton>(g.transform, b => b.gameObject.AddComponent<Image>());
@@ -183,9 +182,11 @@ public class BattleScreenTests : TestWorld
 	[Fact]
 	public void SpeedAutoSkillAndAutoBattleButtonsChangeAndSaveTheirSettings()
 	{
+		UserData._autoBattleOnOff = 1; PlayerPrefEx.setInt("_autoBattleOnOff", 1);
 		StartBattle(15, ePrefabs.Paladin);
 		Assert.True(_game._autoSkillBtn.gameObject.activeSelf && _game._autoBattleBtn.gameObject.activeSelf);
 		Assert.False(_game._autoSkillLockObj.activeSelf || _game._autoBattleLockObj.activeSelf);
+		Assert.Same(Global._sprDic["Btn_Orange"], _autoBattle.GetComponent<Image>().sprite);
 
 		_game._speedBtn.onClick.Invoke();
 		Assert.Equal(1.5f, Time.timeScale);
@@ -199,13 +200,11 @@ public class BattleScreenTests : TestWorld
 		_game._autoSkillBtn.onClick.Invoke();
 		_game._autoBattleBtn.onClick.Invoke();
 		Assert.Equal(1, PlayerPrefEx.getInt("_autoSkillOnOff"));
-		Assert.Equal(1, PlayerPrefEx.getInt("_autoBattleOnOff"));
-		Assert.Same(Global._sprDic["Btn_Blue"], _autoSkill.GetComponent<Image>().sprite);
-		Assert.Same(Global._sprDic["Btn_Orange"], _autoBattle.GetComponent<Image>().sprite);
-		Assert.Equal(Color.white, _autoBattle.iconImg.color);
-		_game._autoBattleBtn.onClick.Invoke();
 		Assert.Equal(0, PlayerPrefEx.getInt("_autoBattleOnOff"));
+		Assert.Same(Global._sprDic["Btn_Blue"], _autoSkill.GetComponent<Image>().sprite);
+		Assert.Equal(Color.white, _autoSkill.iconImg.color);
 		Assert.Same(Global._sprDic["Btn_White"], _autoBattle.GetComponent<Image>().sprite);
+		Assert.Equal(Color.gray, _autoBattle.iconImg.color);
 	}
 
 	[Fact]

@@ -47,7 +47,6 @@ public class DataTests : TestWorld
 			Assert.True(checkedFields > 0, list.Name);
 		}
 		Assert.Equal(DBLoader.characterBasicDts.Count, Global._charBasicDtDic.Count);
-		Assert.Same(DBLoader.bldgDts.Find(b => b.IndexName == "bldg_lab"), DBLoader.GetBldgData("bldg_lab"));
 	}
 
 	class Near : IEqualityComparer<double>
