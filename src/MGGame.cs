@@ -21,6 +21,7 @@ public class MGGame : MonoBehaviour
 
 		_gHeroManager = new MGHeroManager();
 		_gTeamManager = new MGTeamManager();
+		_gTeamManager.InitMyTeamItemData();
 		_gWaveManager = new MGWaveManager();
 	}
 

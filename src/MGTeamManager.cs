@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class MGTeamManager
@@ -108,10 +109,29 @@ public class MGTeamManager
 		removeBaseAttackers();
 	}
 
-	// 장비가 바뀌면 아이템 효과를 다시 모은다
+	// 장비가 바뀌면 장착한 아이템과 보석의 옵션을 아이템 효과로 다시 모은다
 	public void InitMyTeamItemData()
 	{
 		UserItemData._itemBaseData.Clear();
+		foreach (Item item in UserItemData._itemEqList.Values.Concat(UserItemData._gemList.Values))
+		{
+			for (int i = 0; i < item._optionList.Count; i++)
+			{
+				// The base stat grows with the upgrade count, as the item info popup shows it.
+				float value = item._optionList[i]._value;
+				if (i == 0 && item.GetEquipmentType() != eEquipment.Gem)
+					value += DBLoader.GetEquipmentData(item._iNo).UpgradeValue * item._upgradeCnt;
+
+				switch (item._optionList[i]._abilIdx)
+				{
+					case 1: UserItemData._itemBaseData._itemVictoryAddGoldPercent += value / 100f; break;
+					case 2: UserItemData._itemBaseData._itemManaSpeed += value / 100f; break;
+					case 3: UserItemData._itemBaseData._itemVictoryAddStone += value / 100f; break;
+					case 4: UserItemData._itemBaseData._itemWorkerGetAmount += value / 100f; break;
+					case 5: UserItemData._itemBaseData._itemWaveJumpPercent += value; break;
+				}
+			}
+		}
 	}
 
 	private bool isTower(ePrefabs inKind)

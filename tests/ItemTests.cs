@@ -278,7 +278,7 @@ public class ItemTests : TestWorld
 		Assert.EndsWith("Short Sword", _info._txtName[0].text);
 		Assert.Equal(3, sword._optionList.Count);
 		Assert.Equal(3, _info._txtOptionList.Count(t => t.text.Length > 0));
-		string stat = string.Format("+{0} attack +{1} <color=silver>[5 ~ 10]</color>", DBLoader.GetSuffixData(sword._optionList[0]._suffixIdx).ItemTargetEng, "{0}");
+		string stat = "+Victory gold +{0}% <color=silver>[5 ~ 10]</color>";
 		Assert.Equal(string.Format(stat, sword._optionList[0]._value), _info._txtOptionList[0].text);
 		Assert.Equal("20", _info._txtNeedWood.text);
 		Assert.Equal("Success chance 90%", _info._txtPercent.text);
@@ -320,7 +320,7 @@ public class ItemTests : TestWorld
 		Assert.True(_board._uiEquipment._itemList[3].gameObject.activeSelf);
 		Assert.Same(Global._sprDic["Item_40001"], _board._uiEquipment._itemList[3].sprite);
 		Assert.Equal(40001, PlayerPrefEx.getDic<int, Item>("_itemEqList")[3]._iNo);
-		Assert.NotEqual(default(sItemBaseData), UserItemData._itemBaseData);
+		Assert.Equal(10f, UserItemData._itemBaseData._itemWaveJumpPercent);       // the wave skip roll reads it
 
 		_board.UnEquipItem(3);
 		Assert.Empty(UserItemData._itemEqList);
