@@ -14,9 +14,7 @@ public class AdsTests : TestWorld
 
 	public AdsTests()
 	{
-		Frames(1); // SDK events left by an earlier test go out with nobody listening
 		IronSource.asked.Clear(); AppsFlyer.events.Clear(); FB.loggedEvents.Clear(); NotificationManager.sent.Clear();
-		IronSource.noRewardedVideoForTest = IronSource.rewardedVideoShowFailsForTest = false;
 		Application.platform = RuntimePlatform.Android;
 		Make<UIGameAwake>();
 

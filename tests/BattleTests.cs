@@ -16,32 +16,6 @@ public class BattleTests : TestWorld
 	MGGame _mg;
 	MGStage _st;
 
-	// Each UI field gets its own child object, as the scene holds them.
-	static T Wire<T>(T c) where T : Component
-	{
-		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			Type t = f.FieldType;
-			if (f.GetValue(c) != null || (t != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(t) && t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))))
-				continue;
-			GameObject go = new GameObject(f.Name);
-			go.transform.SetParent(c.transform, false);
-			f.SetValue(c, t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t));
-		}
-		return c;
-	}
-
-	static T Scene<T>(Transform parent, Action<T> set = null, bool active = true) where T : Component
-	{
-		GameObject go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		go.transform.SetParent(parent, false);
-		T c = Wire(go.AddComponent<T>());
-		set?.Invoke(c);
-		go.SetActive(active);
-		return c;
-	}
-
 	// Saved progress (wave, decks, bowman level, barracks built), the boot object, then the main scene:
 	// lobby, top bar with currencies, battle UI (off) and the battle managers, and one frame (MGGame.Start).
 	void Open(int wave, int bowLv, bool barracks, ePrefabs[] heroes, params ePrefabs[] towers)

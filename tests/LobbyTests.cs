@@ -41,7 +41,7 @@ public class LobbyTests : TestWorld
 	}
 
 	// Each UI, art or engine field gets its own child object, as the scene holds them; buttons carry their image.
-	static T Wire<T>(T c) where T : Component
+	static new T Wire<T>(T c) where T : Component
 	{
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{

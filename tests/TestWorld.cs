@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
+using DG.Tweening;
+using MovementEffects;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -15,7 +17,8 @@ public abstract class TestWorld : IDisposable
 
 	protected TestWorld()
 	{
-		EngineLoop.Reset();
+		EndEngine();
+		IronSource.noRewardedVideoForTest = IronSource.rewardedVideoShowFailsForTest = false;
 		SceneManager._active = "";
 		Directory.CreateDirectory(_dir);
 		Application._persistentDataPath = _dir;
@@ -27,9 +30,18 @@ public abstract class TestWorld : IDisposable
 	// A restart: saved prefs read again from the file, the game's statics back to their start values.
 	protected static void Restart()
 	{
-		EngineLoop.Reset();
+		EndEngine();
 		PlayerPrefs.Reload();
 		ResetStatics();
+	}
+
+	// No objects, MEC routines, tweens or pending SDK events left (the routines and tweens outlive their objects).
+	static void EndEngine()
+	{
+		EngineLoop.Reset();
+		Timing.KillCoroutines();
+		Tween.running.Clear();
+		Frames(1); // SDK events left go out with nobody listening
 	}
 
 	// The statics the game keeps its state in, as a new process has them (fields zeroed, initialisers run again).
@@ -47,6 +59,34 @@ public abstract class TestWorld : IDisposable
 			il.Emit(OpCodes.Ret);
 			init.Invoke(null, null);
 		}
+	}
+
+	// Each UI field gets its own child object, as the scene holds them.
+	protected static T Wire<T>(T c) where T : Component
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			Type t = f.FieldType;
+			if (f.GetValue(c) != null || (t != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(t) && t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))))
+				continue;
+			GameObject go = new GameObject(f.Name);
+			go.transform.SetParent(c.transform, false);
+			f.SetValue(c, t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t));
+		}
+		return c;
+	}
+
+	// A scene object: made inactive under its parent, wired and set as the scene holds it, then switched on.
+	protected static T Scene<T>(Transform parent, Action<T> set = null, bool active = true, params Type[] with) where T : Component
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.SetParent(parent, false);
+		foreach (Type t in with) go.AddComponent(t);
+		T c = Wire(go.AddComponent<T>());
+		set?.Invoke(c);
+		go.SetActive(active);
+		return c;
 	}
 
 	protected static void Frames(int n, float dt = 1f / 60f)

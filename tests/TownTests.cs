@@ -29,7 +29,7 @@ public class TownTests : TestWorld
 	}
 
 	// Each UI, art or engine field gets its own child object, as the scene holds them.
-	static T Wire<T>(T c) where T : Component
+	static new T Wire<T>(T c) where T : Component
 	{
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{

@@ -1,5 +1,4 @@
 // Stand-in for DOTween's static DOTween class, its settings/extension methods and the shortcut tweens on engine types.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 

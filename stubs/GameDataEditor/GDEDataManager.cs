@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text.Json;
+using JsonFx.Json;
 using UnityEngine;
 
 namespace GameDataEditor
@@ -22,36 +22,18 @@ namespace GameDataEditor
                 return false;
             _items.Clear();
             _schemaKeys.Clear();
-            using (JsonDocument doc = JsonDocument.Parse(asset.text))
+            foreach (KeyValuePair<string, object> schema in (Dictionary<string, object>)JsonReader.Deserialize(asset.text))
             {
-                foreach (JsonProperty schema in doc.RootElement.EnumerateObject())
+                int i = 0;
+                foreach (Dictionary<string, object> dict in (object[])schema.Value)
                 {
-                    int i = 0;
-                    foreach (JsonElement item in schema.Value.EnumerateArray())
-                    {
-                        string key = schema.Name + "_" + i++;
-                        Dictionary<string, object> dict = (Dictionary<string, object>)ToObject(item);
-                        dict["_gdeSchema"] = schema.Name;
-                        _items[key] = dict;
-                        RegisterItem(schema.Name, key);
-                    }
+                    string key = schema.Key + "_" + i++;
+                    dict["_gdeSchema"] = schema.Key;
+                    _items[key] = dict;
+                    RegisterItem(schema.Key, key);
                 }
             }
             return true;
-        }
-
-        static object ToObject(JsonElement e)
-        {
-            switch (e.ValueKind)
-            {
-                case JsonValueKind.Object: return e.EnumerateObject().ToDictionary(p => p.Name, p => ToObject(p.Value));
-                case JsonValueKind.Array: return e.EnumerateArray().Select(ToObject).ToList();
-                case JsonValueKind.Number: return e.TryGetInt32(out int i) ? (object)i : e.GetDouble();
-                case JsonValueKind.True: return true;
-                case JsonValueKind.False: return false;
-                case JsonValueKind.String: return e.GetString();
-                default: return null;
-            }
         }
 
         public static void RegisterItem(string schema, string key)
@@ -86,36 +68,21 @@ namespace GameDataEditor
 
         static string PrefKey(string key, string field) { return key + "_" + field; }
 
-        public static int GetInt(string key, string field, int defVal)
+        static T Saved<T>(string key, string field, T defVal, Func<string, T> read)
         {
-            return PlayerPrefs.HasKey(PrefKey(key, field)) ? PlayerPrefs.GetInt(PrefKey(key, field)) : defVal;
+            return PlayerPrefs.HasKey(PrefKey(key, field)) ? read(PrefKey(key, field)) : defVal;
         }
 
-        public static float GetFloat(string key, string field, float defVal)
+        static List<T> SavedList<T>(string key, string field, List<T> defVal, Func<string, T> parse)
         {
-            return PlayerPrefs.HasKey(PrefKey(key, field)) ? PlayerPrefs.GetFloat(PrefKey(key, field)) : defVal;
+            return Saved(key, field, defVal, k => { string s = PlayerPrefs.GetString(k); return s.Length == 0 ? new List<T>() : s.Split(',').Select(parse).ToList(); });
         }
 
-        public static string GetString(string key, string field, string defVal)
-        {
-            return PlayerPrefs.HasKey(PrefKey(key, field)) ? PlayerPrefs.GetString(PrefKey(key, field)) : defVal;
-        }
-
-        public static List<int> GetIntList(string key, string field, List<int> defVal)
-        {
-            if (!PlayerPrefs.HasKey(PrefKey(key, field)))
-                return defVal;
-            string s = PlayerPrefs.GetString(PrefKey(key, field));
-            return s.Length == 0 ? new List<int>() : s.Split(',').Select(int.Parse).ToList();
-        }
-
-        public static List<float> GetFloatList(string key, string field, List<float> defVal)
-        {
-            if (!PlayerPrefs.HasKey(PrefKey(key, field)))
-                return defVal;
-            string s = PlayerPrefs.GetString(PrefKey(key, field));
-            return s.Length == 0 ? new List<float>() : s.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToList();
-        }
+        public static int GetInt(string key, string field, int defVal) { return Saved(key, field, defVal, k => PlayerPrefs.GetInt(k)); }
+        public static float GetFloat(string key, string field, float defVal) { return Saved(key, field, defVal, k => PlayerPrefs.GetFloat(k)); }
+        public static string GetString(string key, string field, string defVal) { return Saved(key, field, defVal, k => PlayerPrefs.GetString(k)); }
+        public static List<int> GetIntList(string key, string field, List<int> defVal) { return SavedList(key, field, defVal, int.Parse); }
+        public static List<float> GetFloatList(string key, string field, List<float> defVal) { return SavedList(key, field, defVal, v => float.Parse(v, CultureInfo.InvariantCulture)); }
 
         public static void SetInt(string key, string field, int value) { PlayerPrefs.SetInt(PrefKey(key, field), value); }
         public static void SetFloat(string key, string field, float value) { PlayerPrefs.SetFloat(PrefKey(key, field), value); }
@@ -124,11 +91,6 @@ namespace GameDataEditor
         public static void SetIntList(string key, string field, List<int> value)
         {
             PlayerPrefs.SetString(PrefKey(key, field), string.Join(",", value));
-        }
-
-        public static void SetFloatList(string key, string field, List<float> value)
-        {
-            PlayerPrefs.SetString(PrefKey(key, field), string.Join(",", value.Select(v => v.ToString(CultureInfo.InvariantCulture))));
         }
 
         // Drops the saved value, so the data file's value shows again.

@@ -7,7 +7,7 @@ public class IronSource
 	public static IronSource Agent { get { return _agent; } }
 
 	internal static readonly List<string> asked = new List<string>();
-	internal static bool noRewardedVideoForTest, rewardedVideoShowFailsForTest, interstitialLoadFailsForTest, interstitialShowFailsForTest;
+	internal static bool noRewardedVideoForTest, rewardedVideoShowFailsForTest;
 	bool _interstitialReady;
 
 	public void reportAppStarted() { asked.Add("reportAppStarted"); }
@@ -31,20 +31,20 @@ public class IronSource
 		if (noRewardedVideoForTest || rewardedVideoShowFailsForTest)
 			IronSourceEvents.RewardedVideoShowFailed(new IronSourceError(1, noRewardedVideoForTest ? "no ad available" : "show failed"));
 		else
-			IronSourceEvents.RewardedVideoShown(new IronSourcePlacement("DefaultRewardedVideo", "reward", 1));
+			IronSourceEvents.RewardedVideoShown(new IronSourcePlacement("reward", 1));
 	}
 
 	public void loadInterstitial()
 	{
 		asked.Add("loadInterstitial");
-		_interstitialReady = !interstitialLoadFailsForTest;
-		IronSourceEvents.InterstitialLoaded(_interstitialReady ? null : new IronSourceError(1, "no ad available"));
+		_interstitialReady = true;
+		IronSourceEvents.InterstitialLoaded();
 	}
 
 	public void showInterstitial()
 	{
 		asked.Add("showInterstitial");
-		bool shown = _interstitialReady && !interstitialShowFailsForTest;
+		bool shown = _interstitialReady;
 		_interstitialReady = false;
 		IronSourceEvents.InterstitialShown(shown ? null : new IronSourceError(1, "show failed"));
 	}
@@ -73,10 +73,9 @@ public class IronSourceError
 
 public class IronSourcePlacement
 {
-	readonly string _placementName, _rewardName;
+	readonly string _rewardName;
 	readonly int _rewardAmount;
-	public IronSourcePlacement(string placementName, string rewardName, int rewardAmount) { _placementName = placementName; _rewardName = rewardName; _rewardAmount = rewardAmount; }
-	public string getPlacementName() { return _placementName; }
+	public IronSourcePlacement(string rewardName, int rewardAmount) { _rewardName = rewardName; _rewardAmount = rewardAmount; }
 	public string getRewardName() { return _rewardName; }
 	public int getRewardAmount() { return _rewardAmount; }
 }

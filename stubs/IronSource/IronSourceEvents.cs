@@ -35,10 +35,7 @@ public class IronSourceEvents : MonoBehaviour
 		});
 	}
 
-	internal static void InterstitialLoaded(IronSourceError error)
-	{
-		_due.Add(() => { if (error == null) onInterstitialAdReadyEvent?.Invoke(); else onInterstitialAdLoadFailedEvent?.Invoke(error); });
-	}
+	internal static void InterstitialLoaded() { _due.Add(() => onInterstitialAdReadyEvent?.Invoke()); }
 
 	internal static void InterstitialShown(IronSourceError error)
 	{

@@ -1,5 +1,4 @@
 // Stand-in for JsonFx's JsonReader: hands on to System.Text.Json, giving objects as Dictionary<string, object>.
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 

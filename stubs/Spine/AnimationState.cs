@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 namespace Spine
 {
-    public delegate void TrackEntryDelegate(TrackEntry trackEntry);
     public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
 
     public class TrackEntry
@@ -21,7 +20,6 @@ namespace Spine
         readonly Dictionary<int, TrackEntry> _tracks = new Dictionary<int, TrackEntry>();
 
         public event TrackEntryEventDelegate Event;
-        public event TrackEntryDelegate Complete;
 
         internal AnimationState(SkeletonData data) { _data = data; }
 
@@ -38,7 +36,7 @@ namespace Spine
             return _tracks.TryGetValue(trackIndex, out e) ? e : null;
         }
 
-        // Events fire as the track time passes them; Complete fires at the end of each loop (once when not looping).
+        // Events fire as the track time passes them, on each loop of a looping track.
         internal void Update(float delta)
         {
             foreach (TrackEntry e in new List<TrackEntry>(_tracks.Values))
@@ -49,7 +47,6 @@ namespace Spine
                 {
                     foreach (Event ev in e.animation.events)
                         if (start + ev.time > from && start + ev.time <= to && GetCurrent(e.trackIndex) == e && Event != null) Event(e, ev);
-                    if (start + d > from && start + d <= to && GetCurrent(e.trackIndex) == e && Complete != null) Complete(e);
                 }
             }
         }

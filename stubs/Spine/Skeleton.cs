@@ -7,14 +7,12 @@ namespace Spine
     public class Skeleton
     {
         public readonly SkeletonData data;
-        internal string skinName;
-        internal Color color = Color.white;
 
         internal Skeleton(SkeletonData data) { this.data = data; }
 
-        public void SetSkin(string skinName) { this.skinName = skinName; }
+        public void SetSkin(string skinName) { }
         public void SetSlotsToSetupPose() { }
-        public void SetColor(Color color) { this.color = color; }
+        public void SetColor(Color color) { }
     }
 
     public class SkeletonData
@@ -28,7 +26,7 @@ namespace Spine
             Animation a;
             if (!_animations.TryGetValue(animationName, out a))
             {
-                a = new Animation(animationName, 1f);
+                a = new Animation(1f);
                 if (animationName.StartsWith("Attack"))
                     a.events = new[] { new Event("Attack_Start", 0.3f), new Event("Attack_Shoot", 0.5f), new Event("Attack_End", 0.7f), new Event("AniEnd_Attack", 1f) };
                 _animations[animationName] = a;
@@ -39,11 +37,10 @@ namespace Spine
 
     public class Animation
     {
-        internal readonly string name;
         public readonly float duration;
         internal Event[] events = new Event[0];
 
-        internal Animation(string name, float duration) { this.name = name; this.duration = duration; }
+        internal Animation(float duration) { this.duration = duration; }
     }
 
     public class EventData

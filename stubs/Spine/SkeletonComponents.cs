@@ -1,6 +1,5 @@
 // Stand-in for Spine-Unity's SkeletonDataAsset, SkeletonAnimation and SkeletonGraphic (blank art, animation state ticks each frame).
 using UnityEngine;
-using Spine;
 
 namespace Spine.Unity
 {
@@ -29,7 +28,6 @@ namespace Spine.Unity
         {
             if (_state != null && !overwrite) return;
             _skeleton = new Skeleton(skeletonDataAsset != null ? skeletonDataAsset.GetSkeletonData(false) : new SkeletonData());
-            if (!string.IsNullOrEmpty(initialSkinName)) _skeleton.SetSkin(initialSkinName);
             _state = new Spine.AnimationState(_skeleton.data);
             if (!string.IsNullOrEmpty(StartName)) _state.SetAnimation(0, StartName, StartLoop);
         }
@@ -38,6 +36,8 @@ namespace Spine.Unity
         {
             if (_state != null) _state.Update(deltaTime * timeScale);
         }
+
+        void Update() { Update(Time.deltaTime); }
     }
 
     public class SkeletonAnimation : SkeletonRenderer
@@ -49,14 +49,11 @@ namespace Spine.Unity
         public Spine.AnimationState state { get { return _state; } }
         public string AnimationName
         {
-            get { return _animationName; }
             set { _animationName = value; if (_state != null && !string.IsNullOrEmpty(value)) _state.SetAnimation(0, value, loop); }
         }
 
         internal override string StartName { get { return _animationName; } }
         internal override bool StartLoop { get { return loop; } }
-
-        void Update() { Update(Time.deltaTime); }
     }
 
     public class SkeletonGraphic : SkeletonRenderer
@@ -68,7 +65,5 @@ namespace Spine.Unity
 
         internal override string StartName { get { return startingAnimation; } }
         internal override bool StartLoop { get { return startingLoop; } }
-
-        void Update() { Update(Time.deltaTime); }
     }
 }

@@ -26,7 +26,6 @@ namespace UnityEngine.Events
     {
         [SerializeField] List<PersistentCall> m_Calls = new List<PersistentCall>();
         internal void InvokePersistent(params object[] args) { foreach (PersistentCall c in m_Calls.ToArray()) c.Invoke(args); }
-        public abstract void RemoveAllListeners();
     }
 
     [Serializable]
@@ -34,8 +33,7 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
-        public override void RemoveAllListeners() { _listeners.Clear(); }
+        public void RemoveAllListeners() { _listeners.Clear(); }
         public void Invoke()
         {
             InvokePersistent();
@@ -48,8 +46,7 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { _listeners.Remove(call); }
-        public override void RemoveAllListeners() { _listeners.Clear(); }
+        public void RemoveAllListeners() { _listeners.Clear(); }
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0);

@@ -1,7 +1,6 @@
 // Stand-in for Unity's SceneManager and AsyncOperation: a scene load ends the objects not kept by DontDestroyOnLoad (engine not available here).
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -16,19 +15,11 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         internal static string _active = "";
         static string _pending;
         static readonly List<AsyncOperation> _ops = new List<AsyncOperation>();
-        internal static event Action<string> onSceneLoaded;
 
         static SceneManager()
         {
@@ -36,7 +27,6 @@ namespace UnityEngine.SceneManagement
             EngineLoop._endOfFrame += () => { if (_pending != null) { string s = _pending; _pending = null; Load(s); } };
         }
 
-        public static Scene GetActiveScene() { return new Scene { name = _active }; }
         public static void LoadScene(string sceneName) { _pending = sceneName; }
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -67,7 +57,6 @@ namespace UnityEngine.SceneManagement
                     && (t.gameObject.hideFlags & HideFlags.DontSave) != HideFlags.DontSave)
                     EngineLoop.DestroyNow(t.gameObject);
             _active = sceneName;
-            onSceneLoaded?.Invoke(sceneName);
         }
     }
 }

@@ -35,15 +35,14 @@ namespace UnityEngine.UI
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-        public Image image { get { return (m_TargetGraphic ?? GetComponent<Graphic>()) as Image; } set { m_TargetGraphic = value; } }
+        public Image image { get { return (m_TargetGraphic ?? GetComponent<Graphic>()) as Image; } }
     }
 
     public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
     }
 
     public class Toggle : Selectable
@@ -68,8 +67,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] bool m_AllowSwitchOff;
-        public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
         internal void TurnOthersOff(Toggle on)
         {
             foreach (Toggle t in FindObjectsOfType<Toggle>()) if (t != on && t.group == this) t.isOn = false;
@@ -79,16 +76,14 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
-        [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
+        [SerializeField] float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; } }
         public float value
         {
             get { return m_Value; }
             set
             {
-                float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                float v = Mathf.Clamp01(value);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);
@@ -102,7 +97,7 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -116,7 +111,7 @@ namespace UnityEngine.UI
     public class CanvasScaler : UIBehaviour
     {
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800, 600);
-        public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
+        public Vector2 referenceResolution { get { return m_ReferenceResolution; } }
     }
 }
 

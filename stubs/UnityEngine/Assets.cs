@@ -1,6 +1,4 @@
 // Stand-in for Unity's asset and renderer types: Sprite, TextAsset, Material, ScriptableObject, Camera, Animator, ParticleSystem (engine not available here).
-using System;
-
 namespace UnityEngine
 {
     public class Sprite : Object { }
@@ -32,30 +30,27 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string _name;
-        public float normalizedTime { get; internal set; }
         public float length { get { return 1f; } }
         public bool IsName(string name) { return _name == name; }
     }
 
-    // No animation clips here: each "Trigger=State" entry of _transitions moves to State on SetTrigger;
-    // a state's normalizedTime grows by 1 per second since it was entered.
+    // No animation clips here: each "Trigger=State" entry of _transitions moves to State on SetTrigger.
     public class Animator : Behaviour
     {
         [SerializeField] string[] _transitions = new string[0];
         [SerializeField] string _state = "Entry";
-        float _enteredAt;
 
         public void SetTrigger(string name)
         {
             foreach (string t in _transitions)
             {
                 string[] p = t.Split('=');
-                if (p[0] == name) { _state = p[1]; _enteredAt = Time.time; return; }
+                if (p[0] == name) { _state = p[1]; return; }
             }
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { _name = _state, normalizedTime = Time.time - _enteredAt };
+            return new AnimatorStateInfo { _name = _state };
         }
     }
 

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour (engine not available here).
-using System;
 using System.Collections;
 using System.Reflection;
 
@@ -12,18 +11,14 @@ namespace UnityEngine
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject.transform; } }
         public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
         public bool CompareTag(string t) { return _gameObject.tag == t; }
 
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -43,7 +38,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && _gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -66,33 +60,27 @@ namespace UnityEngine
 
         public static void print(object message) { Debug.Log(message); }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
         public Coroutine StartCoroutine(string methodName)
         {
             MethodInfo m = EngineLoop.FindMessage(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null), methodName);
+            return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
-        Coroutine StartCoroutine(IEnumerator routine, string methodName)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!_gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine not started: game object '" + name + "' is inactive");
                 return null;
             }
-            var c = new Coroutine { _owner = this, _root = routine, _methodName = methodName, _startFrame = Time.frameCount };
+            var c = new Coroutine { _owner = this, _root = routine, _startFrame = Time.frameCount };
             c._stack.Push(routine);
             EngineLoop._coroutines.Add(c);
             c.Step();
             return c;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine._done = true; }
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (Coroutine c in EngineLoop._coroutines) if (c._owner == (object)this && c._root == routine) c._done = true;
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in EngineLoop._coroutines) if (c._owner == (object)this && c._methodName == methodName) c._done = true;
         }
         public void StopAllCoroutines()
         {

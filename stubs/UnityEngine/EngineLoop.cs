@@ -13,14 +13,13 @@ namespace UnityEngine
         internal static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         static readonly List<Component> _live = new List<Component>();
         static readonly List<KeyValuePair<Object, float>> _pendingDestroy = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<(Type, string, int), MethodInfo> _messages = new Dictionary<(Type, string, int), MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
         internal static Action _beforeCoroutines, _endOfFrame;
 
         public static void RunFrame(float deltaTime = 1f / 60f)
         {
             Time.frameCount++;
             Time.unscaledDeltaTime = deltaTime;
-            Time.unscaledTime += deltaTime;
             Time.realtimeSinceStartup += deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -30,11 +29,10 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && mb._onEnabled && !mb._started && !mb._destroyed)
                 {
                     mb._started = true;
-                    if (Send(mb, "Start") is IEnumerator e) mb.StartCoroutine(e);
+                    Send(mb, "Start");
                 }
             Broadcast(snap, "FixedUpdate");
             Broadcast(snap, "Update");
-            Broadcast(snap, "LateUpdate");
             _beforeCoroutines?.Invoke();
             foreach (Coroutine co in _coroutines.ToArray())
                 if (!co._done && co._startFrame != Time.frameCount && co.Ready()) co.Step();
@@ -67,30 +65,23 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && mb._onEnabled && mb._started && !mb._destroyed) Send(mb, message);
         }
 
-        internal static MethodInfo FindMessage(Type type, string name, int argCount = 0)
+        internal static MethodInfo FindMessage(Type type, string name)
         {
             MethodInfo m;
-            if (_messages.TryGetValue((type, name, argCount), out m)) return m;
+            if (_messages.TryGetValue((type, name), out m)) return m;
             for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (mi.Name == name && mi.GetParameters().Length == argCount) { m = mi; break; }
-            _messages[(type, name, argCount)] = m;
+                    if (mi.Name == name && mi.GetParameters().Length == 0) { m = mi; break; }
+            _messages[(type, name)] = m;
             return m;
         }
 
-        internal static object Send(MonoBehaviour mb, string name, params object[] args)
+        internal static void Send(MonoBehaviour mb, string name)
         {
-            MethodInfo m = FindMessage(mb.GetType(), name, args.Length);
-            if (m == null) return null;
-            try { return m.Invoke(mb, args.Length == 0 ? null : args); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
-        }
-
-        // Tests and the example: send a message such as ("OnApplicationPause", true) to every active behaviour.
-        internal static void SendToAll(string name, params object[] args)
-        {
-            foreach (Component c in Live())
-                if (c is MonoBehaviour mb && mb._onEnabled && !mb._destroyed) Send(mb, name, args);
+            MethodInfo m = FindMessage(mb.GetType(), name);
+            if (m == null) return;
+            try { m.Invoke(mb, null); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
         internal static void Register(Component c) { _live.Add(c); }
@@ -164,19 +155,11 @@ namespace UnityEngine
         internal float _seconds;
         public WaitForSeconds(float seconds) { _seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float _seconds;
-        public WaitForSecondsRealtime(float time) { _seconds = time; }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour _owner;
         internal IEnumerator _root;
-        internal string _methodName;
         internal int _startFrame;
         internal bool _done;
         internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
@@ -188,8 +171,6 @@ namespace UnityEngine
             switch (_wait)
             {
                 case WaitForSeconds _: return Time.time >= _until;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= _until;
-                case Coroutine c: return c._done;
                 case AsyncOperation a: return a.isDone;
                 default: return true;
             }
@@ -210,7 +191,6 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { _stack.Push(nested); continue; }
                 _wait = y;
                 if (y is WaitForSeconds w) _until = Time.time + w._seconds;
-                if (y is WaitForSecondsRealtime r) _until = Time.realtimeSinceStartup + r._seconds;
                 return;
             }
         }

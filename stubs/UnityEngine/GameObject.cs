@@ -28,7 +28,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string t) { return tag == t; }
         public bool activeSelf { get { return _activeSelf; } }
         public bool activeInHierarchy
         {
@@ -88,11 +87,6 @@ namespace UnityEngine
             foreach (Component c in _components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _components) if (c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -105,7 +99,6 @@ namespace UnityEngine
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
         }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -117,22 +110,6 @@ namespace UnityEngine
             if (!includeInactive && !go._activeSelf) return;
             foreach (Component c in go._components) if (c is T t) list.Add(t);
             foreach (Transform child in go._transform._children) Collect(child.gameObject, includeInactive, list);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = _transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (Component c in EngineLoop.Live())
-                if (c is Transform t && t.gameObject.name == name && t.gameObject.activeInHierarchy) return t.gameObject;
-            return null;
         }
     }
 }

@@ -6,10 +6,10 @@ using System.IO;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { English = 10, Korean = 23, Unknown = 42 }
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public enum SystemLanguage { English = 10, Korean = 23 }
+    public enum DeviceType { Handheld, Desktop }
+    public enum KeyCode { Escape = 27 }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class Application
     {
@@ -39,16 +39,15 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width { get; internal set; } = 1920;
-        public static int height { get; internal set; } = 1080;
-        public static float dpi { get; internal set; } = 96f;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+        public static float dpi { get; } = 96f;
+        public static int sleepTimeout { get; set; }
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; }
     }
 
     public static class SystemInfo
     {
-        public static DeviceType deviceType { get; internal set; } = DeviceType.Desktop;
-        public static string deviceUniqueIdentifier { get; internal set; } = "standin-device-0001";
+        public static DeviceType deviceType { get; } = DeviceType.Desktop;
+        public static string deviceUniqueIdentifier { get; } = "standin-device-0001";
     }
 
     public static class Input

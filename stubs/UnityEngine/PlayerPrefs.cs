@@ -52,10 +52,8 @@ namespace UnityEngine
 
         static void Set<T>(Dictionary<string, T> d, string key, T value)
         {
-            Store s = Data;
-            s.ints.Remove(key); s.floats.Remove(key); s.strings.Remove(key);
+            DeleteKey(key);
             d[key] = value;
-            _dirty = true;
         }
 
         public static void SetInt(string key, int value) { Set(Data.ints, key, value); }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW: it fetches nothing and completes at once with an error and empty text (engine not available here).
+// Stand-in for Unity's WWW: it fetches nothing and completes at once with empty text (engine not available here).
 using System.Collections;
 
 namespace UnityEngine
@@ -13,11 +13,8 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction
     {
-        public WWW(string url) { this.url = url; }
-        public string url { get; private set; }
+        public WWW(string url) { }
         public string text { get { return ""; } }
-        public string error { get { return "No network in the stand-in engine"; } }
-        public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
     }
 }

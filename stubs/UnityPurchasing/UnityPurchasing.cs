@@ -5,24 +5,20 @@ using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined, UserCancelled, Unknown }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum ProductType { Consumable }
+	public enum PurchaseProcessingResult { Complete }
+	public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+	public enum InitializationFailureReason { }
 
 	public class ProductDefinition
 	{
-		public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+		public ProductDefinition(string id, string storeSpecificId) { this.id = id; this.storeSpecificId = storeSpecificId; }
 		public string id { get; }
 		public string storeSpecificId { get; }
-		public ProductType type { get; }
 	}
 
 	public class ProductMetadata
 	{
-		public string localizedPriceString { get; } = "";
-		public string localizedTitle { get; } = "";
-		public string localizedDescription { get; } = "";
 		public string isoCurrencyCode { get; } = "";
 		public decimal localizedPrice { get; }
 	}
@@ -32,17 +28,7 @@ namespace UnityEngine.Purchasing
 		internal Product(ProductDefinition definition) { this.definition = definition; }
 		public ProductDefinition definition { get; }
 		public ProductMetadata metadata { get; } = new ProductMetadata();
-		public bool availableToPurchase { get { return true; } }
 		public string receipt { get; internal set; }
-		public bool hasReceipt { get { return receipt != null; } }
-		public string transactionID { get; internal set; }
-	}
-
-	public class ProductCollection
-	{
-		internal ProductCollection(Product[] all) { this.all = all; }
-		public Product[] all { get; }
-		public Product WithID(string id) { return Array.Find(all, p => p.definition.id == id); }
 	}
 
 	public class PurchaseEventArgs
@@ -56,9 +42,7 @@ namespace UnityEngine.Purchasing
 
 	public interface IStoreController
 	{
-		ProductCollection products { get; }
 		void InitiatePurchase(string productId);
-		void ConfirmPendingPurchase(Product product);
 	}
 
 	public interface IStoreListener
@@ -80,7 +64,7 @@ namespace UnityEngine.Purchasing
 		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
-			products.Add(new Product(new ProductDefinition(id, id, type)));
+			products.Add(new Product(new ProductDefinition(id, id)));
 			return this;
 		}
 	}
@@ -92,28 +76,27 @@ namespace UnityEngine.Purchasing
 
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
-			Store store = new Store(listener, new ProductCollection(builder.products.ToArray()));
+			Store store = new Store(listener, builder.products.ToArray());
 			listener.OnInitialized(store, store);
 		}
 
 		class Store : IStoreController, IExtensionProvider
 		{
 			readonly IStoreListener _listener;
-			public Store(IStoreListener listener, ProductCollection products) { _listener = listener; this.products = products; }
-			public ProductCollection products { get; }
-			public void ConfirmPendingPurchase(Product product) { }
+			readonly Product[] _products;
+			public Store(IStoreListener listener, Product[] products) { _listener = listener; _products = products; }
 
 			public void InitiatePurchase(string productId)
 			{
 				purchasesAsked.Add(productId);
-				Product product = products.WithID(productId);
-				if (product == null) { _listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, productId, ProductType.Consumable)), PurchaseFailureReason.ProductUnavailable); return; }
+				Product product = Array.Find(_products, p => p.definition.id == productId);
+				if (product == null) { _listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, productId)), PurchaseFailureReason.ProductUnavailable); return; }
 				if (!succeedNextPurchaseForTest) { _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
 				succeedNextPurchaseForTest = false;
-				product.transactionID = Guid.NewGuid().ToString("N");
-				string json = JsonSerializer.Serialize(new Dictionary<string, string> { { "orderId", product.transactionID }, { "productId", productId } });
+				string transactionID = Guid.NewGuid().ToString("N");
+				string json = JsonSerializer.Serialize(new Dictionary<string, string> { { "orderId", transactionID }, { "productId", productId } });
 				string payload = JsonSerializer.Serialize(new Dictionary<string, string> { { "json", json }, { "signature", "" } });
-				product.receipt = JsonSerializer.Serialize(new Dictionary<string, string> { { "Store", "fake" }, { "TransactionID", product.transactionID }, { "Payload", payload } });
+				product.receipt = JsonSerializer.Serialize(new Dictionary<string, string> { { "Store", "fake" }, { "TransactionID", transactionID }, { "Payload", payload } });
 				_listener.ProcessPurchase(new PurchaseEventArgs(product));
 			}
 		}
