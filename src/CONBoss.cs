@@ -6,7 +6,6 @@ public class CONBoss : CONCharacter
     protected override void firstUpdate()
     {
         base.firstUpdate();
-        checkMyDirection();
         NextState();
     }
 

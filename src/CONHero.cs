@@ -4,7 +4,7 @@ using System.Collections;
 // A hero: moves like a footman once sent out, and casts its skill (SkillReady, Skill, SkillOut)
 // when the hero manager sets SkillReady. The skill hits every enemy in the attack area, placed on
 // the target (or in front of the hero when it has none), with the skill damage.
-public class CONHero : CONCharacter
+public class CONHero : CONPatrolUnit
 {
     public const int SKILL_MAX_HIT = 99;
 
@@ -123,22 +123,5 @@ public class CONHero : CONCharacter
     {
         if (_attackType.Equals("Range"))
             shootAt(_targetPos);
-    }
-
-    protected override IEnumerator MoveState()
-    {
-        while (getStatus() == eCharacterStatus.Move)
-        {
-            checkDeath();
-            startSearchCR();
-            startNearTargetSearch();
-            checkCurMoveDir();
-            setMoveSpeedByDir();
-            moveDirection();
-
-            yield return null;
-        }
-
-        NextState();
     }
 }

@@ -4,7 +4,6 @@ using UnityEngine;
 public class CONHpGauge : CONEntity
 {
     public CONCharacter _owner;
-    public float _hpRate;
     private Transform _barTs;
 
     public override void Awake()
@@ -27,8 +26,7 @@ public class CONHpGauge : CONEntity
 
     public void setHp(float inMaxHp, float inCurHp)
     {
-        _hpRate = Mathf.Clamp01(inCurHp / inMaxHp);
-        _barTs.localScale = new Vector3(_hpRate, 1f, 1f);
+        _barTs.localScale = new Vector3(Mathf.Clamp01(inCurHp / inMaxHp), 1f, 1f);
     }
 
     protected override void cleanUpOnDisable()

@@ -1,9 +1,8 @@
 using UnityEngine;
-using System.Collections;
 
 // Footman: waits at the gate until the wave starts, then patrols in front of the base and walks to
 // the nearest enemy.
-public class CONMinionHumanSword : CONCharacter
+public class CONMinionHumanSword : CONPatrolUnit
 {
     protected override void firstUpdate()
     {
@@ -23,22 +22,5 @@ public class CONMinionHumanSword : CONCharacter
         _moveDir = eMoveDir.Right;
         setStatus(eCharacterStatus.Idle);
         setStatus(eCharacterStatus.Move);
-    }
-
-    protected override IEnumerator MoveState()
-    {
-        while (getStatus() == eCharacterStatus.Move)
-        {
-            checkDeath();
-            startSearchCR();
-            startNearTargetSearch();
-            checkCurMoveDir();
-            setMoveSpeedByDir();
-            moveDirection();
-
-            yield return null;
-        }
-
-        NextState();
     }
 }

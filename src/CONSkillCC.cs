@@ -6,13 +6,13 @@ public class CONSkillCC : MonoBehaviour
 {
     public const float CATCH_TIME = 1f;
 
-    public CONEntity _myEn;
+    public CONCharacter _myEn;
 
     public void addBD(BaseHitData inData)
     {
         if (inData._hitType == eHitType.Catch)
         {
-            ((CONCharacter)_myEn).setStatus(eCharacterStatus.Catch);
+            _myEn.setStatus(eCharacterStatus.Catch);
             StartCoroutine(catchOut());
         }
     }
@@ -20,6 +20,6 @@ public class CONSkillCC : MonoBehaviour
     IEnumerator catchOut()
     {
         yield return new WaitForSeconds(CATCH_TIME);
-        ((CONCharacter)_myEn).setStatus(eCharacterStatus.CatchOut);
+        _myEn.setStatus(eCharacterStatus.CatchOut);
     }
 }

@@ -83,7 +83,7 @@ public class MGWaveManager
 	private void genGroup()
 	{
 		GameDataEditor.GDEWaveData waveDt = GameSceneClass._gMGGame._gStageManager.getCurWaveDt();
-		int groupNum = Mathf.Max(1, UserData._myWaveData.groupMaxCount);
+		int groupNum = UserData._myWaveData.groupMaxCount;
 
 		int start = waveDt.MonCount * _groupIdx / groupNum;
 		int end = waveDt.MonCount * (_groupIdx + 1) / groupNum;

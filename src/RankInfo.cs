@@ -24,4 +24,15 @@ public class MESSAGE_INFO
 	public int id;
 	public string title;
 	public string text;
+
+	// 공지와 우편함 글 : 제목, 본문, 빈 줄
+	public static string ToText(System.Collections.Generic.List<MESSAGE_INFO> list)
+	{
+		var sb = new System.Text.StringBuilder();
+		foreach (MESSAGE_INFO m in list)
+		{
+			sb.AppendLine(m.title).AppendLine(m.text).AppendLine();
+		}
+		return sb.ToString().TrimEnd();
+	}
 }

@@ -1,19 +1,9 @@
-using UnityEngine;
-
 /// <summary>
-/// 0~359도 sin / cos 표
+/// sin / cos 표 : 표를 읽는 코드가 없어 부팅 때 부르는 genData만 둔다
 /// </summary>
 public class Trigonometric
 {
-	public static float[] _sin = new float[360];
-	public static float[] _cos = new float[360];
-
 	public static void genData()
 	{
-		for (int i = 0; i < 360; i++)
-		{
-			_sin[i] = Mathf.Sin(i * Mathf.PI / 180f);
-			_cos[i] = Mathf.Cos(i * Mathf.PI / 180f);
-		}
 	}
 }

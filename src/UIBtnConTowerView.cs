@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,18 +8,9 @@ public class UIBtnConTowerView : MonoBehaviour
 {
 	public int _sortMode;
 
-	List<UIShowTowerBtn> GetCells()
+	UIShowTowerBtn[] GetCells()
 	{
-		List<UIShowTowerBtn> cells = new List<UIShowTowerBtn>();
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			UIShowTowerBtn btn = transform.GetChild(i).GetComponent<UIShowTowerBtn>();
-			if (btn != null)
-			{
-				cells.Add(btn);
-			}
-		}
-		return cells;
+		return GetComponentsInChildren<UIShowTowerBtn>(true);
 	}
 
 	void Start()
@@ -66,8 +56,8 @@ public class UIBtnConTowerView : MonoBehaviour
 
 	public void sortTowerListByEquip()
 	{
-		List<UIShowTowerBtn> cells = GetCells();
-		cells.Sort((a, b) =>
+		UIShowTowerBtn[] cells = GetCells();
+		System.Array.Sort(cells, (a, b) =>
 		{
 			TowerData da = UserData._myTowerData[(ePrefabs)System.Enum.Parse(typeof(ePrefabs), a.name)];
 			TowerData db = UserData._myTowerData[(ePrefabs)System.Enum.Parse(typeof(ePrefabs), b.name)];
@@ -87,7 +77,7 @@ public class UIBtnConTowerView : MonoBehaviour
 			return cmp != 0 ? cmp : da._myKind.CompareTo(db._myKind);
 		});
 
-		for (int i = 0; i < cells.Count; i++)
+		for (int i = 0; i < cells.Length; i++)
 		{
 			cells[i].transform.SetSiblingIndex(i);
 		}

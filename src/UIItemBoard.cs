@@ -64,9 +64,9 @@ public class UIItemBoard : UIBoard
 		return _tabIdx == 0 ? UserItemData._myItemList : UserItemData._myGemList;
 	}
 
-	int GetStorage()
+	int GetStorage(int tab)
 	{
-		return 20 + 25 * (_tabIdx == 0 ? UserItemData._itemStorageCnt : UserItemData._gemStorageCnt);
+		return 20 + 25 * (tab == 0 ? UserItemData._itemStorageCnt : UserItemData._gemStorageCnt);
 	}
 
 	/// <summary>
@@ -75,9 +75,9 @@ public class UIItemBoard : UIBoard
 	public void ResetList()
 	{
 		List<Item> list = GetList();
-		int storage = GetStorage();
-		_txtTab1.text = string.Format("{0}/{1}", UserItemData._myItemList.Count, 20 + 25 * UserItemData._itemStorageCnt);
-		_txtTab2.text = string.Format("{0}/{1}", UserItemData._myGemList.Count, 20 + 25 * UserItemData._gemStorageCnt);
+		int storage = GetStorage(_tabIdx);
+		_txtTab1.text = string.Format("{0}/{1}", UserItemData._myItemList.Count, GetStorage(0));
+		_txtTab2.text = string.Format("{0}/{1}", UserItemData._myGemList.Count, GetStorage(1));
 		_txtTab3.text = string.Format(Global.getText("UI_Item_13"), UserItemData._myItemBoxList.Count, Util.GetBoxStorageCnt());
 
 		int slot = 0;
@@ -138,7 +138,7 @@ public class UIItemBoard : UIBoard
 	public void UnEquipItem(int slotIdx)
 	{
 		if (!UserItemData._equipmentList.ContainsKey(slotIdx)) return;
-		if (GetList().Count >= GetStorage())
+		if (GetList().Count >= GetStorage(_tabIdx))
 		{
 			GameSceneClass._gUiRoot.ShowSimpleAlert(Global.getText("UI_Item_33"));
 			return;

@@ -19,11 +19,8 @@ public class UIPopup : MonoBehaviour
 
 	public void UIActScale(eUIAct act)
 	{
-		if (act == eUIAct.ScaleIn)
-		{
-			transform.localScale = Vector3.one * 0.8f;
-			transform.DOScale(Vector3.one, 0.15f);
-		}
+		transform.localScale = Vector3.one * 0.8f;
+		transform.DOScale(Vector3.one, 0.15f);
 	}
 
 	public virtual void OnCloseFunc()

@@ -1,4 +1,3 @@
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,12 +22,7 @@ public class UIPostPopup : UIPopup
 	public void Init()
 	{
 		var posts = GameSceneClass._gNetworkManager._posts;
-		var sb = new StringBuilder();
-		foreach (MESSAGE_INFO post in posts)
-		{
-			sb.AppendLine(post.title).AppendLine(post.text).AppendLine();
-		}
-		_txtPost.text = sb.ToString().TrimEnd();
+		_txtPost.text = MESSAGE_INFO.ToText(posts);
 		_emptyObj.SetActive(posts.Count == 0);
 		gameObject.SetActive(true);
 		transform.SetAsLastSibling();

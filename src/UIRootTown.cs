@@ -151,13 +151,14 @@ public class UIRootTown : MonoBehaviour
             }
             if (slot._bldg == null)
                 continue;
-            if (!_mapBldgDic.ContainsKey(slot._bldg._bldgNo))
+            UITownMapBldg map;
+            if (!_mapBldgDic.TryGetValue(slot._bldg._bldgNo, out map))
             {
-                _mapBldgDic[slot._bldg._bldgNo] = Instantiate(_mapBldgPrefab, slot.transform);
-                _mapBldgDic[slot._bldg._bldgNo].gameObject.SetActive(true);
+                map = _mapBldgDic[slot._bldg._bldgNo] = Instantiate(_mapBldgPrefab, slot.transform);
+                map.gameObject.SetActive(true);
             }
-            _mapBldgDic[slot._bldg._bldgNo]._bldg = slot._bldg;
-            _mapBldgDic[slot._bldg._bldgNo].UpdateLevelText();
+            map._bldg = slot._bldg;
+            map.UpdateLevelText();
         }
         SettingWorker();
     }

@@ -1,4 +1,3 @@
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,12 +27,7 @@ public class UIServerNotiPopup : UIPopup
 		if (!bShowAlways && newestId <= PlayerPrefEx.getInt("_lastNoticeId")) return;
 
 		PlayerPrefEx.setInt("_lastNoticeId", newestId);
-		var sb = new StringBuilder();
-		foreach (MESSAGE_INFO notice in notices)
-		{
-			sb.AppendLine(notice.title).AppendLine(notice.text).AppendLine();
-		}
-		_txtNotice.text = sb.ToString().TrimEnd();
+		_txtNotice.text = MESSAGE_INFO.ToText(notices);
 		gameObject.SetActive(true);
 		transform.SetAsLastSibling();
 	}

@@ -18,19 +18,8 @@ public class AdsTests : TestWorld
 		Application.platform = RuntimePlatform.Android;
 		Make<UIGameAwake>();
 
-		var bar = new GameObject("Currency");
-		bar.SetActive(false);
-		var cur = bar.AddComponent<UIhowCurrencys.UIShowCurrency>();
-		cur._myGoldText = Txt(); cur._myWoodText = Txt(); cur._myJewelText = Txt(); cur._myEnhanceStoneText = Txt();
-		cur._nickNameText = Txt(); cur._enhanceLvText = Txt();
-		bar.SetActive(true);
-
-		var popup = new GameObject("AdsPopup");
-		popup.SetActive(false);
-		_ads = popup.AddComponent<UIPopupAds>();
-		_ads.getRewardButton = Part<Button>(popup, "GetReward");
-		_ads.closeButton = Part<Button>(popup, "Close");
-		_ads.goldText = Part<Text>(popup, "Gold");
+		Scene<UIhowCurrencys.UIShowCurrency>(null);
+		_ads = Scene<UIPopupAds>(null, null, false);
 
 		// The lobby root only holds the popup here; its own Awake would register it.
 		var lobbyGo = new GameObject("UIRootLobby");
@@ -43,18 +32,8 @@ public class AdsTests : TestWorld
 	public override void Dispose()
 	{
 		Application.platform = _platform;
-		Assert.Empty(EngineLoop.errors);
 		PlayerPrefs.Save(); // before base deletes the folder
 		base.Dispose();
-	}
-
-	static Text Txt() { return new GameObject("Text").AddComponent<Text>(); }
-
-	static T Part<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform);
-		return go.AddComponent<T>();
 	}
 
 	int Shown() { return IronSource.asked.Count(a => a == "showRewardedVideo"); }
@@ -93,31 +72,14 @@ public class AdsTests : TestWorld
 		Assert.True(_ads.getRewardButton.interactable);
 	}
 
-	UIShopBaseCell ShopCell()
-	{
-		var go = new GameObject("ShopBaseCell");
-		var cell = go.AddComponent<UIShopBaseCell>();
-		cell._imgIcon = Part<Image>(go, "Icon");
-		Part<Image>(cell._imgIcon.gameObject, "Glow");
-		cell._TitleText = Part<Text>(go, "Title");
-		cell._btnPriceText = Part<Text>(go, "Price");
-		cell._txtDesc = Part<Text>(go, "Desc");
-		cell._txtAdCnt = Part<Text>(go, "AdCnt");
-		cell._txtSale = Part<Text>(go, "Sale");
-		cell._btnBuy = Part<Button>(go, "Buy");
-		cell._btnIcon = Part<Transform>(go, "AdIcon").gameObject;
-		cell._goPurchased = Part<Transform>(go, "Purchased").gameObject;
-		cell._imgBldg = Part<Transform>(go, "Bldg").gameObject;
-		cell._imgWork = Part<Transform>(go, "Work").gameObject;
-		cell._imgSale = Part<Transform>(go, "SaleTag").gameObject;
-		cell._imgKeyList = new[] { Part<Transform>(go, "Key1").gameObject, Part<Transform>(go, "Key2").gameObject };
-		return cell;
-	}
-
 	[Fact]
 	public void AdOfferInTheShopPaysItsGoodsAndCountsEachViewUpToTen()
 	{
-		var cell = ShopCell();
+		var cell = Scene<UIShopBaseCell>(null, c =>
+		{
+			Scene<Image>(c._imgIcon.transform, g => g.name = "Glow");
+			c._imgKeyList = new[] { new GameObject("Key1"), new GameObject("Key2") };
+		});
 		cell.DrawCell(DBLoader.shopDts.Find(s => s.Name == "res_1"));
 		Assert.Equal("(0/10)", cell._txtAdCnt.text);
 		Assert.True(cell._btnIcon.activeSelf);
@@ -182,9 +144,8 @@ public class AdsTests : TestWorld
 		var timed = new GameObject("TimedRewards").AddComponent<NiobiumStudios.TimedRewards>();
 		timed.rewards.Add(new NiobiumStudios.Reward { unit = "Wood&Ore", reward = 30 });
 		var lobby = GameSceneClass._gLobbyUiRoot;
-		lobby._upgradeGateText = Txt(); lobby._gateLevelText = Txt();
-		lobby._lobbyBoards = new[] { Part<UIBoard>(lobby.gameObject, "CastleBoard") };
-		lobby._lobbyBoards[0].gameObject.SetActive(false);
+		lobby._upgradeGateText = Scene<Text>(null); lobby._gateLevelText = Scene<Text>(null);
+		lobby._lobbyBoards = new[] { Scene<UIBoard>(lobby.transform, null, false) };
 		NiobiumStudios.TimedRewards.onClaimPrize += lobby.OnClaimPrizeTimedRewards; // as UIRootLobby.OnEnable does
 		try { timed.ClaimPrize(); }
 		finally { NiobiumStudios.TimedRewards.onClaimPrize -= lobby.OnClaimPrizeTimedRewards; }

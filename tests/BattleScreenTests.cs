@@ -40,8 +40,7 @@ public class BattleScreenTests : TestWorld
 	{
 		UserData._myHeroDeckList = new List<ePrefabs>(deck);
 		UserData._myWaveData._myBestWaveIdx = best;
-		foreach (ePrefabs k in deck)
-			UserData._myHeroUiData[k] = new HeroUIData { _faceSpr = new[] { Global._sprDic[k.ToString()], Global._sprDic[k + "Off"] } };
+		Faces(deck);
 
 		UIRoot root = Scene<UIRoot>(null, r =>
 		{
@@ -57,10 +56,7 @@ public class BattleScreenTests : TestWorld
 			t._pausePopupObj = (_pause = Scene<UIShowPause>(t.transform, p => p._myButtons = new[] { Btn(p, "ResumeButton"), Btn(p, "RestartButton"), Btn(p, "MainMenuButton") }, false)).gameObject;
 		});
 		Scene<UIhowCurrencys.UIShowCurrency>(_top.transform);
-		new GameObject("MGNetwork").AddComponent<MGNetwork>();
-		new GameObject("MGGame").AddComponent<MGGame>();
-		new GameObject("MGAi").AddComponent<MGAi>();
-		new GameObject("MGBg").AddComponent<MGBg>();
+		Managers();
 		Frames(1);
 
 		_game = Scene<UIRootGame>(root.transform, g =>
@@ -85,10 +81,7 @@ public class BattleScreenTests : TestWorld
 			Scene<UIShowMonsterLevel>(g.transform);
 		}, false);
 
-		_top.initTopBarGameStart();
-		MGScene.instance.changeUiGo(eSceneName.Game);
-		GameSceneClass._gMGGame._gStageManager.startWave();
-		_game.ResetStorageMaxPopup();
+		StartWave(_top, _game);
 		Frames(1);
 	}
 
@@ -292,6 +285,7 @@ public class BattleScreenTests : TestWorld
 		_game._speedBtn.onClick.Invoke();
 		_top.setGameStatus();
 		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal((eGameStatus.Paused, true), (Global._gameStat, _pause.gameObject.activeSelf));
 		Click(_pause.transform, "ResumeButton");
 		Assert.Equal(eGameStatus.Playing, Global._gameStat);
 		Assert.Equal(1.5f, Time.timeScale);

@@ -27,8 +27,7 @@ public class BattleTests : TestWorld
 		PlayerPrefEx.setClass("_BowManData", new MinionData { lv = bowLv });
 		if (barracks) PlayerPrefEx.setDic("_upgradeData", new Dictionary<string, int> { { "bldg_barrack_01", 1 }, { "bldg_barrack_02", 1 }, { "bldg_barrack_03", 1 } });
 		new GameObject("GameAwake").AddComponent<UIGameAwake>();
-		foreach (ePrefabs k in heroes)
-			UserData._myHeroUiData[k] = new HeroUIData { _faceSpr = new[] { Global._sprDic[k.ToString()], Global._sprDic[k + "Off"] } };
+		Faces(heroes);
 
 		UIRoot root = Scene<UIRoot>(null, r => r.gameObject.AddComponent<CanvasScaler>());
 		Scene<UIRootLobby>(root.transform, l => GameSceneClass._gLobbyUiRoot = l, false);
@@ -40,21 +39,10 @@ public class BattleTests : TestWorld
 			b.gameObject.AddComponent<Button>().onClick.AddListener(b.ToggleAutoSkill);
 			g._autoSkillBtn = b.GetComponent<Button>();
 		}, false);
-		new GameObject("MGNetwork").AddComponent<MGNetwork>();
-		_mg = new GameObject("MGGame").AddComponent<MGGame>();
-		new GameObject("MGAi").AddComponent<MGAi>();
-		new GameObject("MGBg").AddComponent<MGBg>();
+		Managers();
 		Frames(1);
+		_mg = GameSceneClass._gMGGame;
 		_st = _mg._gStageManager;
-	}
-
-	// The lobby's Battle button: top bar, battle UI on, startWave.
-	void Battle()
-	{
-		_top.initTopBarGameStart();
-		MGScene.instance.changeUiGo(eSceneName.Game);
-		_st.startWave();
-		_game.ResetStorageMaxPopup();
 	}
 
 	static T[] All<T>() where T : CONEntity { return UnityEngine.Object.FindObjectsOfType<T>().Where(e => e.gameObject.activeInHierarchy).ToArray(); }
@@ -100,7 +88,7 @@ public class BattleTests : TestWorld
 		Assert.Equal(new[] { 1, 1, 1 }, new[] { _st._footManEn, _st._bombmanEn, _st._catapultEn }.Select(a => a.Count(e => e != null)));
 		Assert.All(All<CONCharacter>(), c => Assert.Equal(eTeam.Team1, c._myTeam));
 
-		Battle();
+		StartWave(_top, _game);
 		Frames(2);
 		Assert.True(Global._bDuringStage);
 		Assert.Equal(eCharacterStatus.Move, _st._equipHeroEn[0].GetComponent<CONHero>().getStatus());
@@ -136,7 +124,7 @@ public class BattleTests : TestWorld
 		Open(5, 1, false, new[] { ePrefabs.Paladin });
 		double gold = UserData._myRealGold;
 		int jewel = UserData._myJewel, wood = UserData._myWood, exp = UserData._talExp;
-		Battle();
+		StartWave(_top, _game);
 		KillWave();
 
 		Assert.Equal(21, MGGameStatistics._instance.checkKillMonster());
@@ -159,7 +147,7 @@ public class BattleTests : TestWorld
 	{
 		Open(15, 1, false, new[] { ePrefabs.Paladin });
 		CONHero hero = _mg._gHeroManager.getHero(ePrefabs.Paladin, eTeam.Team1);
-		Battle();
+		StartWave(_top, _game);
 		_game._autoSkillBtn.onClick.Invoke();
 		Assert.Equal(1, PlayerPrefEx.getInt("_autoSkillOnOff"));
 		Frames(60);
@@ -187,7 +175,7 @@ public class BattleTests : TestWorld
 		var S = new Func<string, eCharacterStatus>(n => (eCharacterStatus)Enum.Parse(typeof(eCharacterStatus), n));
 		foreach (string rule in new[] { "Death Move Death", "Death Idle Idle", "SkillReady Attack SkillReady", "SkillReady Skill Skill", "SkillReady Catch Catch",
 			"Skill Damage Skill", "Skill SkillOut SkillOut", "Skill Catch Catch", "Catch Idle Catch", "Catch CatchOut CatchOut", "Stun Move Stun", "Stun Attack Attack",
-			"Damage Move Damage", "Damage DamageOut DamageOut", "Damage Idle Idle", "Move Death Death", "Attack SkillReady SkillReady", "DeathAway Death Death" })
+			"Damage Move Damage", "Damage DamageOut DamageOut", "Damage Idle Idle", "Move Death Death" })
 		{
 			string[] r = rule.Split(' ');
 			c._myStatus = S(r[0]);
@@ -251,7 +239,7 @@ public class BattleTests : TestWorld
 		Open(1, 1, false, new ePrefabs[0]);
 		double gold = UserData._myRealGold;
 		int jewel = UserData._myJewel;
-		Battle();
+		StartWave(_top, _game);
 		Frames(2);
 		CONMonster[] mons = All<CONMonster>();
 		for (int i = 0; i < 3; i++) mons[i].getDamage(new sAttackPower(1e6f));

@@ -93,6 +93,5 @@ public class BootTests : TestWorld
 		Assert.Equal("MainScene", SceneManager._active);
 		Assert.True(lobby == null);
 		Assert.Equal(eSceneName.Lobby, MGScene.instance._curScene);
-		Assert.Empty(EngineLoop.errors);
 	}
 }

@@ -20,7 +20,6 @@ public class ItemTests : TestWorld
 
 	public ItemTests()
 	{
-		UIGameAwake.bInitGame = false;
 		new GameObject("GameAwake").AddComponent<UIGameAwake>();
 	}
 
@@ -91,11 +90,7 @@ public class ItemTests : TestWorld
 			p._boxOpenList = Enumerable.Range(0, 4).Select(i => new Sprite()).ToArray();
 			p._particleList = Arr<ParticlePlay>(p, 2, typeof(ParticleSystem));
 		});
-		_key = Popup<UIKeyPopup>(_root.transform, p =>
-		{
-			foreach (Button b in new[] { p._btnEnhance, p._btnAds, p._btnShop }) b.gameObject.AddComponent<Image>();
-			p._sprOn = new Sprite(); p._sprOff = new Sprite();
-		});
+		_key = Popup<UIKeyPopup>(_root.transform, null);
 
 		_board = Scene<UIItemBoard>(_root.transform, b =>
 		{
@@ -428,19 +423,8 @@ public class ItemTests : TestWorld
 	}
 
 	[Fact]
-	public void UserItemDataRules()
+	public void RemoveGemTakesOnlyThatGemUpToTheCount()
 	{
-		Assert.Equal(5, UserItemData._keyCnt);                                  // first run grants five keys once
-		Assert.Equal(1, UserItemData._itemStorageCnt);
-		UserItemData._keyCnt = 2;
-		UserItemData.SaveData();
-		Restart();
-		UserItemData.Init();
-		Assert.Equal(2, UserItemData._keyCnt);
-		Assert.Equal(DBLoader.itemEtcDts[0].BoxStorageCnt, Util.GetBoxStorageCnt());
-		UserItemData._keyMaxUpgradeCnt = 3;
-		Assert.Equal(5 + 3 * DBLoader.itemEtcDts[0].KeyUpMaxCnt, UserItemData.GetKeyMaxCnt());
-
 		foreach (int no in new[] { 50001, 51001, 50001, 50001 }) NewItem(no, 1, UserItemData._myGemList);
 		Assert.Equal(3, UserItemData.GetMyItemCnt(50001));
 		UserItemData.RemoveGem(50001, 2);

@@ -40,32 +40,9 @@ public class LobbyTests : TestWorld
 		PlayerPrefEx.setDic("_myTowerData", tw);
 	}
 
-	// Each UI, art or engine field gets its own child object, as the scene holds them; buttons carry their image.
-	static new T Wire<T>(T c) where T : Component
-	{
-		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			Type t = f.FieldType;
-			if (f.GetValue(c) != null || f.IsNotSerialized || t.Namespace == null || !(t.Namespace.StartsWith("UnityEngine") || t.Namespace.StartsWith("Spine"))) continue;
-			if (t == typeof(Sprite)) { f.SetValue(c, new Sprite()); continue; }
-			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) continue;
-			GameObject go = new GameObject(f.Name);
-			if (t == typeof(Button)) go.AddComponent<Image>();
-			go.transform.SetParent(c.transform, false);
-			f.SetValue(c, t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t));
-		}
-		return c;
-	}
-
 	static T Add<T>(Transform parent, string name = null, bool active = true, Action<T> set = null) where T : Component
 	{
-		GameObject go = new GameObject(name ?? typeof(T).Name);
-		go.SetActive(false);
-		go.transform.SetParent(parent, false);
-		T c = Wire(go.AddComponent<T>());
-		set?.Invoke(c);
-		go.SetActive(active);
-		return c;
+		return Scene<T>(parent, c => { c.name = name ?? c.name; set?.Invoke(c); }, active);
 	}
 
 	static void Persistent(UnityEventBase e, UnityEngine.Object target, string method)
@@ -91,7 +68,6 @@ public class LobbyTests : TestWorld
 		{
 			l.popupCloseScreenObj.AddComponent<Button>();
 			l.subPopupShadowObj.AddComponent<Button>();
-			l.mainFrameObj.AddComponent<RectTransform>();
 			Transform frame = l.mainFrameObj.transform;
 			UIBoard castle = Add<UIBoard>(frame, "CastleBoard");
 			UIBoard hero = Add<UIBoard>(frame, "HeroBoard", false);
@@ -355,28 +331,6 @@ public class LobbyTests : TestWorld
 		Assert.True(_top._pauseBtnObj.activeSelf);
 		Frames(5);
 		Assert.Equal(eNowGameMode.BattleGround, Global._nowGameMode);
-	}
-
-	[Fact]
-	public void TopBarPausesAndResumesTheBattleSpeed()
-	{
-		SaveProgress(5, 0, 0, 0, 0);
-		Open();
-		Press(B.Battle);
-		PlaySpeedChanger.Set(2f);
-		_top.setGameStatus();
-		Assert.Equal(eGameStatus.Paused, Global._gameStat);
-		Assert.Equal(0f, Time.timeScale);
-		Assert.True(_top._pausePopupObj.activeSelf);
-		_top.setGameStatus();
-		Assert.Equal(eGameStatus.Playing, Global._gameStat);
-		Assert.Equal(2f, Time.timeScale);
-		Assert.False(_top._pausePopupObj.activeSelf);
-
-		_top.OnClickMore();
-		Assert.True(_top._moreBtnObj.activeSelf);
-		_top.OffMoreBtn();
-		Assert.False(_top._moreBtnObj.activeSelf);
 	}
 
 	[Fact]

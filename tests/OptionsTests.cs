@@ -17,17 +17,10 @@ public class OptionsTests : TestWorld
 		Boot();
 	}
 
-	public override void Dispose()
-	{
-		Assert.Empty(EngineLoop.errors);
-		base.Dispose();
-	}
-
 	static void Boot()
 	{
 		DBLoader.Load();
 		Application._openedUrls.Clear();
-		UIGameAwake.bInitGame = false;
 		new GameObject("GameAwake").AddComponent<UIGameAwake>();
 	}
 
@@ -35,8 +28,7 @@ public class OptionsTests : TestWorld
 	static void Relaunch()
 	{
 		Assert.Empty(EngineLoop.errors);
-		EngineLoop.Reset();
-		PlayerPrefs.Reload();
+		Restart();
 		Boot();
 	}
 
@@ -259,6 +251,7 @@ public class OptionsTests : TestWorld
 		Assert.Equal("Wave cleared!", notify._titleText.text);
 		Assert.Equal("Level up your gate!", notify._detailInfoText.text);
 		Assert.Equal(new[] { true, false }, notify._notifyIcons.Take(2).Select(i => i.activeSelf));
+		Assert.Equal(DBLoader.upgradeDts[7].CostFirst.ToString(), notify._woodNumText.text);
 		Assert.False(notify._closeBtn.gameObject.activeSelf);
 		Frames(45);
 		Assert.True(notify._closeBtn.gameObject.activeSelf);
@@ -335,36 +328,19 @@ public class OptionsTests : TestWorld
 		Assert.Equal(0, PlayerPrefEx.getInt("_checkRateUs"));
 	}
 
-	[Theory]
-	[InlineData(0, 0f, 1, false, "58")]
-	[InlineData(4, 0.5f, 5, true, "87")]
-	public void LabReturnsToALaterWaveAndItemsAddStones(int lab2, float itemStone, int wave, bool skip, string stones)
+	[Fact]
+	public void LabReturnsToALaterWaveAndItemsAddStones()
 	{
 		Top(); Root(); Currency();
 		Wave(25);
-		UserTownData.SetUpgradeCnt("bldg_lab_02", lab2);
-		UserItemData._itemBaseData._itemReturnAddStone = itemStone;
+		UserTownData.SetUpgradeCnt("bldg_lab_02", 4);
+		UserItemData._itemBaseData._itemReturnAddStone = 0.5f;
 		UIPopupReturn popup = Scene<UIPopupReturn>();
 		popup.gameObject.SetActive(true);
-		Assert.Equal(stones, popup._returnRewardText.text);
-		Assert.Contains("wave " + wave + " ", popup._txtDesc.text);
+		Assert.Equal("87", popup._returnRewardText.text);
+		Assert.Contains("wave 5 ", popup._txtDesc.text);
 		Click(popup._returnBtn);
-		Assert.Equal((skip ? wave : 1, skip), (UserData._myWaveData.idx, UserData._myWaveData._bWaveSkip));
-	}
-
-	[Theory]
-	[InlineData(eTutorialKind.BaseLvup, "Level up your gate!")]
-	[InlineData(eTutorialKind.TowerLvup, "Level up your towers!")]
-	[InlineData(eTutorialKind.Return, "You can now return to earlier waves!")]
-	[InlineData(eTutorialKind.HeroLvup, "Level up your heroes!")]
-	public void NotifyTextAndIconFollowTheTutorialKind(eTutorialKind kind, string text)
-	{
-		Top();
-		UIPopupNotify notify = Scene<UIPopupNotify>(5);
-		notify.setTutorialData(kind);
-		Assert.Equal(text, notify._detailInfoText.text);
-		Assert.Equal(Enumerable.Range(0, 5).Select(i => i == (int)kind), notify._notifyIcons.Select(i => i.activeSelf));
-		Assert.Equal(DBLoader.upgradeDts[7].CostFirst.ToString(), notify._woodNumText.text);
+		Assert.Equal((5, true), (UserData._myWaveData.idx, UserData._myWaveData._bWaveSkip));
 	}
 
 	[Fact]

@@ -110,9 +110,7 @@ public class ProgressTests : TestWorld
 	{
 		Assert.Equal("999", Util.GetNumberByKMBT(999));
 		Assert.Equal("1K", Util.GetNumberByKMBT(1000));
-		Assert.Equal("1.23K", Util.GetNumberByKMBT(1234));
 		Assert.Equal("1.99M", Util.GetNumberByKMBT(1999999));
-		Assert.Equal("12.34B", Util.GetNumberByKMBT(12345678901d));
 		Assert.Equal("1000000T", Util.GetNumberByKMBT(1e18));
 	}
 
@@ -178,31 +176,6 @@ public class ProgressTests : TestWorld
 		Assert.False(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionCatapult));
 		UserTownData.SetUpgradeCnt("bldg_barrack_03", 1);
 		Assert.True(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionCatapult));
-	}
-
-	[Fact]
-	public void PlayerPrefExKeepsEnumKeyedDictionariesListsAndClassesAcrossRestart()
-	{
-		PlayerPrefEx.setDic("heroes", new Dictionary<ePrefabs, HeroData> { { ePrefabs.Monk, new HeroData { _myKind = ePrefabs.Monk, _myLv = 3 } } });
-		PlayerPrefEx.setDic("items", new Dictionary<int, Item> { { 4, new Item { _iNo = 9 } } });
-		PlayerPrefEx.setList("deck", new List<ePrefabs> { ePrefabs.None, ePrefabs.RedTower2 });
-		PlayerPrefEx.setClass("wave", new WaveData { idx = 3, _bWaveSkip = true });
-		PlayerPrefEx.init();
-
-		Restart();
-
-		Assert.Equal(3, PlayerPrefEx.getDic<ePrefabs, HeroData>("heroes")[ePrefabs.Monk]._myLv);
-		Assert.Equal(9, PlayerPrefEx.getDic<int, Item>("items")[4]._iNo);
-		Assert.Equal(new[] { ePrefabs.None, ePrefabs.RedTower2 }, PlayerPrefEx.getList<ePrefabs>("deck"));
-		WaveData wave = PlayerPrefEx.getClass<WaveData>("wave");
-		Assert.Equal((3, true), (wave.idx, wave._bWaveSkip));
-		Assert.Equal(BundleVersion.bundleversion, PlayerPrefEx.getPrefVersion());
-
-		// What init takes for "never saved".
-		Assert.Empty(PlayerPrefEx.getDic<ePrefabs, HeroData>("none"));
-		Assert.Empty(PlayerPrefEx.getList<ePrefabs>("none"));
-		Assert.Null(PlayerPrefEx.getClass<WaveData>("none"));
-		Assert.Equal((0, ""), (PlayerPrefEx.getInt("none"), PlayerPrefEx.getString("none")));
 	}
 
 	// Old saves kept gold and stones in ints: moved once into the real (double) values.

@@ -36,26 +36,6 @@ public class ServerTests : TestWorld
 		new HttpClient().PostAsync(_server.Url + protocol, new StringContent(json, Encoding.UTF8)).Result.EnsureSuccessStatusCode();
 	}
 
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++) { Frames(1); System.Threading.Thread.Sleep(5); }
-		Assert.True(done());
-	}
-
-	static T Child<T>(GameObject parent, string name = null) where T : Component
-	{
-		T c = Make<T>(name);
-		c.transform.SetParent(parent.transform);
-		return c;
-	}
-
-	static GameObject Hidden(string name)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
 	static string[] Row(Transform content, string name)
 	{
 		var cell = content.Find(name).GetComponent<UIRankCell>();
@@ -73,18 +53,11 @@ public class ServerTests : TestWorld
 		Assert.Equal(UserData._CaUId, PlayerPrefs.GetString("_CaUId"));
 
 		Make<UIRootTopBars.UIRootTopBar>();
-		GameObject go = Hidden("RankPopup");
-		var popup = go.AddComponent<UIPopupRank>();
-		popup._scrollRt = Child<ScrollRect>(go);
-		popup._scrollRt.content = Child<RectTransform>(popup._scrollRt.gameObject, "Content");
-		var cell = Child<UIRankCell>(popup._scrollRt.content.gameObject, "Cell");
-		cell._txtRank = Child<Text>(cell.gameObject); cell._txtNick = Child<Text>(cell.gameObject);
-		cell._txtWave = Child<Text>(cell.gameObject); cell._txtEnhanceLv = Child<Text>(cell.gameObject);
-		cell._goArrowIcon = new GameObject("Arrow"); cell._goArrowIcon.transform.SetParent(cell.transform);
-		popup._cellClone = cell;
-		popup._loadingBarImg = Child<Image>(go); popup._txtNick = Child<Text>(go);
-		popup._btnNickEdit = Child<Button>(go); popup._btnGetMyRank = Child<Button>(go); popup._btnGetWorldRank = Child<Button>(go);
-		go.SetActive(true);
+		var popup = Scene<UIPopupRank>(null, p =>
+		{
+			p._scrollRt.content = Scene<RectTransform>(p._scrollRt.transform);
+			p._cellClone = Scene<UIRankCell>(p._scrollRt.content);
+		});
 		Until(() => !popup._loadingBarImg.gameObject.activeSelf);
 
 		// Rank 7: five above, me, five below.
@@ -107,25 +80,11 @@ public class ServerTests : TestWorld
 	public void NewNicknameIsSavedAndShownTakenOneWarnsEmptyDoesNothing()
 	{
 		Post("check_nickname", "{\"ca_uid\":\"other\",\"nickname\":\"Taken\"}");
-		GameObject curGo = Hidden("Currency");
-		var currency = curGo.AddComponent<UIhowCurrencys.UIShowCurrency>();
-		currency._nickNameText = Child<Text>(curGo); currency._enhanceLvText = Child<Text>(curGo);
-		currency._myGoldText = Child<Text>(curGo); currency._myWoodText = Child<Text>(curGo);
-		currency._myJewelText = Child<Text>(curGo); currency._myEnhanceStoneText = Child<Text>(curGo);
-		curGo.SetActive(true);
-		GameObject profileGo = Hidden("Profile");
-		var profile = profileGo.AddComponent<UIPopupMyProfile>();
-		profile._nicknameText = Child<Text>(profileGo); profile._totalEnhLvText = Child<Text>(profileGo);
-		profile._minionEnhLvText = Child<Text>(profileGo); profile._heroEnhLvText = Child<Text>(profileGo);
-		profile._towerEnhLvText = Child<Text>(profileGo); profile._changeNickBtn = Child<Button>(profileGo);
-		GameObject nickGo = Hidden("NickEdit");
-		var nick = nickGo.AddComponent<UIPopupNickEdit>();
-		nick._ifNick = Child<InputField>(nickGo); nick._btnConfirm = Child<Button>(nickGo);
-		nick._warningTextObj = new GameObject("Warning"); nick._loadingObj = new GameObject("Loading");
-		var top = Make<UIRootTopBars.UIRootTopBar>();
-		top._profilePopupObj = profile;
-		top._changeNickPopupObj = nickGo;
-		top._moreBtnObj = new GameObject("More");
+		var currency = Scene<UIhowCurrencys.UIShowCurrency>(null);
+		var profile = Scene<UIPopupMyProfile>(null, null, false);
+		var nick = Scene<UIPopupNickEdit>(null, null, false);
+		GameObject profileGo = profile.gameObject, nickGo = nick.gameObject;
+		var top = Scene<UIRootTopBars.UIRootTopBar>(null, t => { t._profilePopupObj = profile; t._changeNickPopupObj = nickGo; });
 
 		top.OnClickProfile();
 		profile._changeNickBtn.onClick.Invoke();
@@ -153,13 +112,9 @@ public class ServerTests : TestWorld
 		Assert.Equal("Hero", profile._nicknameText.text);
 	}
 
-	UIPopupCheckUpdate MakeCheckUpdate()
+	static UIPopupCheckUpdate MakeCheckUpdate()
 	{
-		var check = Make<UIPopupCheckUpdate>();
-		check.checkUpdatePanelObj = Child<Transform>(check.gameObject, "Check").gameObject;
-		check.newUpdatePanelObj = Hidden("New"); check.newUpdatePanelObj.transform.SetParent(check.transform);
-		check.intotheGamePanelObj = Hidden("IntoGame"); check.intotheGamePanelObj.transform.SetParent(check.transform);
-		return check;
+		return Scene<UIPopupCheckUpdate>(null, c => { c.newUpdatePanelObj.SetActive(false); c.intotheGamePanelObj.SetActive(false); });
 	}
 
 	[Fact]
@@ -192,13 +147,8 @@ public class ServerTests : TestWorld
 		_server.AddMessage("post", "me", "Gift", "100 gems");
 		_server.AddMessage("post", "other", "Gift", "not mine");
 		// The scene holds both active so they register, then they hide.
-		var noti = Hidden("Noti").AddComponent<UIServerNotiPopup>();
-		noti._txtNotice = Child<Text>(noti.gameObject); noti._btnClose = Child<Button>(noti.gameObject);
-		var post = Hidden("Post").AddComponent<UIPostPopup>();
-		post._txtPost = Child<Text>(post.gameObject); post._btnClose = Child<Button>(post.gameObject);
-		post._emptyObj = new GameObject("Empty");
-		noti.gameObject.SetActive(true);
-		post.gameObject.SetActive(true);
+		var noti = Scene<UIServerNotiPopup>(null);
+		var post = Scene<UIPostPopup>(null);
 		Assert.False(noti.gameObject.activeSelf || post.gameObject.activeSelf);
 
 		_net.Protocol_Message_Get_Req();
@@ -235,10 +185,8 @@ public class ServerTests : TestWorld
 		_net.Protocol_game_buy_product_Req(1.99f, 1, "sig", "{}", b => paid = b);
 		Assert.False(update);
 		Assert.False(paid);
-		GameObject go = Hidden("NetConnect");
-		var netPopup = go.AddComponent<UIPopupNetConnect>();
-		netPopup.errorCodeText = Child<Text>(go);
-		netPopup._myButtons = new[] { Child<Button>(go, "CloseButton") };
+		var netPopup = Scene<UIPopupNetConnect>(null, p => p._myButtons = new[] { Scene<Button>(p.transform, b => b.name = "CloseButton") }, false);
+		GameObject go = netPopup.gameObject;
 		_net._netConnectPopup = netPopup;
 		bool answered = false;
 		_net.Protocol_rank_get_top_wave_Req(r => answered = true);

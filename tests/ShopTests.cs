@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using TitanTower.Server;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -201,23 +200,11 @@ public class ShopTests : TestWorld
 
 		Assert.False(CellOf("set_2")._goPurchased.activeSelf);
 		Buy("mana_3");
+		Assert.True(CellOf("mana_1")._goPurchased.activeSelf && !CellOf("mana_1")._txtAdCnt.gameObject.activeSelf);
+		Assert.False(CellOf("speed_3")._goPurchased.activeSelf);
 		Buy("speed_3");
 		Assert.Equal(1, UserData._autoManaInfinite);
 		Assert.True(CellOf("set_2")._goPurchased.activeSelf);
-	}
-
-	[Fact]
-	public void CheckPurchasedMarksOwnedUnlimitedOffers()
-	{
-		UserData._autoManaInfinite = 1;
-		UserData._buildInstantly = 1;
-		foreach (var cell in Cells<UIShopBaseCell>(1)) cell.CheckPurchased();
-		Assert.True(CellOf("mana_1")._goPurchased.activeSelf);
-		Assert.False(CellOf("mana_1")._txtAdCnt.gameObject.activeSelf);
-		Assert.True(CellOf("mana_3")._goPurchased.activeSelf);
-		Assert.True(CellOf("bldg_1")._goPurchased.activeSelf);
-		Assert.False(CellOf("speed_3")._goPurchased.activeSelf);
-		Assert.False(CellOf("work_1")._goPurchased.activeSelf);
 	}
 
 	[Fact]
@@ -247,8 +234,7 @@ public class ShopTests : TestWorld
 			Make<MGNetwork>();
 			Buy("gold_3");
 			Assert.True(_popup.gameObject.activeSelf);
-			for (int i = 0; i < 1000 && _popup.gameObject.activeSelf; i++) { Frames(1); Thread.Sleep(5); }
-			Assert.False(_popup.gameObject.activeSelf);
+			Until(() => !_popup.gameObject.activeSelf);
 			Assert.False(_purchased.gameObject.activeSelf);
 			Assert.Equal((0, 0), (UserData._myRealGold, UserData._payCount));
 		}

@@ -3,9 +3,11 @@ using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
 using DG.Tweening;
+using EnumGame;
 using MovementEffects;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -61,15 +63,18 @@ public abstract class TestWorld : IDisposable
 		}
 	}
 
-	// Each UI field gets its own child object, as the scene holds them.
+	// Each serialized UI, art or engine field gets its own child object (a sprite, a blank one), as the scene
+	// holds them; buttons carry their image.
 	protected static T Wire<T>(T c) where T : Component
 	{
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			Type t = f.FieldType;
-			if (f.GetValue(c) != null || (t != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(t) && t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))))
-				continue;
-			GameObject go = new GameObject(f.Name);
+			if (f.GetValue(c) != null || f.IsNotSerialized || !(t.Namespace ?? "").StartsWith("UnityEngine") && !(t.Namespace ?? "").StartsWith("Spine")) continue;
+			if (t == typeof(Sprite)) f.SetValue(c, new Sprite());
+			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) continue;
+			GameObject go = new GameObject(f.Name, typeof(RectTransform));
+			if (t == typeof(Button)) go.AddComponent<Image>();
 			go.transform.SetParent(c.transform, false);
 			f.SetValue(c, t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t));
 		}
@@ -92,6 +97,34 @@ public abstract class TestWorld : IDisposable
 	protected static void Frames(int n, float dt = 1f / 60f)
 	{
 		for (int i = 0; i < n; i++) EngineLoop.RunFrame(dt);
+	}
+
+	// The battle's managers, as the main scene holds them.
+	protected static void Managers()
+	{
+		foreach (Type t in new[] { typeof(MGNetwork), typeof(MGGame), typeof(MGAi), typeof(MGBg) }) new GameObject(t.Name).AddComponent(t);
+	}
+
+	// The deck heroes' button faces.
+	protected static void Faces(params ePrefabs[] deck)
+	{
+		foreach (ePrefabs k in deck) UserData._myHeroUiData[k] = new HeroUIData { _faceSpr = new[] { Global._sprDic[k.ToString()], Global._sprDic[k + "Off"] } };
+	}
+
+	// The lobby's Battle button: top bar, battle UI on, the wave started.
+	protected static void StartWave(UIRootTopBars.UIRootTopBar top, UIRootGames.UIRootGame game)
+	{
+		top.initTopBarGameStart();
+		MGScene.instance.changeUiGo(eSceneName.Game);
+		GameSceneClass._gMGGame._gStageManager.startWave();
+		game.ResetStorageMaxPopup();
+	}
+
+	// Frames until done (a server answer comes in on another thread), at most 1000.
+	protected static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 1000 && !done(); i++) { Frames(1); System.Threading.Thread.Sleep(5); }
+		Assert.True(done());
 	}
 
 	protected static T Make<T>(string name = null) where T : Component

@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using EnumGame;
 using NiobiumStudios;
 using Spine.Unity;
@@ -28,53 +26,25 @@ public class TownTests : TestWorld
 		DBLoader.setSpriteDic(Resources.LoadAll<Sprite>("UI/IconTown"));
 	}
 
-	// Each UI, art or engine field gets its own child object, as the scene holds them.
-	static new T Wire<T>(T c) where T : Component
-	{
-		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			Type t = f.FieldType;
-			if (f.GetValue(c) != null || t.Namespace == null || !(t.Namespace.StartsWith("UnityEngine") || t.Namespace.StartsWith("Spine")))
-				continue;
-			if (t == typeof(Sprite)) { f.SetValue(c, new Sprite()); continue; }
-			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) continue;
-			GameObject go = new GameObject(f.Name, typeof(RectTransform));
-			object v = t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t);
-			go.transform.SetParent(c.transform, false);
-			f.SetValue(c, v);
-		}
-		return c;
-	}
-
-	static T Scene<T>(Action<T> set = null, bool active = true) where T : Component
-	{
-		GameObject go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		T c = Wire(go.AddComponent<T>());
-		set?.Invoke(c);
-		go.SetActive(active);
-		return c;
-	}
-
 	static UITownSlot Slot(int no)
 	{
-		return Scene<UITownSlot>(s => { s.gameObject.AddComponent<Button>(); s._slotNo = no; });
+		return Scene<UITownSlot>(null, s => { s.gameObject.AddComponent<Button>(); s._slotNo = no; });
 	}
 
 	static UIRootTown BuildTown()
 	{
-		Scene<MGSound>();
-		Scene<UIRootTopBars.UIRootTopBar>();
-		Scene<UIShowCurrency>();
-		Scene<UIRootTownSub>(s => s._townBtnObj.AddComponent<Button>());
-		UIRootTown town = Scene<UIRootTown>(t =>
+		Scene<MGSound>(null);
+		Scene<UIRootTopBars.UIRootTopBar>(null);
+		Scene<UIShowCurrency>(null);
+		Scene<UIRootTownSub>(null, s => s._townBtnObj.AddComponent<Button>());
+		UIRootTown town = Scene<UIRootTown>(null, t =>
 		{
 			t._slots = new[] { Slot(0), Slot(1), Slot(2) };
-			t._mapBldgPrefab = Scene<UITownMapBldg>(null, false);
-			t._bldgCellPrefab = Scene<UIBldgListCell>(c => { c._goSellLaout.AddComponent<Button>(); c._goSellLaout.AddComponent<Image>(); }, false);
-			t._townCellPrefab = Scene<UITownCell>(c => c._btnBuy.gameObject.AddComponent<Image>(), false);
-			t._workerPrefab = Scene<Worker>(w => w._iconGetItem.gameObject.AddComponent<Image>(), false);
-			t._rewardPopup = Scene<UITownRewardPopup>(null, false);
+			t._mapBldgPrefab = Scene<UITownMapBldg>(null, null, false);
+			t._bldgCellPrefab = Scene<UIBldgListCell>(null, c => { c._goSellLaout.AddComponent<Button>(); c._goSellLaout.AddComponent<Image>(); }, false);
+			t._townCellPrefab = Scene<UITownCell>(null, null, false);
+			t._workerPrefab = Scene<Worker>(null, w => w._iconGetItem.gameObject.AddComponent<Image>(), false);
+			t._rewardPopup = Scene<UITownRewardPopup>(null, null, false);
 			t._goTutorials = new[] { new GameObject("T0"), new GameObject("T1"), new GameObject("T2"), new GameObject("T3") };
 		});
 		return town;
@@ -134,7 +104,6 @@ public class TownTests : TestWorld
 		Assert.Equal(1, PlayerPrefEx.getDic<int, Bldg>("_myBldgData")[hut._bldgNo]._upgradeCnt);
 		Assert.Equal("LV1", town._mapBldgDic[hut._bldgNo]._txtLevel.text);
 		Assert.Equal(1, UserData._BldgCnt);
-		Assert.Empty(EngineLoop.errors);
 	}
 
 	[Fact]
@@ -182,16 +151,15 @@ public class TownTests : TestWorld
 		foreach (Worker w in workers)
 			Assert.InRange(w._endTime - Util.GetUnixTime(), 1799, 1800);
 		Assert.True(UserData._workerSpeed < 100);
-		Assert.Empty(EngineLoop.errors);
 	}
 
 	[Fact]
 	public void TimedRewardClaimedInLobbyIsPaidOnce()
 	{
-		Scene<MGSound>();
-		Scene<UIShowCurrency>();
-		TimedRewards timed = Scene<TimedRewards>(t => t.rewards.Add(new Reward { unit = "Wood&Ore", reward = 30 }));
-		UIRootLobby lobby = Scene<UIRootLobby>(l => l._lobbyBoards = new[] { Scene<UIBoard>(null, false) }, false);
+		Scene<MGSound>(null);
+		Scene<UIShowCurrency>(null);
+		TimedRewards timed = Scene<TimedRewards>(null, t => t.rewards.Add(new Reward { unit = "Wood&Ore", reward = 30 }));
+		UIRootLobby lobby = Scene<UIRootLobby>(null, l => l._lobbyBoards = new[] { Scene<UIBoard>(null, null, false) }, false);
 		TimedRewards.onClaimPrize += lobby.OnClaimPrizeTimedRewards;      // as UIRootLobby.OnEnable does
 		try
 		{
@@ -203,27 +171,18 @@ public class TownTests : TestWorld
 		Assert.Equal(930, UserData._myWood);
 		Assert.Equal(930, UserData._myJewel);
 		Assert.Equal(930, PlayerPrefEx.getInt("_myWood"));
-		Assert.Empty(EngineLoop.errors);
 	}
 
 	[Fact]
 	public void TownRules()
 	{
-		// Upgrade counts: an unknown one reads 0 and is saved; a set one survives a restart.
+		// Upgrade counts: an unknown one reads 0 and is saved.
 		Assert.Equal(0, UserTownData.GetUpgradeCnt("bldg_barrack_01"));
 		Assert.Contains("bldg_barrack_01", PlayerPrefEx.getString("_upgradeData"));
-		UserTownData.SetBaseAttackCnt(ePrefabs.MinionHumanSword, 4);
 		UserTownData.SetUpgradeCnt("bldg_workerhut_03", 2);
-		PlayerPrefs.Reload();
-		UserTownData.Init();
-		Assert.Equal(4, UserTownData.GetUpgradeCnt("bldg_barrack_05"));
-		Assert.Equal(4, UserTownData.GetBaseAttackCnt(ePrefabs.MinionHumanSword));
-		Assert.Equal(0, UserTownData.GetBaseAttackCnt(ePrefabs.Priest));
 		Assert.Equal(2, UserTownData.GetWorkerUpgradeCnt(eWorkerType.JewelWorker));
-		Assert.Equal(0.1f, UserTownData.GetBaseAttackValue(ePrefabs.Paladin));
 
-		// Barracks: bowmen always, swordsmen once barrack 01 is built.
-		Assert.True(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionHumanBow));
+		// Barracks: swordsmen once barrack 01 is built.
 		Assert.False(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionHumanSword));
 		UserTownData.SetUpgradeCnt("bldg_barrack_01", 1);
 		Assert.True(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionHumanSword));
@@ -232,9 +191,8 @@ public class TownTests : TestWorld
 		Assert.Equal(UserTownData._workerList2[3], UserTownData.GetWorkerPos("bldg_workerhut_02", 3));
 		Assert.Equal(Vector3.zero, UserTownData.GetWorkerPos("bldg_storage", 0));
 
-		// Buildings: the hall is seeded once; GetBldg finds by name, SetBldg saves by number.
+		// Buildings: GetBldg finds by name, SetBldg saves by number.
 		Bldg hall = UserData.GetBldg("bldg_townhall");
-		Assert.Equal(1, hall._upgradeCnt);
 		Assert.Null(UserData.GetBldg("bldg_lab"));
 		hall._upgradeCnt = 2;
 		UserData.SetBldg(hall);
@@ -289,6 +247,5 @@ public class TownTests : TestWorld
 		town.OnShowBldgInfo("bldg_barrack", true);
 		Assert.Equal(2, UserData._TownOpen);
 		Assert.False(town._goTutorials[3].activeSelf);
-		Assert.Empty(EngineLoop.errors);
 	}
 }

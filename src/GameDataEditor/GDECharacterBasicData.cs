@@ -8,7 +8,6 @@ namespace GameDataEditor
         static string TypeKey = "Type";
         static string UnitTypeKey = "UnitType";
         static string AttackTypeKey = "AttackType";
-        static string GradeKey = "Grade";
         static string HPKey = "HP";
         static string AttackDamageKey = "AttackDamage";
         static string MagicDamageKey = "MagicDamage";
@@ -30,7 +29,6 @@ namespace GameDataEditor
         string _Type;
         string _UnitType;
         string _AttackType;
-        int _Grade;
         float _HP;
         float _AttackDamage;
         float _MagicDamage;
@@ -75,12 +73,6 @@ namespace GameDataEditor
         {
             get { return _AttackType; }
             set { if(_AttackType != value) { _AttackType = value; GDEDataManager.SetString(_key, AttackTypeKey, _AttackType); } }
-        }
-
-        public int Grade
-        {
-            get { return _Grade; }
-            set { if(_Grade != value) { _Grade = value; GDEDataManager.SetInt(_key, GradeKey, _Grade); } }
         }
 
         public float HP
@@ -190,7 +182,6 @@ namespace GameDataEditor
             dict.TryGetString(TypeKey, out _Type);
             dict.TryGetString(UnitTypeKey, out _UnitType);
             dict.TryGetString(AttackTypeKey, out _AttackType);
-            dict.TryGetInt(GradeKey, out _Grade);
             dict.TryGetFloat(HPKey, out _HP);
             dict.TryGetFloat(AttackDamageKey, out _AttackDamage);
             dict.TryGetFloat(MagicDamageKey, out _MagicDamage);
@@ -217,7 +208,6 @@ namespace GameDataEditor
             _Type = GDEDataManager.GetString(_key, TypeKey, _Type);
             _UnitType = GDEDataManager.GetString(_key, UnitTypeKey, _UnitType);
             _AttackType = GDEDataManager.GetString(_key, AttackTypeKey, _AttackType);
-            _Grade = GDEDataManager.GetInt(_key, GradeKey, _Grade);
             _HP = GDEDataManager.GetFloat(_key, HPKey, _HP);
             _AttackDamage = GDEDataManager.GetFloat(_key, AttackDamageKey, _AttackDamage);
             _MagicDamage = GDEDataManager.GetFloat(_key, MagicDamageKey, _MagicDamage);

@@ -7,14 +7,10 @@ namespace GameDataEditor
         static string IndexNameKey = "IndexName";
         static string DamageKey = "Damage";
         static string DamageIncKey = "DamageInc";
-        static string CoolTimeKey = "CoolTime";
-        static string WpKey = "Wp";
 
         string _IndexName;
         float _Damage;
         float _DamageInc;
-        float _CoolTime;
-        int _Wp;
 
         public GDESkillData(string key) : base(key)
         {
@@ -39,18 +35,6 @@ namespace GameDataEditor
             set { if(_DamageInc != value) { _DamageInc = value; GDEDataManager.SetFloat(_key, DamageIncKey, _DamageInc); } }
         }
 
-        public float CoolTime
-        {
-            get { return _CoolTime; }
-            set { if(_CoolTime != value) { _CoolTime = value; GDEDataManager.SetFloat(_key, CoolTimeKey, _CoolTime); } }
-        }
-
-        public int Wp
-        {
-            get { return _Wp; }
-            set { if(_Wp != value) { _Wp = value; GDEDataManager.SetInt(_key, WpKey, _Wp); } }
-        }
-
         override public void LoadFromDict(string dataKey, Dictionary<string,object> dict)
         {
             _key = dataKey;
@@ -61,8 +45,6 @@ namespace GameDataEditor
             dict.TryGetString(IndexNameKey, out _IndexName);
             dict.TryGetFloat(DamageKey, out _Damage);
             dict.TryGetFloat(DamageIncKey, out _DamageInc);
-            dict.TryGetFloat(CoolTimeKey, out _CoolTime);
-            dict.TryGetInt(WpKey, out _Wp);
             LoadFromSavedData(dataKey);
         }
 
@@ -72,8 +54,6 @@ namespace GameDataEditor
             _IndexName = GDEDataManager.GetString(_key, IndexNameKey, _IndexName);
             _Damage = GDEDataManager.GetFloat(_key, DamageKey, _Damage);
             _DamageInc = GDEDataManager.GetFloat(_key, DamageIncKey, _DamageInc);
-            _CoolTime = GDEDataManager.GetFloat(_key, CoolTimeKey, _CoolTime);
-            _Wp = GDEDataManager.GetInt(_key, WpKey, _Wp);
         }
     }
 }

@@ -8,13 +8,11 @@ namespace GameDataEditor
         static string MonKindsKey = "MonKinds";
         static string MonCountKey = "MonCount";
         static string BossKindKey = "BossKind";
-        static string WaveTimeKey = "WaveTime";
 
         int _Index;
         public List<int> MonKinds;
         int _MonCount;
         int _BossKind;
-        float _WaveTime;
 
         public GDEWaveData(string key) : base(key)
         {
@@ -39,12 +37,6 @@ namespace GameDataEditor
             set { if(_BossKind != value) { _BossKind = value; GDEDataManager.SetInt(_key, BossKindKey, _BossKind); } }
         }
 
-        public float WaveTime
-        {
-            get { return _WaveTime; }
-            set { if(_WaveTime != value) { _WaveTime = value; GDEDataManager.SetFloat(_key, WaveTimeKey, _WaveTime); } }
-        }
-
         override public void LoadFromDict(string dataKey, Dictionary<string,object> dict)
         {
             _key = dataKey;
@@ -56,7 +48,6 @@ namespace GameDataEditor
             dict.TryGetIntList(MonKindsKey, out MonKinds);
             dict.TryGetInt(MonCountKey, out _MonCount);
             dict.TryGetInt(BossKindKey, out _BossKind);
-            dict.TryGetFloat(WaveTimeKey, out _WaveTime);
             LoadFromSavedData(dataKey);
         }
 
@@ -67,7 +58,6 @@ namespace GameDataEditor
             MonKinds = GDEDataManager.GetIntList(_key, MonKindsKey, MonKinds);
             _MonCount = GDEDataManager.GetInt(_key, MonCountKey, _MonCount);
             _BossKind = GDEDataManager.GetInt(_key, BossKindKey, _BossKind);
-            _WaveTime = GDEDataManager.GetFloat(_key, WaveTimeKey, _WaveTime);
         }
     }
 }

@@ -42,9 +42,7 @@ namespace MGHero {
 				hero = (CONHero)GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(inKind, eTeam.Team1);
 				this.addHeroDicList(inKind, hero);
 			}
-			else if (!hero.gameObject.activeSelf) {
-				hero.setActive(true);
-			}
+			hero.setActive(true);
 
 			hero.setPosition(this.getLobbyPos(idx, hero));
 			UserData._myHeroData[inKind]._myDeckNum = idx + 1;
@@ -93,8 +91,7 @@ namespace MGHero {
 				if (hero == null)
 					continue;
 
-				if (!hero.gameObject.activeSelf)
-					hero.setActive(true);
+				hero.setActive(true);
 				hero.clearTarget();
 				hero.setPosition(this.getLobbyPos(i, hero));
 				hero.initChar(UserData._myHeroData[deck[i]]._myLv, UserData._myHeroData[deck[i]]._enhanceLv);
