@@ -115,22 +115,43 @@ public class MGTeamManager
 		UserItemData._itemBaseData.Clear();
 		foreach (Item item in UserItemData._itemEqList.Values.Concat(UserItemData._gemList.Values))
 		{
+			// A gem has no options: its effect is its data's, one line per suffix, as the gem info popup shows it.
+			if (item.GetEquipmentType() == eEquipment.Gem)
+			{
+				GameDataEditor.GDEGemData gem = DBLoader.GetGemData(item._iNo);
+				for (int i = 0; i < gem.SuffixIndex.Count; i++)
+					AddItemEffect(gem.AbilitiesIndex, gem.StatRange[i]);
+				continue;
+			}
 			for (int i = 0; i < item._optionList.Count; i++)
 			{
 				// The base stat grows with the upgrade count, as the item info popup shows it.
 				float value = item._optionList[i]._value;
-				if (i == 0 && item.GetEquipmentType() != eEquipment.Gem)
+				if (i == 0)
 					value += DBLoader.GetEquipmentData(item._iNo).UpgradeValue * item._upgradeCnt;
-
-				switch (item._optionList[i]._abilIdx)
-				{
-					case 1: UserItemData._itemBaseData._itemVictoryAddGoldPercent += value / 100f; break;
-					case 2: UserItemData._itemBaseData._itemManaSpeed += value / 100f; break;
-					case 3: UserItemData._itemBaseData._itemVictoryAddStone += value / 100f; break;
-					case 4: UserItemData._itemBaseData._itemWorkerGetAmount += value / 100f; break;
-					case 5: UserItemData._itemBaseData._itemWaveJumpPercent += value; break;
-				}
+				AddItemEffect(item._optionList[i]._abilIdx, value);
 			}
+		}
+	}
+
+	// Percents as their readers take them: multipliers (value / 100), a roll out of 100, counts, a game speed.
+	void AddItemEffect(int abilIdx, float value)
+	{
+		switch (abilIdx)
+		{
+			case 1: UserItemData._itemBaseData._itemVictoryAddGoldPercent += value / 100f; break;
+			case 2: UserItemData._itemBaseData._itemManaSpeed += value / 100f; break;
+			case 3: UserItemData._itemBaseData._itemVictoryAddStone += value / 100f; break;
+			case 4: UserItemData._itemBaseData._itemWorkerGetAmount += value / 100f; break;
+			case 5: UserItemData._itemBaseData._itemWaveJumpPercent += value; break;
+			case 6: UserItemData._itemBaseData._itemVictoryAddRes += value; break;
+			case 7: UserItemData._itemBaseData._itemWorkerGetSpeed += value / 100f; break;
+			case 8: UserItemData._itemBaseData._itemStartAutoManaPercent += value; break;
+			case 9: UserItemData._itemBaseData._itemWaveJumpCnt += value; break;
+			case 10: UserItemData._itemBaseData._itemReturnAddStone += value / 100f; break;
+			case 11: UserItemData._itemBaseData._itemReturnWave += value / 100f; break;
+			// Its readers check for 2.5 or 3 exactly: the fastest item counts.
+			case 25: UserItemData._itemBaseData._itemGameSpeed = System.Math.Max(UserItemData._itemBaseData._itemGameSpeed, value); break;
 		}
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The item screen: tab 0 lists items, tab 1 gems (both beside the equipment panel), tab 2 the chest
-/// board. The scene's drag handlers call EquipItem and UnEquipItem.
+/// board. UIItemDrag, on the list cells and equipment slots, calls EquipItem and UnEquipItem.
 /// </summary>
 public class UIItemBoard : UIBoard
 {

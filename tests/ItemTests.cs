@@ -5,6 +5,7 @@ using System.Reflection;
 using EnumGame;
 using UIRootGames;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -98,13 +99,14 @@ public class ItemTests : TestWorld
 			b._tab = Arr<Toggle>(b, 3);
 			for (int i = 0; i < 3; i++) { b._tab[i].group = group; b._tab[i].isOn = i == 0; }
 			b._newIconList = Objs(b, 3);
-			b._row = Scene<UIItemRow>(b._goItemList.transform, r => r._slotList = Arr<UIItemCell>(r, 5, typeof(Image), typeof(Button)), false);
+			b._row = Scene<UIItemRow>(b._goItemList.transform, r => r._slotList = Arr<UIItemCell>(r, 5, typeof(Image), typeof(Button), typeof(UIItemDrag)), false);
 			b._content = b._goItemList.transform;
 			b._uiEquipment = Scene<UIEquipment>(b.transform, e =>
 			{
 				e._gemBgList = Objs(e, 5); e._itemBgList = Objs(e, 5);
-				e._rtSlotList = Arr<RectTransform>(e, 5); e._itemList = Arr<Image>(e, 5);
+				e._rtSlotList = Arr<RectTransform>(e, 5, typeof(UIItemDrag)); e._itemList = Arr<Image>(e, 5);
 				e._glowList = Arr<Image>(e, 5); e._txtList = Arr<Text>(e, 5);
+				for (int i = 0; i < 5; i++) e._rtSlotList[i].GetComponent<UIItemDrag>()._eqSlotIdx = i;
 			});
 			_boxBoard = Scene<UIItemBoxBoard>(b.transform, bb =>
 			{
@@ -132,6 +134,17 @@ public class ItemTests : TestWorld
 	UIItemCell Cell(Item item)
 	{
 		return _board._rowList.SelectMany(r => r._slotList).First(c => c._item == item);
+	}
+
+	UIItemDrag Slot(int idx)
+	{
+		return _board._uiEquipment._rtSlotList[idx].GetComponent<UIItemDrag>();
+	}
+
+	// The engine's drop: what the pointer dragged lands on the drop handler under it.
+	static void Drag(Component from, Component to)
+	{
+		to.GetComponent<UIItemDrag>().OnDrop(new PointerEventData(EventSystem.current) { pointerDrag = from.gameObject });
 	}
 
 	static Item NewItem(int iNo, int rating, List<Item> list)
@@ -275,13 +288,14 @@ public class ItemTests : TestWorld
 	}
 
 	[Fact]
-	public void ItemIsEquippedOnASlotAndTakenOffAndItsStatsReachTheBattle()
+	public void ItemAndGemDraggedOnSlotsAreEquippedDraggedBackTakenOffAndTheirStatsReachTheBattle()
 	{
 		BuildLobby();
 		Item ring = NewItem(40001, 1, UserItemData._myItemList);
 		ring._optionList.Add(new sItemOption { _abilIdx = 5, _suffixIdx = 201, _value = 10 });
+		Item gem = NewItem(50002, 1, UserItemData._myGemList);
 		Open(0);
-		_board.EquipItem(Cell(ring), 0);
+		Drag(Cell(ring), Slot(0));
 
 		Assert.Same(ring, UserItemData._itemEqList[3]);                         // an accessory goes to the accessory slots
 		Assert.DoesNotContain(ring, UserItemData._myItemList);
@@ -290,12 +304,39 @@ public class ItemTests : TestWorld
 		Assert.Equal(40001, PlayerPrefEx.getDic<int, Item>("_itemEqList")[3]._iNo);
 		Assert.Equal(10f, UserItemData._itemBaseData._itemWaveJumpPercent);       // the wave skip roll reads it
 
-		_board.UnEquipItem(3);
+		_board._tab[1].isOn = true;
+		Drag(Cell(gem), Slot(2));
+		Assert.Same(gem, UserItemData._gemList[2]);
+		Assert.Empty(UserItemData._myGemList);
+		Assert.Equal(0.02f, UserItemData._itemBaseData._itemVictoryAddGoldPercent);   // its data: Victory gold +2%
+		Drag(Slot(2), _board._rowList[0]._slotList[4]);
+		Assert.Empty(UserItemData._gemList);
+		Assert.Same(gem, Cell(gem)._item);
+		Assert.Equal(0f, UserItemData._itemBaseData._itemVictoryAddGoldPercent);
+
+		_board._tab[0].isOn = true;
+		Drag(Slot(3), _board._rowList[0]._slotList[4]);
 		Assert.Empty(UserItemData._itemEqList);
 		Assert.Contains(ring, UserItemData._myItemList);
 		Assert.False(_board._uiEquipment._itemList[3].gameObject.activeSelf);
 		Assert.Same(ring, Cell(ring)._item);
 		Assert.Equal(default(sItemBaseData), UserItemData._itemBaseData);
+	}
+
+	[Fact]
+	public void RolledItemWithANewEffectDraggedOnChangesWhatItsReaderGives()
+	{
+		BuildLobby();
+		UserData._myWaveData.idx = 46;                                            // 10 + 45 * 2 = 100 return stones
+		UIPopupReturn back = Popup<UIPopupReturn>(_root.transform, null);
+		Item sword = NewItem(10001, (int)eRating.Rare, UserItemData._myItemList);
+		UnityEngine.Random._rng = new FixedRandom { _next = 334 };
+		_info.SetOption(sword);
+		Assert.Equal((10, 7f), (sword._optionList[2]._abilIdx, sword._optionList[2]._value));   // option 334: Return stones +1 ~ 7%
+		Open(0);
+		Drag(Cell(sword), Slot(1));
+		back.gameObject.SetActive(true);
+		Assert.Equal("107", back._returnRewardText.text);
 	}
 
 	[Fact]
