@@ -103,6 +103,8 @@ public class CONHero : CONPatrolUnit
 
         _bSkillShot = true;
         _myHitCurCount = 0;
+        // A new swing first, so with no target the centre is the area in front of the hero, not the last shot's spot.
+        _attackCol.initCol(this);
         shootAt(_myTarget != null ? _myTarget.getCenter() : _attackCol.getCenter());
 
         yield return new WaitForSeconds(getAniTime("Skill"));

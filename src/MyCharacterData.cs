@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 // A character's stats: the basic row at level 1, plus the growth row's increase per level above 1,
-// times (1 + EnhanceInc * enhance level) for HP and damage, times (1 + REINFORCE_RATE * level)
+// times (1 + the ExtraValue enhance value * enhance level) for HP and damage (GateEnhanceVal for a base,
+// MinionEnhanceVal for a minion, UnitEnhanceVal for heroes, towers and the rest), times (1 + REINFORCE_RATE * level)
 // for a stat named by the tower's Reinforce1/Reinforce2 (AttackMaxCount: +1 per level).
 public class MyCharacterData
 {
@@ -76,6 +77,16 @@ public class MyCharacterData
         return inVal * (1f + REINFORCE_RATE * lv);
     }
 
+    private float enhanceVal()
+    {
+        GameDataEditor.GDEExtraValueData ev = DBLoader.extraValDts[0];
+        if (_baseDt.Type == "Base")
+            return ev.GateEnhanceVal;
+        if (_baseDt.Type == "Minion")
+            return ev.MinionEnhanceVal;
+        return ev.UnitEnhanceVal;
+    }
+
     private float grow(float inBase, float inInc)
     {
         return inBase + inInc * (_myLv - 1);
@@ -88,7 +99,7 @@ public class MyCharacterData
 
     public float getHP()
     {
-        return reinforce("HP", grow(_baseDt.HP, _growthDt.HPInc) * (1f + _growthDt.EnhanceInc * _hpEnhanceLv));
+        return reinforce("HP", grow(_baseDt.HP, _growthDt.HPInc) * (1f + enhanceVal() * _hpEnhanceLv));
     }
 
     public float getBaseAttackDamage()
@@ -98,12 +109,12 @@ public class MyCharacterData
 
     public float getAttackDamage()
     {
-        return reinforce("AttackDamage", getBaseAttackDamage() * (1f + _growthDt.EnhanceInc * _powerEnhanceLv));
+        return reinforce("AttackDamage", getBaseAttackDamage() * (1f + enhanceVal() * _powerEnhanceLv));
     }
 
     public float getMagicDamage()
     {
-        return reinforce("MagicDamage", grow(_baseDt.MagicDamage, _growthDt.MagicDamageInc) * (1f + _growthDt.EnhanceInc * _powerEnhanceLv));
+        return reinforce("MagicDamage", grow(_baseDt.MagicDamage, _growthDt.MagicDamageInc) * (1f + enhanceVal() * _powerEnhanceLv));
     }
 
     public float getAttackPower()

@@ -38,9 +38,8 @@ public class BattleScreenTests : TestWorld
 	// The main scene's battle parts, then the lobby's Battle button (top bar, UI change, startWave).
 	void StartBattle(int best, params ePrefabs[] deck)
 	{
-		UserData._myHeroDeckList = new List<ePrefabs>(deck);
+		PlayerPrefEx.setList("_myHeroDeckList", new List<ePrefabs>(deck));
 		UserData._myWaveData._myBestWaveIdx = best;
-		Faces(deck);
 
 		UIRoot root = Scene<UIRoot>(null, r =>
 		{
@@ -48,7 +47,7 @@ public class BattleScreenTests : TestWorld
 			_quit = Scene<UIPopupQuit>(r.transform, q => q._myButtons = new[] { Btn(q, "YesButton"), Btn(q, "NoButton") }, false);
 			r.quitPopupObj = _quit.gameObject;
 		});
-		Scene<UIRootLobby>(root.transform, l => { l._gateHpText = new GameObject().AddComponent<Text>(); GameSceneClass._gLobbyUiRoot = l; }, false);
+		Scene<UIRootLobby>(root.transform, l => { l._gateHpText = new GameObject().AddComponent<Text>(); l.heroFaceImgObjs = new[] { Scene<Image>(l.transform), Scene<Image>(l.transform) }; GameSceneClass._gLobbyUiRoot = l; }, false).InitHerosUiData();
 		_top = Scene<UIRootTopBar>(root.transform, t =>
 		{
 			t._bossHpBarObj = Scene<UIShowBossHp>(t.transform, null, false).gameObject;
@@ -119,9 +118,9 @@ public class BattleScreenTests : TestWorld
 		Assert.False(_game._waveBarObj.activeSelf);
 
 		CONHero hero = mg._gHeroManager.getHero(ePrefabs.Paladin, eTeam.Team1);
-		GamePlayData._wpDic[eTeam.Team1] = 9.5f;
+		GamePlayData._wpDic[eTeam.Team1] = 4.5f;
 		_game._heroSlotObj.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
-		Assert.Equal(9.5f - hero.getSkillWp(), GamePlayData._wpDic[eTeam.Team1]);
+		Assert.Equal(4.5f - hero.getSkillWp(), GamePlayData._wpDic[eTeam.Team1]);
 		Assert.Equal(eCharacterStatus.SkillReady, hero.getStatus());
 
 		Frames(1);

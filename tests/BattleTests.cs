@@ -27,10 +27,9 @@ public class BattleTests : TestWorld
 		PlayerPrefEx.setClass("_BowManData", new MinionData { lv = bowLv });
 		if (barracks) PlayerPrefEx.setDic("_upgradeData", new Dictionary<string, int> { { "bldg_barrack_01", 1 }, { "bldg_barrack_02", 1 }, { "bldg_barrack_03", 1 } });
 		new GameObject("GameAwake").AddComponent<UIGameAwake>();
-		Faces(heroes);
 
 		UIRoot root = Scene<UIRoot>(null, r => r.gameObject.AddComponent<CanvasScaler>());
-		Scene<UIRootLobby>(root.transform, l => GameSceneClass._gLobbyUiRoot = l, false);
+		Scene<UIRootLobby>(root.transform, l => { l.heroFaceImgObjs = new[] { Scene<Image>(l.transform), Scene<Image>(l.transform) }; GameSceneClass._gLobbyUiRoot = l; }, false).InitHerosUiData();
 		_top = Scene<UIRootTopBar>(root.transform, t => t._buffBarObj = Scene<UIEtcBuffBar>(t.transform));
 		Scene<UIhowCurrencys.UIShowCurrency>(_top.transform);
 		_game = Scene<UIRootGame>(root.transform, g =>
@@ -152,7 +151,6 @@ public class BattleTests : TestWorld
 		Assert.Equal(1, PlayerPrefEx.getInt("_autoSkillOnOff"));
 		Frames(60);
 		Assert.Equal(eCharacterStatus.Move, hero.getStatus());
-		Assert.InRange(GamePlayData._wpDic[eTeam.Team1], 0.9f, 1.1f);
 
 		GamePlayData._wpDic[eTeam.Team1] = 2.9f;
 		Frames(1);
@@ -160,9 +158,91 @@ public class BattleTests : TestWorld
 		GamePlayData._wpDic[eTeam.Team1] = 4f;
 		Frames(1);
 		Assert.Equal(eCharacterStatus.SkillReady, hero.getStatus());
-		Assert.Equal(1f + 1f / 60f, GamePlayData._wpDic[eTeam.Team1], 3);
+		Assert.Equal(1f, GamePlayData._wpDic[eTeam.Team1], 3);
 		for (int i = 0; i < 300 && hero.getStatus() != eCharacterStatus.Skill; i++) Frames(1);
 		Assert.Equal(eCharacterStatus.Skill, hero.getStatus());
+	}
+
+	[Fact]
+	public void AutoManaChargesWpByTheManaTreeAndItemSpeedOnlyInAWaveThatHasIt()
+	{
+		// One auto-mana charge, Mana Speed upgraded 4 times (5 % each), auto battle on so the next wave starts by itself.
+		PlayerPrefEx.setInt("_autoManaCnt", 1);
+		PlayerPrefEx.setInt("_autoBattleOnOff", 1);
+		PlayerPrefEx.setDic("_upgradeData", new Dictionary<string, int> { { "bldg_manatree_01", 4 } });
+		Open(15, 1, false, new ePrefabs[0]);
+		UserItemData._itemBaseData._itemManaSpeed = 0.1f;
+		StartWave(_top, _game);
+		Assert.Equal(0, UserData._autoManaCnt);
+		GamePlayData._wpDic[eTeam.Team1] = 0f;
+		Frames(60);
+		Assert.Equal(1.3f, GamePlayData._wpDic[eTeam.Team1], 2);
+
+		// The next wave starts with no charge left: WP comes from kills only.
+		KillWave();
+		for (int i = 0; i < 600 && !Global._bDuringStage; i++) Frames(1);
+		Assert.Equal(16, UserData._myWaveData.idx);
+		GamePlayData._wpDic[eTeam.Team1] = 0f;
+		Frames(60);
+		Assert.Equal(0f, GamePlayData._wpDic[eTeam.Team1]);
+
+		// The permanent auto mana charges every wave.
+		UserData.BuyAutoMana();
+		Frames(60);
+		Assert.Equal(1.3f, GamePlayData._wpDic[eTeam.Team1], 2);
+	}
+
+	[Fact]
+	public void HeroButtonShowsOnWhileItsHeroCanBeSummonedAndOffAfterTheCast()
+	{
+		Open(1, 1, false, new[] { ePrefabs.Paladin });
+		StartWave(_top, _game);
+		Frames(1);
+		Transform btn = _game._heroSlotObj.transform.GetChild(0);
+		Image face = btn.Find("Frame/Hero").GetComponent<Image>();
+		Assert.Same(Global._sprDic["PaladinOff"], face.sprite);
+
+		GamePlayData._wpDic[eTeam.Team1] = 3f;
+		Frames(1);
+		Assert.Same(Global._sprDic["Paladin"], face.sprite);
+		btn.GetComponent<Button>().onClick.Invoke();
+		GamePlayData._wpDic[eTeam.Team1] = 5f;
+		Frames(1);
+		Assert.Same(Global._sprDic["PaladinOff"], face.sprite);
+	}
+
+	[Fact]
+	public void RangedHeroWithNoTargetCastsItsSkillInFrontOfItself()
+	{
+		PlayerPrefEx.setInt("_autoBattleOnOff", 1);
+		Open(15, 1, false, new[] { ePrefabs.FrostMage });
+		CONHero hero = _mg._gHeroManager.getHero(ePrefabs.FrostMage, eTeam.Team1);
+		Func<Vector3> front = () => hero._myTransform.position + new Vector3(2f * hero._myTransform.localScale.x, 1f, 0f);
+		StartWave(_top, _game);
+		for (int i = 0; i < 3000 && hero._attackCol.getCenter() == front(); i++) Frames(1);
+		Assert.NotEqual(front(), hero._attackCol.getCenter());
+
+		// The next wave sends the hero back with no target; its button casts the skill at once.
+		KillWave();
+		for (int i = 0; i < 600 && !Global._bDuringStage; i++) Frames(1);
+		GamePlayData._wpDic[eTeam.Team1] = 5f;
+		_game._heroSlotObj.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+		for (int i = 0; i < 300 && hero.getStatus() != eCharacterStatus.Skill; i++) Frames(1);
+		Frames(2);
+		Assert.Equal(front(), hero._attackCol.getCenter());
+	}
+
+	[Fact]
+	public void EnhanceLevelsScaleHeroesAndMinionsByTheExtraValueFields()
+	{
+		DBLoader.extraValDts[0].UnitEnhanceVal = 0.2f;
+		DBLoader.extraValDts[0].MinionEnhanceVal = 0.3f;
+		PlayerPrefEx.setClass("_FootManData", new MinionData { lv = 1, enhanceLv = 3 });
+		Open(1, 1, true, new[] { ePrefabs.Paladin });
+		UserData._myHeroData[ePrefabs.Paladin]._enhanceLv = 2;
+		StartWave(_top, _game);
+		Assert.Equal(DBLoader.GetCharacterBasicData("Paladin").HP * 1.4f, _st._equipHeroEn[0].GetComponent<CONCharacter>()._myCurHP, 3);
+		Assert.Equal(DBLoader.GetCharacterBasicData("MinionHumanSword").HP * 1.9f, _st._footManEn[0].GetComponent<CONCharacter>()._myCurHP, 3);
 	}
 
 	// Rules the jobs rest on

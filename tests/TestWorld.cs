@@ -105,12 +105,6 @@ public abstract class TestWorld : IDisposable
 		foreach (Type t in new[] { typeof(MGNetwork), typeof(MGGame), typeof(MGAi), typeof(MGBg) }) new GameObject(t.Name).AddComponent(t);
 	}
 
-	// The deck heroes' button faces.
-	protected static void Faces(params ePrefabs[] deck)
-	{
-		foreach (ePrefabs k in deck) UserData._myHeroUiData[k] = new HeroUIData { _faceSpr = new[] { Global._sprDic[k.ToString()], Global._sprDic[k + "Off"] } };
-	}
-
 	// The lobby's Battle button: top bar, battle UI on, the wave started.
 	protected static void StartWave(UIRootTopBars.UIRootTopBar top, UIRootGames.UIRootGame game)
 	{

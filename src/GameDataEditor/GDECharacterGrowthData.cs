@@ -13,7 +13,6 @@ namespace GameDataEditor
         static string MagicDamageIncKey = "MagicDamageInc";
         static string ArmorIncKey = "ArmorInc";
         static string MagicResistIncKey = "MagicResistInc";
-        static string EnhanceIncKey = "EnhanceInc";
 
         string _IndexName;
         float _SummonCool;
@@ -24,7 +23,6 @@ namespace GameDataEditor
         float _MagicDamageInc;
         float _ArmorInc;
         float _MagicResistInc;
-        float _EnhanceInc;
 
         public GDECharacterGrowthData(string key) : base(key)
         {
@@ -85,12 +83,6 @@ namespace GameDataEditor
             set { if(_MagicResistInc != value) { _MagicResistInc = value; GDEDataManager.SetFloat(_key, MagicResistIncKey, _MagicResistInc); } }
         }
 
-        public float EnhanceInc
-        {
-            get { return _EnhanceInc; }
-            set { if(_EnhanceInc != value) { _EnhanceInc = value; GDEDataManager.SetFloat(_key, EnhanceIncKey, _EnhanceInc); } }
-        }
-
         override public void LoadFromDict(string dataKey, Dictionary<string,object> dict)
         {
             _key = dataKey;
@@ -107,7 +99,6 @@ namespace GameDataEditor
             dict.TryGetFloat(MagicDamageIncKey, out _MagicDamageInc);
             dict.TryGetFloat(ArmorIncKey, out _ArmorInc);
             dict.TryGetFloat(MagicResistIncKey, out _MagicResistInc);
-            dict.TryGetFloat(EnhanceIncKey, out _EnhanceInc);
             LoadFromSavedData(dataKey);
         }
 
@@ -123,7 +114,6 @@ namespace GameDataEditor
             _MagicDamageInc = GDEDataManager.GetFloat(_key, MagicDamageIncKey, _MagicDamageInc);
             _ArmorInc = GDEDataManager.GetFloat(_key, ArmorIncKey, _ArmorInc);
             _MagicResistInc = GDEDataManager.GetFloat(_key, MagicResistIncKey, _MagicResistInc);
-            _EnhanceInc = GDEDataManager.GetFloat(_key, EnhanceIncKey, _EnhanceInc);
         }
     }
 }

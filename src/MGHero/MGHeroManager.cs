@@ -57,14 +57,20 @@ namespace MGHero {
 				this._heroList[(int)eTeam.Team1].Add(hero);
 		}
 
-		// 영웅 버튼 : WP와 쿨타임이 되면 스킬 사용
-		public void pushedHero(ePrefabs inKind, eTeam inTeam) {
+		// 지금 소환할 수 있는지 : 출전 중이고 쿨타임이 아니며 WP가 되고 스킬을 쓸 수 있는 상태
+		public bool ablePushHero(ePrefabs inKind, eTeam inTeam) {
 			CONHero hero = this.getHero(inKind, inTeam);
 			if (hero == null || !this._heroList[(int)inTeam].Contains(hero) || this.isCoolDown(inKind, inTeam))
-				return;
-			if (GamePlayData._wpDic[inTeam] < hero.getSkillWp() || !hero.ableToUseSkill())
+				return false;
+			return GamePlayData._wpDic[inTeam] >= hero.getSkillWp() && hero.ableToUseSkill();
+		}
+
+		// 영웅 버튼 : WP와 쿨타임이 되면 스킬 사용
+		public void pushedHero(ePrefabs inKind, eTeam inTeam) {
+			if (!this.ablePushHero(inKind, inTeam))
 				return;
 
+			CONHero hero = this.getHero(inKind, inTeam);
 			GamePlayData._wpDic[inTeam] -= hero.getSkillWp();
 			hero.setStatus(eCharacterStatus.SkillReady);
 
