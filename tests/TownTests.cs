@@ -104,6 +104,14 @@ public class TownTests : TestWorld
 		Assert.Equal(1, PlayerPrefEx.getDic<int, Bldg>("_myBldgData")[hut._bldgNo]._upgradeCnt);
 		Assert.Equal("LV1", town._mapBldgDic[hut._bldgNo]._txtLevel.text);
 		Assert.Equal(1, UserData._BldgCnt);
+
+		// Instant build owned: the hall's upgrade completes once, at the tap's first gauge step, and is saved.
+		UserData._buildInstantly = 1;
+		Tap(Cell(town, "bldg_townhall")._btnShowPopup);
+		Frames(30);
+		Bldg hall = UserData.GetBldg("bldg_townhall");
+		Assert.Equal((2, -1, 2), (hall._upgradeCnt, hall._endTime, UserData._BldgCnt));
+		Assert.Equal(2, PlayerPrefEx.getDic<int, Bldg>("_myBldgData")[hall._bldgNo]._upgradeCnt);
 	}
 
 	[Fact]

@@ -11,6 +11,7 @@ namespace MovementEffects
 
         static readonly List<Routine> _routines = new List<Routine>();
         static float _localTime;
+        static bool _running;
 
         // A yielded value is the local time to resume at; this one means the next frame.
         public const float WaitForOneFrame = float.NegativeInfinity;
@@ -25,7 +26,8 @@ namespace MovementEffects
         {
             var r = new Routine { body = coroutine, tag = tag, frame = Time.frameCount };
             _routines.Add(r);
-            Step(r);
+            // Inside a running routine the new one waits for the next pass, as MEC does.
+            if (!_running) Step(r);
         }
 
         public static void KillCoroutines()
@@ -40,12 +42,14 @@ namespace MovementEffects
 
         static void Step(Routine r)
         {
+            _running = true;
             try
             {
                 if (r.body.MoveNext()) r.until = r.body.Current;
                 else r.done = true;
             }
             catch (Exception e) { r.done = true; Debug.LogException(e); }
+            finally { _running = false; }
         }
 
         static void Tick()
