@@ -52,8 +52,8 @@ public class LobbyTests : TestWorld
 	}
 
 	static void Click(Component c) { Click(c.gameObject); }
-	static void Click(GameObject g) { g.GetComponent<Button>().onClick.Invoke(); }
-	void Press(B b) { _lobby._myButtons[(int)b].onClick.Invoke(); }
+	static void Click(GameObject g) { Tap(g.GetComponent<Button>()); }
+	void Press(B b) { Tap(_lobby._myButtons[(int)b]); }
 
 	// Boot (data, saved progress, managers), then the main scene: UI root, battle UI (off), lobby, top bar, level-up
 	// button, tower build popup and the battle managers.
@@ -114,7 +114,11 @@ public class LobbyTests : TestWorld
 			t._pausePopupObj.SetActive(false);
 		});
 		_cur = Add<UIShowCurrency>(_top.transform);
-		Add<UILevelUp>(root.transform, null, true, u => u.gameObject.AddComponent<CanvasGroup>());
+		Add<UILevelUp>(root.transform, null, true, u =>
+		{
+			u.gameObject.AddComponent<CanvasGroup>();
+			Persistent(Add<Button>(u.transform, "10LvButton").onClick, u, "OnClickLv10");
+		});
 		_build = Add<UIBuildTower>(root.transform, null, true, b =>
 		{
 			b._tabList = new Button[5];
@@ -311,6 +315,21 @@ public class LobbyTests : TestWorld
 		Assert.Equal(4, UserData._GateLevel);
 		Assert.Equal(2, UserData.GetMinionLevel(ePrefabs.MinionHumanBow));
 		Assert.Equal(0, UserData._myRealGold);
+
+		// The second paid gate press opens the x10 popup (once the closing of the scene's first showing is over): it stays
+		// open over frames and its x10 press buys ten levels.
+		Frames(15);
+		UserData._myRealGold = 100000;
+		Press(B.UpgradeGate);
+		UILevelUp levelUp = GameSceneClass._gLevelUpBtn;
+		Frames(30);
+		Assert.True(levelUp.gameObject.activeSelf);
+		int price = levelUp._priceLv10;
+		Click(levelUp.transform.Find("10LvButton"));
+		Frames(30);
+		Assert.True(levelUp.gameObject.activeSelf);
+		Assert.Equal(15, UserData._GateLevel);
+		Assert.Equal(100000 - 250 - price, UserData._myRealGold);
 	}
 
 	[Fact]

@@ -6,6 +6,7 @@ using DG.Tweening;
 using EnumGame;
 using MovementEffects;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -37,9 +38,10 @@ public abstract class TestWorld : IDisposable
 		ResetStatics();
 	}
 
-	// No objects, MEC routines, tweens or pending SDK events left (the routines and tweens outlive their objects).
+	// No objects, MEC routines, tweens or pending SDK events left (the routines and tweens outlive their objects); no quit pending.
 	static void EndEngine()
 	{
+		Application._quitRequested = false;
 		EngineLoop.Reset();
 		Timing.KillCoroutines();
 		Tween.running.Clear();
@@ -92,6 +94,13 @@ public abstract class TestWorld : IDisposable
 		set?.Invoke(c);
 		go.SetActive(active);
 		return c;
+	}
+
+	// A tap, as Unity's press does it: the button becomes the selection, then its onClick runs.
+	protected static void Tap(Button button)
+	{
+		if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(button.gameObject);
+		button.onClick.Invoke();
 	}
 
 	protected static void Frames(int n, float dt = 1f / 60f)
