@@ -6,6 +6,7 @@ using UIRootTopBars;
 using UIhowCurrencys;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using EnumGame;
@@ -333,7 +334,7 @@ public class LobbyTests : TestWorld
 	}
 
 	[Fact]
-	public void BattleStartsTheBattleScreen()
+	public void BattleStartsTheBattleScreenAndLoadingBackLeavesNoOldLobby()
 	{
 		SaveProgress(5, 0, 0, 0, 0);
 		Open();
@@ -350,6 +351,12 @@ public class LobbyTests : TestWorld
 		Assert.True(_top._pauseBtnObj.activeSelf);
 		Frames(5);
 		Assert.Equal(eNowGameMode.BattleGround, Global._nowGameMode);
+
+		// Back through the loading screen: MainScene is read again, and the old lobby goes with the old scene.
+		MGScene.instance.changeSceneWithLoading(eSceneName.Lobby);
+		for (int i = 0; i < 300 && SceneManager._active != "MainScene"; i++) Frames(1);
+		Assert.Equal("MainScene", SceneManager._active);
+		Assert.True(_lobby == null && GameSceneClass._gLevelUpBtn == null);
 	}
 
 	[Fact]

@@ -39,7 +39,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject._dontDestroyOnLoad = true;
+            if (go == null) return;
+            if (go.transform.parent == null) go._dontDestroyOnLoad = true;
+            else Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
         }
 
         public static T Instantiate<T>(T original) where T : Object { return Cloner.Clone(original, null, false, null); }
