@@ -238,7 +238,7 @@ public class ItemTests : TestWorld
 		Item sword = NewItem(10001, (int)eRating.Rare, UserItemData._myItemList);
 		_info.SetOption(sword);
 		Open(0);
-		Cell(sword).GetComponent<Button>().onClick.Invoke();
+		Tap(Cell(sword).GetComponent<Button>());
 
 		Assert.True(_info.gameObject.activeSelf && _info._layout[0].activeSelf);
 		Assert.Equal(3, _info._ratingStarList.Count(s => s.gameObject.activeSelf));
@@ -254,16 +254,17 @@ public class ItemTests : TestWorld
 		UserData._myWood = 100; UserData._myJewel = 100;
 		var rng = new FixedRandom { _next = 95 };
 		UnityEngine.Random._rng = rng;
-		_info._enhanceBtn.GetComponent<Button>().onClick.Invoke();
+		Button enhance = _info._enhanceBtn.GetComponent<Button>();
+		Tap(enhance);
 		Assert.Equal(0, sword._upgradeCnt);
 		Assert.Equal(80, UserData._myWood);
 		Assert.Contains("Upgrade failed.", Alerts());
-		_info._enhanceBtn.GetComponent<Button>().onClick.Invoke();
+		Tap(enhance);
 		Assert.Equal(80, UserData._myJewel);                                     // ignored while the result particle plays
 
-		_info._particle[0]._particle.Stop();
+		Frames(60 * 5);                                                          // the effect has run its time
 		rng._next = 0;
-		_info._enhanceBtn.GetComponent<Button>().onClick.Invoke();
+		Tap(enhance);
 		Assert.Equal(1, sword._upgradeCnt);
 		Assert.Equal(60, UserData._myWood);
 		Assert.Equal(60, UserData._myJewel);
@@ -272,6 +273,14 @@ public class ItemTests : TestWorld
 		Assert.Equal(string.Format(stat, sword._optionList[0]._value + 1) + " <color=red>+1</color>", _info._txtOptionList[0].text);
 		Assert.Equal("+1", Cell(sword)._txtUpgrade.text);
 		Assert.Equal(1, PlayerPrefEx.getList<Item>("_myItemList")[0]._upgradeCnt);
+
+		// Closed and opened again, the popup takes the next upgrade: its effect stopped with it.
+		_info.OnClose();
+		Tap(Cell(sword).GetComponent<Button>());
+		Tap(enhance);
+		Assert.Equal(2, sword._upgradeCnt);
+		Assert.Equal(20, UserData._myWood);
+		Assert.Equal(2, PlayerPrefEx.getList<Item>("_myItemList")[0]._upgradeCnt);
 	}
 
 	[Fact]

@@ -54,10 +54,13 @@ namespace UnityEngine
         }
     }
 
+    // Not looping: an effect plays for its duration (scaled time), and stops when its object is disabled.
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        [SerializeField] float _duration = 5f;
+        float _end;
+        public bool isPlaying { get { return Time.time < _end; } }
+        public void Play() { _end = Time.time + _duration; }
+        public void Stop() { _end = 0f; }
     }
 }

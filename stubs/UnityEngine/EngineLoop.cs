@@ -106,6 +106,7 @@ namespace UnityEngine
             if (!root && !go._activeSelf) return;
             foreach (Component c in go._components.ToArray())
                 if (c is MonoBehaviour mb) mb.Deactivate(true);
+                else if (c is ParticleSystem ps) ps.Stop();
             foreach (Transform t in go.transform._children.ToArray()) DeactivateTree(t.gameObject, false);
         }
 
