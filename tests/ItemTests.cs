@@ -62,7 +62,11 @@ public class ItemTests : TestWorld
 	// The lobby scene's parts the item screen talks to, then the item screen and its popups.
 	void BuildLobby()
 	{
-		_root = Scene<UIRoot>(null, r => r.gameObject.AddComponent<CanvasScaler>());
+		_root = Scene<UIRoot>(null, r =>
+		{
+			r.gameObject.AddComponent<CanvasScaler>();
+			r.quitPopupObj = Scene<UIPopupQuit>(r.transform, q => q._myButtons = new[] { Scene<Button>(q.transform, b => b.name = "YesButton") }, false).gameObject;
+		});
 		Scene<UIRootLobby>(_root.transform, l => { l._adsPopupObj = Scene<UIPopupAds>(l.transform, null, false); GameSceneClass._gLobbyUiRoot = l; }, false);
 		Scene<UIRootTopBars.UIRootTopBar>(_root.transform, t => t._buffBarObj = Scene<UIEtcBuffBar>(t.transform));
 		Scene<UIhowCurrencys.UIShowCurrency>(_root.transform);
@@ -225,10 +229,21 @@ public class ItemTests : TestWorld
 
 		Frames(1);
 		int keys = UserItemData._keyCnt;
-		_key._btnAds.onClick.Invoke();
+		Tap(_key._btnAds);
 		Frames(2);
 		Assert.Equal(keys + DBLoader.itemEtcDts[0].KeyAdsPlusCnt, UserItemData._keyCnt);
 		Assert.Equal(1, UserData._keyAdsCnt);
+
+		// Escape, the quit popup's Yes: the player ends its objects, and the box board saves the keys as it goes; a restart reads them.
+		Input._held.Add(KeyCode.Escape);
+		Frames(1);
+		Input._held.Clear();
+		Tap(_root.quitPopupObj.transform.Find("YesButton").GetComponent<Button>());
+		Frames(1);
+		Assert.Equal(keys + DBLoader.itemEtcDts[0].KeyAdsPlusCnt, PlayerPrefEx.getInt("_keyCnt"));
+		Restart();
+		UserItemData.Init();
+		Assert.Equal(keys + DBLoader.itemEtcDts[0].KeyAdsPlusCnt, UserItemData._keyCnt);
 	}
 
 	[Fact]

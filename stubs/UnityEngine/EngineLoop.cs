@@ -37,7 +37,12 @@ namespace UnityEngine
             foreach (Coroutine co in _coroutines.ToArray())
                 if (!co._done && co._startFrame != Time.frameCount && co.Ready()) co.Step();
             _coroutines.RemoveAll(co => co._done);
-            onFrame?.Invoke();
+            if (onFrame != null)
+                foreach (Action a in onFrame.GetInvocationList())
+                {
+                    try { a(); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
             _endOfFrame?.Invoke();
             for (int i = 0; i < _pendingDestroy.Count; i++)
             {
@@ -46,6 +51,16 @@ namespace UnityEngine
                 _pendingDestroy.RemoveAt(i--);
                 DestroyNow(o);
             }
+            if (Application._quitRequested) Quit();
+        }
+
+        // Application.Quit ends the player after the frame: every object gets OnApplicationQuit, then is disabled and destroyed.
+        static void Quit()
+        {
+            foreach (Component c in Live())
+                if (c is MonoBehaviour mb && mb._awoken && !mb._destroyed) Send(mb, "OnApplicationQuit");
+            foreach (Component c in Live())
+                if (c is Transform t && t._parent == null) DestroyNow(t.gameObject);
         }
 
         // Tests: end every object (DontDestroyOnLoad ones too), coroutines, pending destroys and logged errors.
