@@ -41,7 +41,6 @@ namespace UnityEngine
             var go = new GameObject(src.name, false, src.transform.GetType());
             go._activeSelf = src._activeSelf;
             go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             Transform s = src.transform, d = go.transform;
             map[s] = d;

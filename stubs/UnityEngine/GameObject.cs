@@ -27,7 +27,6 @@ namespace UnityEngine
         public Transform transform { get { return _transform; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf { get { return _activeSelf; } }
         public bool activeInHierarchy
         {
