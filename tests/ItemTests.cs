@@ -63,7 +63,11 @@ public class ItemTests : TestWorld
 	// The lobby scene's parts the item screen talks to, then the item screen and its popups.
 	void BuildLobby()
 	{
-		_root = Scene<UIRoot>(null, r => r.gameObject.AddComponent<CanvasScaler>());
+		_root = Scene<UIRoot>(null, r =>
+		{
+			r.gameObject.AddComponent<CanvasScaler>();
+			r.quitPopupObj = Scene<UIPopupQuit>(r.transform, q => q._myButtons = new[] { Scene<Button>(q.transform, b => b.name = "YesButton") }, false).gameObject;
+		});
 		Scene<UIRootLobby>(_root.transform, l => { l._adsPopupObj = Scene<UIPopupAds>(l.transform, null, false); GameSceneClass._gLobbyUiRoot = l; }, false);
 		Scene<UIRootTopBars.UIRootTopBar>(_root.transform, t => t._buffBarObj = Scene<UIEtcBuffBar>(t.transform));
 		Scene<UIhowCurrencys.UIShowCurrency>(_root.transform);
@@ -238,10 +242,21 @@ public class ItemTests : TestWorld
 
 		Frames(1);
 		int keys = UserItemData._keyCnt;
-		_key._btnAds.onClick.Invoke();
+		Tap(_key._btnAds);
 		Frames(2);
 		Assert.Equal(keys + DBLoader.itemEtcDts[0].KeyAdsPlusCnt, UserItemData._keyCnt);
 		Assert.Equal(1, UserData._keyAdsCnt);
+
+		// Escape, the quit popup's Yes: the player ends its objects, and the box board saves the keys as it goes; a restart reads them.
+		Input._held.Add(KeyCode.Escape);
+		Frames(1);
+		Input._held.Clear();
+		Tap(_root.quitPopupObj.transform.Find("YesButton").GetComponent<Button>());
+		Frames(1);
+		Assert.Equal(keys + DBLoader.itemEtcDts[0].KeyAdsPlusCnt, PlayerPrefEx.getInt("_keyCnt"));
+		Restart();
+		UserItemData.Init();
+		Assert.Equal(keys + DBLoader.itemEtcDts[0].KeyAdsPlusCnt, UserItemData._keyCnt);
 	}
 
 	[Fact]
@@ -251,7 +266,7 @@ public class ItemTests : TestWorld
 		Item sword = NewItem(10001, (int)eRating.Rare, UserItemData._myItemList);
 		_info.SetOption(sword);
 		Open(0);
-		Cell(sword).GetComponent<Button>().onClick.Invoke();
+		Tap(Cell(sword).GetComponent<Button>());
 
 		Assert.True(_info.gameObject.activeSelf && _info._layout[0].activeSelf);
 		Assert.Equal(3, _info._ratingStarList.Count(s => s.gameObject.activeSelf));
@@ -267,16 +282,17 @@ public class ItemTests : TestWorld
 		UserData._myWood = 100; UserData._myJewel = 100;
 		var rng = new FixedRandom { _next = 95 };
 		UnityEngine.Random._rng = rng;
-		_info._enhanceBtn.GetComponent<Button>().onClick.Invoke();
+		Button enhance = _info._enhanceBtn.GetComponent<Button>();
+		Tap(enhance);
 		Assert.Equal(0, sword._upgradeCnt);
 		Assert.Equal(80, UserData._myWood);
 		Assert.Contains("Upgrade failed.", Alerts());
-		_info._enhanceBtn.GetComponent<Button>().onClick.Invoke();
+		Tap(enhance);
 		Assert.Equal(80, UserData._myJewel);                                     // ignored while the result particle plays
 
-		_info._particle[0]._particle.Stop();
+		Frames(60 * 5);                                                          // the effect has run its time
 		rng._next = 0;
-		_info._enhanceBtn.GetComponent<Button>().onClick.Invoke();
+		Tap(enhance);
 		Assert.Equal(1, sword._upgradeCnt);
 		Assert.Equal(60, UserData._myWood);
 		Assert.Equal(60, UserData._myJewel);
@@ -285,6 +301,14 @@ public class ItemTests : TestWorld
 		Assert.Equal(string.Format(stat, sword._optionList[0]._value + 1) + " <color=red>+1</color>", _info._txtOptionList[0].text);
 		Assert.Equal("+1", Cell(sword)._txtUpgrade.text);
 		Assert.Equal(1, PlayerPrefEx.getList<Item>("_myItemList")[0]._upgradeCnt);
+
+		// Closed and opened again, the popup takes the next upgrade: its effect stopped with it.
+		_info.OnClose();
+		Tap(Cell(sword).GetComponent<Button>());
+		Tap(enhance);
+		Assert.Equal(2, sword._upgradeCnt);
+		Assert.Equal(20, UserData._myWood);
+		Assert.Equal(2, PlayerPrefEx.getList<Item>("_myItemList")[0]._upgradeCnt);
 	}
 
 	[Fact]

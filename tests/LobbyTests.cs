@@ -6,6 +6,7 @@ using UIRootTopBars;
 using UIhowCurrencys;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using EnumGame;
@@ -52,8 +53,8 @@ public class LobbyTests : TestWorld
 	}
 
 	static void Click(Component c) { Click(c.gameObject); }
-	static void Click(GameObject g) { g.GetComponent<Button>().onClick.Invoke(); }
-	void Press(B b) { _lobby._myButtons[(int)b].onClick.Invoke(); }
+	static void Click(GameObject g) { Tap(g.GetComponent<Button>()); }
+	void Press(B b) { Tap(_lobby._myButtons[(int)b]); }
 
 	// Boot (data, saved progress, managers), then the main scene: UI root, battle UI (off), lobby, top bar, level-up
 	// button, tower build popup and the battle managers.
@@ -114,7 +115,11 @@ public class LobbyTests : TestWorld
 			t._pausePopupObj.SetActive(false);
 		});
 		_cur = Add<UIShowCurrency>(_top.transform);
-		Add<UILevelUp>(root.transform, null, true, u => u.gameObject.AddComponent<CanvasGroup>());
+		Add<UILevelUp>(root.transform, null, true, u =>
+		{
+			u.gameObject.AddComponent<CanvasGroup>();
+			Persistent(Add<Button>(u.transform, "10LvButton").onClick, u, "OnClickLv10");
+		});
 		_build = Add<UIBuildTower>(root.transform, null, true, b =>
 		{
 			b._tabList = new Button[5];
@@ -311,10 +316,25 @@ public class LobbyTests : TestWorld
 		Assert.Equal(4, UserData._GateLevel);
 		Assert.Equal(2, UserData.GetMinionLevel(ePrefabs.MinionHumanBow));
 		Assert.Equal(0, UserData._myRealGold);
+
+		// The second paid gate press opens the x10 popup (once the closing of the scene's first showing is over): it stays
+		// open over frames and its x10 press buys ten levels.
+		Frames(15);
+		UserData._myRealGold = 100000;
+		Press(B.UpgradeGate);
+		UILevelUp levelUp = GameSceneClass._gLevelUpBtn;
+		Frames(30);
+		Assert.True(levelUp.gameObject.activeSelf);
+		int price = levelUp._priceLv10;
+		Click(levelUp.transform.Find("10LvButton"));
+		Frames(30);
+		Assert.True(levelUp.gameObject.activeSelf);
+		Assert.Equal(15, UserData._GateLevel);
+		Assert.Equal(100000 - 250 - price, UserData._myRealGold);
 	}
 
 	[Fact]
-	public void BattleStartsTheBattleScreen()
+	public void BattleStartsTheBattleScreenAndLoadingBackLeavesNoOldLobby()
 	{
 		SaveProgress(5, 0, 0, 0, 0);
 		Open();
@@ -331,6 +351,12 @@ public class LobbyTests : TestWorld
 		Assert.True(_top._pauseBtnObj.activeSelf);
 		Frames(5);
 		Assert.Equal(eNowGameMode.BattleGround, Global._nowGameMode);
+
+		// Back through the loading screen: MainScene is read again, and the old lobby goes with the old scene.
+		MGScene.instance.changeSceneWithLoading(eSceneName.Lobby);
+		for (int i = 0; i < 300 && SceneManager._active != "MainScene"; i++) Frames(1);
+		Assert.Equal("MainScene", SceneManager._active);
+		Assert.True(_lobby == null && GameSceneClass._gLevelUpBtn == null);
 	}
 
 	[Fact]
