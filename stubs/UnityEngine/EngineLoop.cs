@@ -63,7 +63,7 @@ namespace UnityEngine
                 if (c is Transform t && t._parent == null) DestroyNow(t.gameObject);
         }
 
-        // Tests: end every object (DontDestroyOnLoad ones too), coroutines, pending destroys and logged errors.
+        // Tests: end every object (DontDestroyOnLoad ones too), coroutines, pending destroys and logged errors; the clock starts again.
         internal static void Reset()
         {
             foreach (Component c in Live())
@@ -72,6 +72,7 @@ namespace UnityEngine
             _pendingDestroy.Clear();
             errors.Clear();
             Time.timeScale = 1f;
+            Time.time = 0f;
         }
 
         static void Broadcast(List<Component> snap, string message)
