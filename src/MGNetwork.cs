@@ -12,8 +12,6 @@ public class MGNetwork : MonoBehaviour
 {
 	static JsonSerializerOptions _jsonOpt = new JsonSerializerOptions { IncludeFields = true };
 
-	public UIPopupNetConnect _netConnectPopup;
-
 	public List<MESSAGE_INFO> _notices = new List<MESSAGE_INFO>();
 	public List<MESSAGE_INFO> _posts = new List<MESSAGE_INFO>();
 
@@ -45,7 +43,7 @@ public class MGNetwork : MonoBehaviour
 			if (ans == null)
 			{
 				if (onFail != null) onFail();
-				else if (_netConnectPopup != null) _netConnectPopup.ShowPopup(code);
+				else if (GameSceneClass._gUiRoot != null) GameSceneClass._gUiRoot.netConnectPopupObj.ShowPopup(code);
 				return;
 			}
 			string caUid = (string)ans["ca_uid"];

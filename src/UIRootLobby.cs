@@ -1127,6 +1127,11 @@ public class UIRootLobby : MonoBehaviour {
                 createTrm.SetParent(MGScene.instance._uiRootTransform, false);
                 createTrm.localPosition = Vector3.zero;
                 createTrm.localScale = new Vector3(1f, 1f, 1f);
+                // Closing it sets and saves the flag, so it shows once.
+                createGO.GetComponent<Button>().onClick.AddListener(() => {
+                    UserData._towerTutorial = 1;
+                    PlayerPrefEx.setInt("_towerTutorial", UserData._towerTutorial);
+                });
             } else if(UserData._myWaveData.idx == 4) {
                 _notifyPopupObj.setTutorialData(eTutorialKind.BaseLvup);
             } else if(UserData._myWaveData.idx == DBLoader.extraValDts[0].ReturnWave) {

@@ -21,7 +21,7 @@ public static class Util
 		return num.ToString("#,0", CultureInfo.InvariantCulture);
 	}
 
-	// 1234 -> "1.23K", 1000000 -> "1M"
+	// 1234 -> "1.23K", 1000000 -> "1M" (float 로 온 값의 오차는 버림 전에 반올림)
 	public static string GetNumberByKMBT(double num)
 	{
 		string[] units = { "", "K", "M", "B", "T" };
@@ -31,7 +31,7 @@ public static class Util
 			num /= 1000d;
 			idx++;
 		}
-		return (Math.Floor(num * 100d) / 100d).ToString("0.##", CultureInfo.InvariantCulture) + units[idx];
+		return (Math.Floor(Math.Round(num * 100d, 2)) / 100d).ToString("0.##", CultureInfo.InvariantCulture) + units[idx];
 	}
 
 	// n 부터 m - 1 까지의 합 (m - n 개), 예) (4, 7) = 4 + 5 + 6
@@ -177,10 +177,13 @@ public static class Util
 		Timing.RunCoroutine(_CallFuncAfterTime(time, func));
 	}
 
-	// owner 의 코루틴으로 실행 : owner 가 꺼지거나 파괴되면 취소
+	// owner 의 코루틴으로 실행 : owner 가 꺼지거나 파괴되면 취소 (owner 가 없으면 위와 같이 실행)
 	public static void CallFuncAfterTime(float time, Action func, MonoBehaviour owner)
 	{
-		owner.StartCoroutine(_WaitAndCall(time, func));
+		if (owner == null)
+			CallFuncAfterTime(time, func);
+		else
+			owner.StartCoroutine(_WaitAndCall(time, func));
 	}
 
 	private static IEnumerator _WaitAndCall(float time, Action func)

@@ -349,6 +349,42 @@ public class LobbyTests : TestWorld
 		Assert.True(tutorial.gameObject.activeSelf);
 		Click(tutorial);
 		Assert.False(tutorial.gameObject.activeSelf);
+
+		// Closed once, it stays closed when the lobby opens again.
+		Restart();
+		Open();
+		Assert.Null(GameSceneClass._gUiRoot.transform.Find("UITowerTutorial(Clone)"));
+	}
+
+	[Fact]
+	public void EnhancedCardShowsItsHundredthsAndALockedCardOpensTheGuildInTheTown()
+	{
+		SaveProgress(5, 0, 0, 0, 1);
+		PlayerPrefEx.setInt("_TownOpen", 2);
+		UIRootTown town = null;
+		Open(() =>
+		{
+			Scene<UIRootTownSub>(null, s => s._townBtnObj.AddComponent<Button>());
+			town = Scene<UIRootTown>(null, t =>
+			{
+				t._slots = new UITownSlot[0];
+				t._bldgCellPrefab = Scene<UIBldgListCell>(null, c => { c._goSellLaout.AddComponent<Button>(); c._goSellLaout.AddComponent<Image>(); }, false);
+				t._townCellPrefab = Scene<UITownCell>(null, null, false);
+			});
+			town.gameObject.SetActive(false); // awake, behind the lobby
+		});
+		UserData._myHeroData[ePrefabs.Paladin]._myLv = 15;
+		_lobby.tglHero.isOn = true;
+		Frames(1);
+		UIShowHeroBtn paladin = HeroCard(ePrefabs.Paladin);
+		Click(paladin._btnEnhanceUp);
+		Assert.Equal("100.1", paladin.attackPowerText.text);
+
+		Click(HeroCard(ePrefabs.Archer).lockHeroBtn);
+		Assert.True(town.gameObject.activeSelf && town._goBldgInfo.activeSelf);
+		Assert.False(_lobby.gameObject.activeSelf);
+		Assert.Equal(Global.getText("bldg_guild"), town._txtInfoName.text);
+		Frames(30);
 	}
 
 	[Fact]

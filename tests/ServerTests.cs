@@ -178,16 +178,16 @@ public class ServerTests : TestWorld
 		Assert.False(paid);
 		Assert.EndsWith("wave 4 best 9", _server.log[0]);
 
-		// Offline: the version check and receipt answer no at once; a rank request shows the connect popup.
+		// Offline: the version check and receipt answer no at once; a rank request shows the scene's connect popup.
 		Environment.SetEnvironmentVariable(ServerConnection.URL_SETTING, null);
 		bool? update = null;
 		_net.Protocol_check_version_Req(b => update = b);
 		_net.Protocol_game_buy_product_Req(1.99f, 1, "sig", "{}", b => paid = b);
 		Assert.False(update);
 		Assert.False(paid);
-		var netPopup = Scene<UIPopupNetConnect>(null, p => p._myButtons = new[] { Scene<Button>(p.transform, b => b.name = "CloseButton") }, false);
+		var root = Scene<UIRoot>(null, r => r.netConnectPopupObj = Scene<UIPopupNetConnect>(r.transform, p => p._myButtons = new[] { Scene<Button>(p.transform, b => b.name = "CloseButton") }, false), true, typeof(CanvasScaler));
+		var netPopup = root.netConnectPopupObj;
 		GameObject go = netPopup.gameObject;
-		_net._netConnectPopup = netPopup;
 		bool answered = false;
 		_net.Protocol_rank_get_top_wave_Req(r => answered = true);
 		Assert.True(go.activeSelf && !answered);
