@@ -21,7 +21,7 @@ public static class Util
 		return num.ToString("#,0", CultureInfo.InvariantCulture);
 	}
 
-	// 1234 -> "1.23K", 1000000 -> "1M" (float 로 온 값의 오차는 버림 전에 반올림)
+	// 1234 -> "1.23K", 1000000 -> "1M" (버림 전에 float 의 7 자리로 맞춘다 : 100.1f 는 "100.1")
 	public static string GetNumberByKMBT(double num)
 	{
 		string[] units = { "", "K", "M", "B", "T" };
@@ -31,7 +31,7 @@ public static class Util
 			num /= 1000d;
 			idx++;
 		}
-		return (Math.Floor(Math.Round(num * 100d, 2)) / 100d).ToString("0.##", CultureInfo.InvariantCulture) + units[idx];
+		return (Math.Floor((decimal)(float)(num * 100d)) / 100m).ToString("0.##", CultureInfo.InvariantCulture) + units[idx];
 	}
 
 	// n 부터 m - 1 까지의 합 (m - n 개), 예) (4, 7) = 4 + 5 + 6

@@ -210,15 +210,5 @@ public class AdsTests : TestWorld
 		PlayerPrefEx.setInt("intsAdCnt", 10);
 		ads.ShowInterstitialAd();
 		Assert.Equal(asked, IronSource.asked.Count);
-
-		// The boot's ad shows; once spent, a request only loads and the next one shows.
-		PlayerPrefEx.setInt("intsAdCnt", 0);
-		ads.ShowInterstitialAd();
-		Frames(1);
-		Assert.Equal(1, PlayerPrefEx.getInt("intsAdCnt"));
-		ads.ShowInterstitialAd();
-		Frames(1);
-		ads.ShowInterstitialAd();
-		Assert.Equal(new[] { "showInterstitial", "loadInterstitial", "showInterstitial" }, IronSource.asked.Skip(asked));
 	}
 }

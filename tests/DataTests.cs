@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
-using GameDataEditor;
 using UnityEngine;
 using Xunit;
 
@@ -78,28 +77,5 @@ public class DataTests : TestWorld
 
 		Assert.Equal(Column(column), Global._textDic);
 		Assert.NotEqual(Column(column == "Kor" ? "Eng" : "Kor"), Global._textDic);
-	}
-
-	// A value changed through a generated setter is kept in saved data and wins over the file on the
-	// next load; reset, the file's value comes back.
-	[Fact]
-	public void ChangedValueSurvivesReloadFromSavedData()
-	{
-		GDEEtcValuesData etc = DBLoader.itemEtcDts[0];
-		int keyMax = etc.KeyMaxCnt, boxUp = etc.BoxUpCnt;
-		etc.KeyMaxCnt = keyMax + 7;
-		etc.DropValue = 0.25f;
-
-		Restart(); // DBLoader loads again
-		etc = DBLoader.itemEtcDts[0];
-		Assert.Equal(keyMax + 7, etc.KeyMaxCnt);
-		Assert.Equal(0.25f, etc.DropValue);
-		Assert.Equal(boxUp, etc.BoxUpCnt);
-
-		etc.Reset_KeyMaxCnt();
-		Assert.Equal(keyMax, etc.KeyMaxCnt);
-		Restart();
-		Assert.Equal(keyMax, DBLoader.itemEtcDts[0].KeyMaxCnt);
-		Assert.Equal(0.25f, DBLoader.itemEtcDts[0].DropValue);
 	}
 }

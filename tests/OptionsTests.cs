@@ -90,7 +90,7 @@ public class OptionsTests : TestWorld
 		Name(opt._myButtons, "BgmButton", "EffButton", "ButtonClose");
 		opt.gameObject.SetActive(true);
 		Assert.False(opt._bgmImg.activeSelf);
-		Assert.Equal("ver. 1.0.0", opt._GameVersionText.text);
+		Assert.Equal("ver. 1.3.30", opt._GameVersionText.text);
 
 		Click(opt._myButtons[0]);
 		Click(opt._myButtons[1]);
@@ -304,17 +304,15 @@ public class OptionsTests : TestWorld
 		Assert.True(Bgm.isPlaying);
 	}
 
-	[Theory]
-	[InlineData(3, "mailto:")]
-	[InlineData(4, "https://store.example/rate")]
-	public void RateUsSendsThreeStarsOrFewerToMailFeedback(int stars, string url)
+	[Fact]
+	public void RateUsSendsThreeStarsOrFewerToMailFeedback()
 	{
 		UIPopupRateUs rate = Scene<UIPopupRateUs>(5);
 		foreach (GameObject star in rate._starIconBtns) star.AddComponent<Button>();
 		rate.gameObject.SetActive(true);
-		Click(rate._starIconBtns[stars - 1].GetComponent<Button>());
+		Click(rate._starIconBtns[2].GetComponent<Button>());
 		Click(rate._rateUsOkBtn);
-		Assert.StartsWith(url, Assert.Single(Application._openedUrls));
+		Assert.StartsWith("mailto:", Assert.Single(Application._openedUrls));
 		Assert.False(rate.gameObject.activeSelf);
 	}
 

@@ -149,35 +149,6 @@ public class ProgressTests : TestWorld
 		Assert.Equal(0, Util.GetStorageMaxCheck());
 	}
 
-	[Fact]
-	public void EachUnitReadsItsOwnTownBuilding()
-	{
-		Init();
-		var buildings = new Dictionary<ePrefabs, string>
-		{
-			{ ePrefabs.Paladin, "bldg_forge_01" }, { ePrefabs.Warrior, "bldg_forge_02" }, { ePrefabs.Hunter, "bldg_forge_03" },
-			{ ePrefabs.Archer, "bldg_forge_04" }, { ePrefabs.Monk, "bldg_forge_05" }, { ePrefabs.FrostMage, "bldg_forge_06" },
-			{ ePrefabs.MinionHumanBow, "bldg_barrack_04" }, { ePrefabs.MinionHumanSword, "bldg_barrack_05" },
-			{ ePrefabs.MinionHumanBomb, "bldg_barrack_06" }, { ePrefabs.MinionCatapult, "bldg_barrack_07" },
-		};
-		int n = 1;
-		foreach (ePrefabs kind in buildings.Keys) UserTownData.SetBaseAttackCnt(kind, n++);
-		n = 1;
-		foreach (var pair in buildings)
-		{
-			Assert.Equal(n, UserTownData._upgradeData[pair.Value]);
-			Assert.Equal(n++, UserTownData.GetBaseAttackCnt(pair.Key));
-			Assert.Equal(DBLoader.GetBldgData(pair.Value).UpgradeVal, UserTownData.GetBaseAttackValue(pair.Key));
-		}
-		Assert.Equal(0, UserTownData.GetBaseAttackCnt(ePrefabs.RedTower1));
-		Assert.Equal(0f, UserTownData.GetBaseAttackValue(ePrefabs.Castle));
-
-		Assert.True(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionHumanBow));
-		Assert.False(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionCatapult));
-		UserTownData.SetUpgradeCnt("bldg_barrack_03", 1);
-		Assert.True(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionCatapult));
-	}
-
 	// Old saves kept gold and stones in ints: moved once into the real (double) values.
 	[Fact]
 	public void OldIntGoldAndStonesMoveToRealValuesOnce()

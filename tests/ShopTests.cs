@@ -24,72 +24,41 @@ public class ShopTests : TestWorld
 		MGSound.instance.init();
 		MGPurchaser.instance.generate();
 
-		var cur = Inactive<UIhowCurrencys.UIShowCurrency>();
-		Set(cur, "_mySb", new StringBuilder());
-		GameSceneClass._gUiCurrency = cur;
-		GameSceneClass._gTownUiRoot = _town = Inactive<UIRootTown>();
-		GameSceneClass._gTownSubUi = _townSub = Inactive<UIRootTownSub>();
-		_popup = Inactive<UIPopupShop>(10);
-		_purchased = Inactive<UIPopupPurchased>(10);
-
-		_board = Inactive<UIShopBoard>(0);
-		_board._cells = new[] { Cell<UIShopBaseCell>(), Cell<UIShopBaseCell>(), Cell<UIShopBaseCell>(), Cell<UIShopPackageCell>() };
-		_board._scrolls = Enumerable.Range(0, 4).Select(i =>
+		GameSceneClass._gUiCurrency = Scene<UIhowCurrencys.UIShowCurrency>(null, c => Set(c, "_mySb", new StringBuilder()), false);
+		GameSceneClass._gTownUiRoot = _town = Scene<UIRootTown>(null, t => t._goSpeedX2.SetActive(false), false);
+		_townSub = Scene<UIRootTownSub>(null, s => s._townBtnObj.AddComponent<Button>());
+		_popup = Scene<UIPopupShop>(null, p => p._iconObjs = Parts(p, 10), false);
+		_purchased = Scene<UIPopupPurchased>(null, p => { p._iconObjs = Parts(p, 10); p._setIcon = Parts(p, 10); }, false);
+		_board = Scene<UIShopBoard>(null, b =>
 		{
-			var sr = Child(_board.gameObject, "Scroll" + i).AddComponent<ScrollRect>();
-			sr.content = Child(sr.gameObject, "Content").AddComponent<RectTransform>();
-			return sr;
-		}).ToArray();
-		_board._topTgls = Enumerable.Range(0, 4).Select(i => Child(_board.gameObject, "Tab" + i).AddComponent<Toggle>()).ToArray();
-
-		var lobby = Inactive<UIRootLobby>(-1);
-		lobby._lobbyBoards = new UIBoard[] { null, null, null, _board };
-		lobby._shopPopupObj = _popup;
-		lobby._purchasedPopupObj = _purchased;
-		GameSceneClass._gLobbyUiRoot = lobby;
+			b._cells = new[] { Cell<UIShopBaseCell>(), Cell<UIShopBaseCell>(), Cell<UIShopBaseCell>(), Cell<UIShopPackageCell>() };
+			b._scrolls = Enumerable.Range(0, 4).Select(i => Scene<ScrollRect>(b.transform, r => r.content = Scene<RectTransform>(r.transform))).ToArray();
+			b._topTgls = Enumerable.Range(0, 4).Select(i => Scene<Toggle>(b.transform)).ToArray();
+		}, false);
+		GameSceneClass._gLobbyUiRoot = Scene<UIRootLobby>(null, l =>
+		{
+			l._lobbyBoards = new UIBoard[] { null, null, null, _board };
+			l._shopPopupObj = _popup;
+			l._purchasedPopupObj = _purchased;
+		}, false);
 		_board.gameObject.SetActive(true);
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	// n icons, each its own child object.
+	static GameObject[] Parts(Component c, int n)
 	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform);
-		return go;
+		return Enumerable.Range(0, n).Select(i => Scene<RectTransform>(c.transform).gameObject).ToArray();
 	}
 
-	static GameObject Hidden(GameObject go)
-	{
-		go.SetActive(false);
-		return go;
-	}
-
-	static GameObject[] Children(GameObject parent, int n)
-	{
-		return Enumerable.Range(0, n).Select(i => Child(parent, "Icon" + i)).ToArray();
-	}
-
-	// The component on an inactive object with every object field of the scene set (markers start hidden; arrays get n entries; n < 0 sets none).
-	static T Inactive<T>(int n = 2) where T : Component
-	{
-		var go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		var c = go.AddComponent<T>();
-		foreach (var f in typeof(T).GetFields().Where(f => n >= 0 && f.GetValue(c) == null))
-		{
-			if (f.FieldType == typeof(GameObject)) f.SetValue(c, Hidden(Child(go, f.Name)));
-			else if (f.FieldType == typeof(GameObject[])) f.SetValue(c, Children(go, n));
-			else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(go, f.Name).transform);
-			else if (typeof(Component).IsAssignableFrom(f.FieldType) && (f.FieldType.Namespace ?? "").StartsWith("UnityEngine"))
-				f.SetValue(c, Child(go, f.Name).AddComponent(f.FieldType));
-		}
-		return c;
-	}
-
+	// A shop cell as the board's template holds it: the purchased mark hidden, the icon's glow under it.
 	static GameObject Cell<T>() where T : UIShopBaseCell
 	{
-		var cell = Inactive<T>();
-		Child(cell._imgIcon.gameObject, "Glow");
-		return cell.gameObject;
+		return Scene<T>(null, c =>
+		{
+			c._goPurchased.SetActive(false);
+			c._imgKeyList = Parts(c, 2);
+			Scene<RectTransform>(c._imgIcon.transform);
+		}, false).gameObject;
 	}
 
 	T[] Cells<T>(int tab) where T : Component
@@ -208,12 +177,17 @@ public class ShopTests : TestWorld
 	}
 
 	[Fact]
-	public void SalePackageButtonOffersPackageByOwnedItems()
+	public void SalePackageButtonOffersPackageByOwnedItemsAndBuysItUnpaid()
 	{
-		var package = GameSceneClass._gUIShopPackagePopup = Inactive<UIShopPackagePopup>();
+		var package = GameSceneClass._gUIShopPackagePopup = Scene<UIShopPackagePopup>(null, null, false);
 		_townSub.OnClickSalePackage();
 		Assert.True(package.gameObject.activeSelf);
 		Assert.Equal(("Package 1", "$4.99", "$9.99"), (package._txtTitle.text, package._txtPrice.text, package._txtSalePrice.text));
+		// Its buy goes to the store, which answers unpaid: nothing is given.
+		package._btnBuy.onClick.Invoke();
+		Assert.Equal(new[] { "set_1" }, UnityPurchasing.purchasesAsked);
+		Assert.Equal((0, 0d), (UserData._set1BuyCheck, UserData._myRealGold));
+		Assert.False(_purchased.gameObject.activeSelf);
 		UserData._speed3Cnt = 1;
 		_townSub.OnClickSalePackage();
 		Assert.Equal("Package 2", package._txtTitle.text);

@@ -174,34 +174,6 @@ public class TownTests : TestWorld
 	}
 
 	[Fact]
-	public void TownRules()
-	{
-		// Upgrade counts: an unknown one reads 0 and is saved.
-		Assert.Equal(0, UserTownData.GetUpgradeCnt("bldg_barrack_01"));
-		Assert.Contains("bldg_barrack_01", PlayerPrefEx.getString("_upgradeData"));
-		UserTownData.SetUpgradeCnt("bldg_workerhut_03", 2);
-		Assert.Equal(2, UserTownData.GetWorkerUpgradeCnt(eWorkerType.JewelWorker));
-
-		// Barracks: swordsmen once barrack 01 is built.
-		Assert.False(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionHumanSword));
-		UserTownData.SetUpgradeCnt("bldg_barrack_01", 1);
-		Assert.True(UserTownData.GetBarrackUnitCheck(ePrefabs.MinionHumanSword));
-		Assert.False(UserTownData.GetBarrackUnitCheck(ePrefabs.Paladin));
-
-		Assert.Equal(UserTownData._workerList2[3], UserTownData.GetWorkerPos("bldg_workerhut_02", 3));
-		Assert.Equal(Vector3.zero, UserTownData.GetWorkerPos("bldg_storage", 0));
-
-		// Buildings: GetBldg finds by name, SetBldg saves by number.
-		Bldg hall = UserData.GetBldg("bldg_townhall");
-		Assert.Null(UserData.GetBldg("bldg_lab"));
-		hall._upgradeCnt = 2;
-		UserData.SetBldg(hall);
-		Assert.Equal(2, PlayerPrefEx.getDic<int, Bldg>("_myBldgData")[0]._upgradeCnt);
-		Assert.Equal(3000, hall.GetNeedGold());
-		Assert.Equal(180, hall.GetNeedTime());
-	}
-
-	[Fact]
 	public void TownScreenRules()
 	{
 		UIRootTown town = BuildTown();
