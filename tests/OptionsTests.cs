@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using EnumGame;
 using UIRootTopBars;
 using UnityEngine;
@@ -32,42 +31,16 @@ public class OptionsTests : TestWorld
 		Boot();
 	}
 
-	// A component on an inactive object, its serialized fields set as the scene holds them: each object or
-	// UI part is a child named after its field (own popups and cells hidden, wired the same way), arrays get n.
-	static T Scene<T>(int n = 2, Transform parent = null) where T : Component
+	// The buttons an array holds, named as the scene names them, each with its image.
+	static Button[] Buttons(Component c, params string[] names)
 	{
-		return (T)Part(typeof(T), typeof(T).Name, parent, n, 2);
+		return Array.ConvertAll(names, n => Scene<Button>(c.transform, b => b.name = n, true, typeof(Image)));
 	}
 
-	static object Part(Type t, string name, Transform parent, int n, int depth)
+	// The n parts an array holds, each a child of its owner.
+	static T[] Parts<T>(Component c, int n) where T : Component
 	{
-		if (t.IsArray)
-		{
-			Array a = Array.CreateInstance(t.GetElementType(), n);
-			for (int i = 0; i < n; i++) a.SetValue(Part(t.GetElementType(), name + i, parent, n, depth), i);
-			return a;
-		}
-		bool own = t.Assembly == typeof(UIPopup).Assembly;
-		GameObject go = new GameObject(name, typeof(RectTransform));
-		go.transform.SetParent(parent, false);
-		go.SetActive(!own && t != typeof(GameObject));
-		if (t == typeof(GameObject)) return go;
-		if (t == typeof(Transform)) return go.transform;
-		if (t == typeof(Button)) go.AddComponent<Image>();
-		Component c = go.AddComponent(t);
-		if (own && depth > 0)
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public))
-			{
-				Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-				if (f.GetValue(c) == null && !f.IsDefined(typeof(NonSerializedAttribute)) && (e == typeof(GameObject) || typeof(Component).IsAssignableFrom(e)))
-					f.SetValue(c, Part(f.FieldType, f.Name, go.transform, n, depth - 1));
-			}
-		return c;
-	}
-
-	static void Name(Button[] buttons, params string[] names)
-	{
-		for (int i = 0; i < names.Length; i++) buttons[i].name = names[i];
+		return Enumerable.Range(0, n).Select(i => Scene<T>(c.transform)).ToArray();
 	}
 
 	static void Click(Button b) { b.onClick.Invoke(); }
@@ -76,9 +49,12 @@ public class OptionsTests : TestWorld
 
 	UIRootTopBar Top()
 	{
-		_top = Scene<UIRootTopBar>();
-		_top.gameObject.SetActive(true);
-		return _top;
+		return _top = Scene<UIRootTopBar>(null);
+	}
+
+	static UIShowOption Option(params string[] buttons)
+	{
+		return Scene<UIShowOption>(null, o => o._myButtons = Buttons(o, buttons));
 	}
 
 	[Fact]
@@ -86,9 +62,7 @@ public class OptionsTests : TestWorld
 	{
 		Top();
 		MGSound.instance.playBgm("BGM_Lobby");
-		UIShowOption opt = Scene<UIShowOption>(3);
-		Name(opt._myButtons, "BgmButton", "EffButton", "ButtonClose");
-		opt.gameObject.SetActive(true);
+		UIShowOption opt = Option("BgmButton", "EffButton", "ButtonClose");
 		Assert.False(opt._bgmImg.activeSelf);
 		Assert.Equal("ver. 1.3.30", opt._GameVersionText.text);
 
@@ -106,9 +80,7 @@ public class OptionsTests : TestWorld
 		Relaunch();
 		Assert.Equal((0, 0), (Environments._bgmOn, Environments._effOn));
 		Top();
-		opt = Scene<UIShowOption>(3);
-		Name(opt._myButtons, "BgmButton", "EffButton", "ButtonClose");
-		opt.gameObject.SetActive(true);
+		opt = Option("BgmButton", "EffButton", "ButtonClose");
 		Assert.True(opt._bgmImg.activeSelf && opt.effImg.activeSelf);
 		Click(opt._myButtons[0]);
 		Click(opt._myButtons[1]);
@@ -120,17 +92,21 @@ public class OptionsTests : TestWorld
 
 	static UIRoot Root()
 	{
-		UIRoot root = Scene<UIRoot>();
-		root.gameObject.AddComponent<CanvasScaler>();
-		root.gameObject.SetActive(true);
-		return root;
+		return Scene<UIRoot>(null, null, true, typeof(CanvasScaler));
 	}
 
 	static UIhowCurrencys.UIShowCurrency Currency()
 	{
-		var cur = Scene<UIhowCurrencys.UIShowCurrency>();
-		cur.gameObject.SetActive(true);
-		return cur;
+		return Scene<UIhowCurrencys.UIShowCurrency>(null);
+	}
+
+	static UIPopupRateUs RateUs(Transform parent, bool active)
+	{
+		return Scene<UIPopupRateUs>(parent, r =>
+		{
+			r._starIconBtns = Array.ConvertAll(Parts<Button>(r, 5), b => b.gameObject);
+			r.starImgs = Parts<Image>(r, 5);
+		}, active);
 	}
 
 	static void Wave(int idx)
@@ -144,23 +120,25 @@ public class OptionsTests : TestWorld
 	{
 		Top(); Currency();
 		new GameObject("Network").AddComponent<MGNetwork>();
-		GameSceneClass._gTownSubUi = Scene<UIRootTownSub>();
+		GameSceneClass._gTownSubUi = Scene<UIRootTownSub>(null, null, false);
 		UserData._TownOpen = 2;
 		UserItemData._tutorialStep = 2;
-		UIPopupRateUs rate = Scene<UIPopupRateUs>(5, _top.transform);
-		foreach (GameObject star in rate._starIconBtns) star.AddComponent<Button>();
-		_top._rateUsPopupObj = rate.gameObject;
-		UIRootLobby lobby = Scene<UIRootLobby>(16);
-		Button battle = lobby._myButtons[0];
-		battle.name = "BattleButton";
-		Part(typeof(Text), "BattleText", battle.transform, 0, 0);
-		Part(typeof(Text), "waveText", battle.transform, 0, 0);
-		lobby.popupCloseScreenObj.AddComponent<Button>();
-		lobby.subPopupShadowObj.AddComponent<Button>();
-		foreach (GameObject tab in new[] { lobby.tabBtnBaseObj, lobby.tabBtnHeroObj, lobby.tabBtnTowerObj, lobby.tabBtnShopObj, lobby.tabBtnItemObj }) tab.AddComponent<Toggle>();
-		lobby._firstRewardPopupObj = Scene<UIPopupFirstReward>(2, lobby.transform).gameObject;
-		set?.Invoke(lobby);
-		lobby.gameObject.SetActive(true);
+		_top._rateUsPopupObj = RateUs(_top.transform, false).gameObject;
+		UIRootLobby lobby = Scene<UIRootLobby>(null, l =>
+		{
+			l._myButtons = Buttons(l, Enumerable.Range(0, 16).Select(i => i == 0 ? "BattleButton" : "Button" + i).ToArray());
+			Scene<Text>(l._myButtons[0].transform, t => t.name = "BattleText");
+			Scene<Text>(l._myButtons[0].transform, t => t.name = "waveText");
+			l.popupCloseScreenObj.AddComponent<Button>();
+			l.subPopupShadowObj.AddComponent<Button>();
+			foreach (GameObject tab in new[] { l.tabBtnBaseObj, l.tabBtnHeroObj, l.tabBtnTowerObj, l.tabBtnShopObj, l.tabBtnItemObj }) tab.AddComponent<Toggle>();
+			l._lobbyBoards = new[] { Scene<UIBoard>(l.transform, null, false) };
+			l.heroFaceImgObjs = Parts<Image>(l, 5);
+			l._notifyPopupObj = Scene<UIPopupNotify>(l.transform, n => n._notifyIcons = Array.ConvertAll(Parts<Image>(n, 5), i => i.gameObject), false);
+			l._heroGetPopupObj = Scene<UIPopupHeroGet>(l.transform, null, false);
+			l._firstRewardPopupObj = Scene<UIPopupFirstReward>(l.transform, null, false).gameObject;
+			set?.Invoke(l);
+		});
 		Frames(1);
 		return lobby;
 	}
@@ -174,7 +152,7 @@ public class OptionsTests : TestWorld
 		foreach (HeroData h in UserData._myHeroData.Values) h._myLv = 7;
 		foreach (TowerData t in UserData._myTowerData.Values) t._myLv = 7;
 		UserData._BowManData.lv = 7;
-		UIRootLobby lobby = Lobby(l => l._returnPopupObj = Scene<UIPopupReturn>(2, l.transform).gameObject);
+		UIRootLobby lobby = Lobby(l => l._returnPopupObj = Scene<UIPopupReturn>(l.transform, null, false).gameObject);
 		Click(lobby._myButtons[(int)UIRootLobby.eLobbyButtons.Return]);
 		UIPopupReturn popup = lobby._returnPopupObj.GetComponent<UIPopupReturn>();
 		Assert.True(popup.gameObject.activeSelf);
@@ -282,9 +260,7 @@ public class OptionsTests : TestWorld
 		Top();
 		_top._rateUsPopupObj = new GameObject("RateUs");
 		_top._rateUsPopupObj.SetActive(false);
-		UIShowOption opt = Scene<UIShowOption>(4);
-		Name(opt._myButtons, "BgmButton", "RateusButton", "CafeButton", "QuestionButton");
-		opt.gameObject.SetActive(true);
+		UIShowOption opt = Option("BgmButton", "RateusButton", "CafeButton", "QuestionButton");
 		Click(opt._myButtons[1]);
 		Assert.True(_top._rateUsPopupObj.activeSelf);
 		Click(opt._myButtons[2]);
@@ -307,9 +283,7 @@ public class OptionsTests : TestWorld
 	[Fact]
 	public void RateUsSendsThreeStarsOrFewerToMailFeedback()
 	{
-		UIPopupRateUs rate = Scene<UIPopupRateUs>(5);
-		foreach (GameObject star in rate._starIconBtns) star.AddComponent<Button>();
-		rate.gameObject.SetActive(true);
+		UIPopupRateUs rate = RateUs(null, true);
 		Click(rate._starIconBtns[2].GetComponent<Button>());
 		Click(rate._rateUsOkBtn);
 		Assert.StartsWith("mailto:", Assert.Single(Application._openedUrls));
@@ -333,8 +307,7 @@ public class OptionsTests : TestWorld
 		Wave(25);
 		UserTownData.SetUpgradeCnt("bldg_lab_02", 4);
 		UserItemData._itemBaseData._itemReturnAddStone = 0.5f;
-		UIPopupReturn popup = Scene<UIPopupReturn>();
-		popup.gameObject.SetActive(true);
+		UIPopupReturn popup = Scene<UIPopupReturn>(null);
 		Assert.Equal("87", popup._returnRewardText.text);
 		Assert.Contains("wave 5 ", popup._txtDesc.text);
 		Click(popup._returnBtn);
@@ -344,11 +317,8 @@ public class OptionsTests : TestWorld
 	[Fact]
 	public void SettingAndNoticePopupsCloseWithAClick()
 	{
-		UIPopupSetting setting = Scene<UIPopupSetting>();
-		UIPopupDevNotiPopup notice = Scene<UIPopupDevNotiPopup>();
-		foreach (GameObject close in new[] { setting._closeBtnObj, notice._closeBtnObj }) close.AddComponent<Button>();
-		setting.gameObject.SetActive(true);
-		notice.gameObject.SetActive(true);
+		UIPopupSetting setting = Scene<UIPopupSetting>(null, p => p._closeBtnObj.AddComponent<Button>());
+		UIPopupDevNotiPopup notice = Scene<UIPopupDevNotiPopup>(null, p => p._closeBtnObj.AddComponent<Button>());
 		Click(setting._closeBtnObj.GetComponent<Button>());
 		Click(notice._closeBtnObj.GetComponent<Button>());
 		Assert.False(setting.gameObject.activeSelf || notice.gameObject.activeSelf);
