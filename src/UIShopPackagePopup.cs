@@ -28,9 +28,11 @@ public class UIShopPackagePopup : UIPopup
         _txtSalePrice.text = string.Format("${0}", shopData.SalePrice);
     }
 
+    // The store's answer comes back to the shop popup (MGPurchaser.ProcessPurchase), which reads the package from its own data.
     void OnClickBuyBtn()
     {
         MGSound._instance.playEff("fx_click_02");
+        GameSceneClass._gLobbyUiRoot._shopPopupObj._shopData = _shopData;
         MGPurchaser.instance.BuyProduct(_shopData.Name);
     }
 }

@@ -177,17 +177,21 @@ public class ShopTests : TestWorld
 	}
 
 	[Fact]
-	public void SalePackageButtonOffersPackageByOwnedItemsAndBuysItUnpaid()
+	public void SalePackageButtonOffersPackageByOwnedItemsAndBuysItThroughTheShop()
 	{
 		var package = GameSceneClass._gUIShopPackagePopup = Scene<UIShopPackagePopup>(null, null, false);
 		_townSub.OnClickSalePackage();
 		Assert.True(package.gameObject.activeSelf);
 		Assert.Equal(("Package 1", "$4.99", "$9.99"), (package._txtTitle.text, package._txtPrice.text, package._txtSalePrice.text));
-		// Its buy goes to the store, which answers unpaid: nothing is given.
+		// Its buy goes to the store, which answers unpaid: nothing is given; paid (a test's call), the shop pays it.
 		package._btnBuy.onClick.Invoke();
 		Assert.Equal(new[] { "set_1" }, UnityPurchasing.purchasesAsked);
 		Assert.Equal((0, 0d), (UserData._set1BuyCheck, UserData._myRealGold));
 		Assert.False(_purchased.gameObject.activeSelf);
+		UnityPurchasing.succeedNextPurchaseForTest = true;
+		package._btnBuy.onClick.Invoke();
+		Assert.Equal(1, UserData._set1BuyCheck);
+		Assert.True(_purchased._setIcon[0].activeSelf);
 		UserData._speed3Cnt = 1;
 		_townSub.OnClickSalePackage();
 		Assert.Equal("Package 2", package._txtTitle.text);
