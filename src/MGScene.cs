@@ -59,6 +59,12 @@ public class MGScene : MonoBehaviour
 		GameSceneClass._gLobbyUiRoot.gameObject.SetActive(!bTown);
 		GameSceneClass._gTownSubUi._townBtnObj.SetActive(!bTown);
 		GameSceneClass._gTownSubUi.SoundVolum(bTown);
+		if (bTown)
+		{
+			// 마을에 들어가 보면 건물 완료 표시를 지운다.
+			UserData.SetBldgCompleteCnt(0);
+			GameSceneClass._gTownSubUi._bldgComplete.SetActive(false);
+		}
 		return bTown;
 	}
 

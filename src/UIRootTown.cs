@@ -28,13 +28,20 @@ public class UIRootTown : MonoBehaviour
     List<UIBldgListCell> _bldgCells = new List<UIBldgListCell>();
     List<UITownCell> _townCells = new List<UITownCell>();
     List<Worker> _workers = new List<Worker>();
+    Dictionary<int, int> _bldgLevels = new Dictionary<int, int>();     // 건물마다 마지막으로 본 레벨: 오르면 완료된 것
     int _selectSlotNo = -1;
     int _tutorialStep = -1;
 
     void Awake()
     {
         GameSceneClass._gTownUiRoot = this;
+        // 일꾼은 씬을 다시 읽어도 남는다(DontDestroyOnLoad): 남은 일꾼을 다시 쓴다.
+        _workers.AddRange(FindObjectsOfType<Worker>());
+        foreach (Bldg bldg in UserData._myBldgData.Values)
+            _bldgLevels[bldg._bldgNo] = bldg._upgradeCnt;
 
+        // 목록 칸은 꺼진 목록 창 안에 있다: 켜서 깨운 뒤(Awake가 _bldg를 비운다) 건물을 넣고 다시 끈다.
+        _goBldgList.SetActive(true);
         // 본 건물(bldg_xxx)만 목록에, bldg_xxx_01 같은 세부 업그레이드는 정보창에.
         foreach (GDEBldgData data in DBLoader.bldgDts)
         {
@@ -52,11 +59,15 @@ public class UIRootTown : MonoBehaviour
             cell.CellReset();
             _bldgCells.Add(cell);
         }
-        SettingSlot();
+        _goBldgList.SetActive(false);
     }
 
     void Start()
     {
+        // 씬은 등록을 위해 마을을 켠 채 들고 있다: 로비가 먼저 보이고 마을은 숨은 채 조용하다.
+        gameObject.SetActive(false);
+        // 슬롯은 자기 Awake에서 _bldg를 비우므로, 깨어난 뒤에 채운다.
+        SettingSlot();
         // 나가 있던 동안 일꾼이 모은 자원
         int time = Util.GetUnixTime() - UserTownData._outUnixTime;
         if (UserTownData._outUnixTime > 0 && time >= DBLoader.extraValDts[0].WorkerTime)
@@ -97,6 +108,8 @@ public class UIRootTown : MonoBehaviour
         _selectSlotNo = slotNo;
         _goBldgInfo.SetActive(false);
         _goBldgList.SetActive(true);
+        foreach (UIBldgListCell cell in _bldgCells)
+            cell.CheckTextColor();
         NextTutorial(1);
     }
 
@@ -127,6 +140,7 @@ public class UIRootTown : MonoBehaviour
 
         _bldgCells.Find(c => c._bldg == bldg).StartBuilding();
         SettingSlot();
+        GameSceneClass._gLobbyUiRoot.TownLocalPushCheck();
         NextTutorial(2);
     }
 
@@ -137,10 +151,18 @@ public class UIRootTown : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts each saved building on its slot, then adds the workers the worker huts have.
+    /// Puts each saved building on its slot, then adds the workers the worker huts have. A building
+    /// whose level rose since the last call has completed: its notification flag is cleared.
     /// </summary>
     public void SettingSlot()
     {
+        foreach (Bldg bldg in UserData._myBldgData.Values)
+        {
+            int level;
+            if (_bldgLevels.TryGetValue(bldg._bldgNo, out level) && bldg._upgradeCnt > level)
+                ClearLocalPush(bldg._bldgNo);
+            _bldgLevels[bldg._bldgNo] = bldg._upgradeCnt;
+        }
         foreach (UITownSlot slot in _slots)
         {
             slot._bldg = null;
@@ -161,6 +183,21 @@ public class UIRootTown : MonoBehaviour
             map.UpdateLevelText();
         }
         SettingWorker();
+    }
+
+    // 예약된 알림의 건물이 완료되면 다시 예약할 수 있게 한다 (회관은 업그레이드가 끝나면 다시 체크).
+    void ClearLocalPush(int bldgNo)
+    {
+        if (bldgNo == 0)
+        {
+            UserData._hallLocalPush = 0;
+            PlayerPrefEx.setInt("_hallLocalPush", 0);
+        }
+        else if (bldgNo == UserData._bldgLocalPush)
+        {
+            UserData._bldgLocalPush = 0;
+            PlayerPrefEx.setInt("_bldgLocalPush", 0);
+        }
     }
 
     void SettingWorker()

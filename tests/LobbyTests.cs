@@ -397,7 +397,6 @@ public class LobbyTests : TestWorld
 				t._bldgCellPrefab = Scene<UIBldgListCell>(null, c => { c._goSellLaout.AddComponent<Button>(); c._goSellLaout.AddComponent<Image>(); }, false);
 				t._townCellPrefab = Scene<UITownCell>(null, null, false);
 			});
-			town.gameObject.SetActive(false); // awake, behind the lobby
 		});
 		UserData._myHeroData[ePrefabs.Paladin]._myLv = 15;
 		_lobby.tglHero.isOn = true;
@@ -406,6 +405,7 @@ public class LobbyTests : TestWorld
 		Click(paladin._btnEnhanceUp);
 		Assert.Equal("100.1", paladin.attackPowerText.text);
 
+		Assert.True(_lobby.gameObject.activeSelf && !town.gameObject.activeSelf);     // the lobby first, the town until the first press
 		Click(HeroCard(ePrefabs.Archer).lockHeroBtn);
 		Assert.True(town.gameObject.activeSelf && town._goBldgInfo.activeSelf);
 		Assert.False(_lobby.gameObject.activeSelf);

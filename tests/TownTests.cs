@@ -1,8 +1,10 @@
+using Assets.SimpleAndroidNotifications;
 using EnumGame;
 using NiobiumStudios;
 using Spine.Unity;
 using UIhowCurrencys;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -26,20 +28,25 @@ public class TownTests : TestWorld
 		DBLoader.setSpriteDic(Resources.LoadAll<Sprite>("UI/IconTown"));
 	}
 
-	static UITownSlot Slot(int no)
+	static UITownSlot Slot(UIRootTown town, int no)
 	{
-		return Scene<UITownSlot>(null, s => { s.gameObject.AddComponent<Button>(); s._slotNo = no; });
+		return Scene<UITownSlot>(town.transform, s => { s.gameObject.AddComponent<Button>(); s._slotNo = no; });
 	}
 
-	static UIRootTown BuildTown()
+	// The main scene as it holds the town: sound and the town button bar (both kept over a reload), top bar, currency bar,
+	// the lobby (off here) and the town, on, with its map slots and the build list, hidden, holding the list's cells.
+	static UIRootTown BuildTown(bool reload = false)
 	{
-		Scene<MGSound>(null);
+		if (!reload) Scene<MGSound>(null);
 		Scene<UIRootTopBars.UIRootTopBar>(null);
 		Scene<UIShowCurrency>(null);
-		Scene<UIRootTownSub>(null, s => s._townBtnObj.AddComponent<Button>());
+		if (!reload) Scene<UIRootTownSub>(null, s => s._townBtnObj.AddComponent<Button>());
+		Scene<UIRootLobby>(null, l => GameSceneClass._gLobbyUiRoot = l, false);
 		UIRootTown town = Scene<UIRootTown>(null, t =>
 		{
-			t._slots = new[] { Slot(0), Slot(1), Slot(2) };
+			t._slots = new[] { Slot(t, 0), Slot(t, 1), Slot(t, 2) };
+			t._bldgCellContent.SetParent(t._goBldgList.transform, false);
+			t._goBldgList.SetActive(false);
 			t._mapBldgPrefab = Scene<UITownMapBldg>(null, null, false);
 			t._bldgCellPrefab = Scene<UIBldgListCell>(null, c => { c._goSellLaout.AddComponent<Button>(); c._goSellLaout.AddComponent<Image>(); }, false);
 			t._townCellPrefab = Scene<UITownCell>(null, null, false);
@@ -66,18 +73,36 @@ public class TownTests : TestWorld
 		return bldg;
 	}
 
+	static void TapSlot(UIRootTown town, int no) { Tap(town._slots[no].GetComponent<Button>()); }
+
 	[Fact]
-	public void BuildingPlacedInSlotIsPaidAndFinishesAfterBuildTimeEvenAfterRestart()
+	public void BuildingPlacedInSlotIsPaidAndFinishesAfterBuildTimeEvenAfterRestartAndReload()
 	{
+		UserData._myWood = 792;
+		UserData._TownOpen = 1;
+		PlayerPrefEx.setInt("_TownOpen", 1);
 		UIRootTown town = BuildTown();
-		Frames(2);
-		town._slots[1].GetComponent<Button>().onClick.Invoke();
+		Frames(60);
+		// The lobby comes first: the town is hidden until the first press of the town button (wired 0.8s after start).
+		Assert.False(town.gameObject.activeSelf);
+		Tap(GameSceneClass._gTownSubUi._townBtnObj.GetComponent<Button>());
+		Assert.True(town.gameObject.activeSelf);
+
+		// The hall's slot holds the hall; an empty slot opens the build list, its costs coloured by what the player has
+		// at each opening (the storage's 600 wood black, then red with 592).
+		TapSlot(town, 0);
+		Assert.Equal(Global.getText("bldg_townhall"), town._txtInfoName.text);
+		TapSlot(town, 1);
 		Assert.True(town._goBldgList.activeSelf);
+		UIBldgListCell storageCell = Cell(town, "bldg_storage");
+		Assert.Equal(0f, storageCell._txtWood.color.r);
 		UIBldgListCell cell = Cell(town, "bldg_workerhut");
-		cell._btnShowPopup.onClick.Invoke();
+		Tap(cell._btnShowPopup);
+		TapSlot(town, 2);
+		Assert.Equal(220 / 255f, storageCell._txtWood.color.r);
 
 		Assert.Equal(100000 - 2000, UserData._myRealGold);
-		Assert.Equal(900 - 200, UserData._myWood);
+		Assert.Equal(792 - 200, UserData._myWood);
 		Assert.Equal(900 - 10, UserData._myJewel);
 		Bldg hut = UserData.GetBldg("bldg_workerhut");
 		Assert.Equal(1, hut._slotNo);
@@ -88,30 +113,68 @@ public class TownTests : TestWorld
 		Assert.True(cell._goGageLaout.activeSelf);
 		Assert.Empty(EngineLoop.errors);
 
-		// Restart: the saved end time comes back; the clock stand-in can't wait 120s, so it is moved back.
+		// Restart, with a hall notification scheduled before: the saved end time comes back; the clock stand-in can't
+		// wait 120s, so it is moved back.
+		PlayerPrefEx.setInt("_hallLocalPush", 1);
 		Restart();
 		Load();
+		UserData._myWood = 5000;
 		hut = UserData.GetBldg("bldg_workerhut");
 		Assert.Equal(1, hut._slotNo);
 		Assert.True(hut._endTime > Util.GetUnixTime());
 		hut._endTime = Util.GetUnixTime() - 1;
 		town = BuildTown();
-		Frames(30);
+		Frames(60);
 
 		hut = UserData.GetBldg("bldg_workerhut");
 		Assert.Equal(1, hut._upgradeCnt);
 		Assert.Equal(-1, hut._endTime);
 		Assert.Equal(1, PlayerPrefEx.getDic<int, Bldg>("_myBldgData")[hut._bldgNo]._upgradeCnt);
 		Assert.Equal("LV1", town._mapBldgDic[hut._bldgNo]._txtLevel.text);
-		Assert.Equal(1, UserData._BldgCnt);
+		Assert.True(UserData._BldgCnt == 1 && GameSceneClass._gTownSubUi._bldgComplete.activeSelf);
 
-		// Instant build owned: the hall's upgrade completes once, at the tap's first gauge step, and is saved.
+		// Seen in the town, the completion mark clears; the hut's slot still holds the hut: its panel sells a worker.
+		Tap(GameSceneClass._gTownSubUi._townBtnObj.GetComponent<Button>());
+		Assert.False(GameSceneClass._gTownSubUi._bldgComplete.activeSelf);
+		Assert.Equal(0, PlayerPrefEx.getInt("_BldgCnt"));
+		TapSlot(town, 1);
+		Assert.Equal(Global.getText("bldg_workerhut"), town._txtInfoName.text);
+		UITownCell[] cells = town._townCellContent.GetComponentsInChildren<UITownCell>();
+		double gold = UserData._myRealGold;
+		Tap(cells[0]._btnBuy);
+		Assert.Equal((3, 1, gold - 500), (cells.Length, UserTownData.GetWorkerUpgradeCnt(eWorkerType.GoldWorker), UserData._myRealGold));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Worker>());
+
+		// Instant build owned: the hall's upgrade completes once, at the tap's first gauge step, and is saved; its
+		// notification flag clears.
 		UserData._buildInstantly = 1;
 		Tap(Cell(town, "bldg_townhall")._btnShowPopup);
 		Frames(30);
 		Bldg hall = UserData.GetBldg("bldg_townhall");
-		Assert.Equal((2, -1, 2), (hall._upgradeCnt, hall._endTime, UserData._BldgCnt));
+		Assert.Equal((2, -1, 1), (hall._upgradeCnt, hall._endTime, UserData._BldgCnt));
 		Assert.Equal(2, PlayerPrefEx.getDic<int, Bldg>("_myBldgData")[hall._bldgNo]._upgradeCnt);
+		Assert.Equal(0, PlayerPrefEx.getInt("_hallLocalPush"));
+
+		// A 30-minute upgrade schedules its notification once; its completion clears the flag.
+		UserData._buildInstantly = 0;
+		Bldg storage = Place(Cell(town, "bldg_storage")._bldg, 2);
+		storage._upgradeCnt = 4;
+		int sent = NotificationManager.sent.Count;
+		Tap(Cell(town, "bldg_storage")._btnShowPopup);
+		Assert.Equal(storage._bldgNo, PlayerPrefEx.getInt("_bldgLocalPush"));
+		Assert.Equal(sent + 1, NotificationManager.sent.Count);
+		Assert.Equal(string.Format(Global.getText("LocalPush_Title"), Global.getText("bldg_storage")), NotificationManager.sent[sent].title);
+		Assert.InRange(NotificationManager.sent[sent].delay.TotalSeconds, 1799, 1800);
+		storage._endTime = Util.GetUnixTime() - 1;
+		Frames(30);
+		Assert.Equal((5, 0), (storage._upgradeCnt, PlayerPrefEx.getInt("_bldgLocalPush")));
+
+		// Back from a battle MainScene is read again: the worker kept over the load is the town's again, none added.
+		MGScene.instance.changeSceneWithLoading(eSceneName.Lobby);
+		for (int i = 0; i < 300 && SceneManager._active != "MainScene"; i++) Frames(1);
+		town = BuildTown(true);
+		Frames(60);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Worker>());
 	}
 
 	[Fact]
@@ -136,6 +199,9 @@ public class TownTests : TestWorld
 		Frames(30);
 		Worker[] workers = UnityEngine.Object.FindObjectsOfType<Worker>();
 		Assert.Equal(3, workers.Length);
+		// The town is hidden behind the lobby at start, and its three worker sounds are silent.
+		AudioSource[] loops = System.Array.FindAll(MGSound._instance.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name.StartsWith("worker_"));
+		Assert.Equal((3, 0f), (loops.Length, loops[0].volume + loops[1].volume + loops[2].volume));
 		foreach (Worker w in workers)
 		{
 			Assert.InRange(w._endTime - Util.GetUnixTime(), 3599, 3600);
@@ -203,20 +269,6 @@ public class TownTests : TestWorld
 		Assert.Equal(-1, hall._endTime);
 		Assert.Equal(100000, UserData._myRealGold);
 		hall._upgradeCnt = 1;
-
-		// A built building's slot opens its upgrade panel; upgrades are bought there.
-		town.OnClickSlot(0);
-		Assert.True(town._goBldgInfo.activeSelf);
-		Assert.Equal(Global.getText("bldg_townhall"), town._txtInfoName.text);
-		Place(Cell(town, "bldg_workerhut")._bldg, 1);
-		town.SettingSlot();
-		town.OnClickSlot(1);
-		UITownCell[] cells = town._townCellContent.GetComponentsInChildren<UITownCell>();
-		Assert.Equal(3, cells.Length);
-		cells[0]._btnBuy.onClick.Invoke();
-		Assert.Equal(1, UserTownData.GetWorkerUpgradeCnt(eWorkerType.GoldWorker));
-		Assert.Equal(100000 - 500, UserData._myRealGold);
-		Assert.Single(UnityEngine.Object.FindObjectsOfType<Worker>());
 
 		// Tutorial: steps move on with the screen; _TownOpen is 1 from step 3 and 2 at the end.
 		town.InitTutorial(2);
