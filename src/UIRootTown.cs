@@ -35,8 +35,6 @@ public class UIRootTown : MonoBehaviour
     void Awake()
     {
         GameSceneClass._gTownUiRoot = this;
-        // 일꾼은 씬을 다시 읽어도 남는다(DontDestroyOnLoad): 남은 일꾼을 다시 쓴다.
-        _workers.AddRange(FindObjectsOfType<Worker>());
         foreach (Bldg bldg in UserData._myBldgData.Values)
             _bldgLevels[bldg._bldgNo] = bldg._upgradeCnt;
 
@@ -66,6 +64,10 @@ public class UIRootTown : MonoBehaviour
     {
         // 씬은 등록을 위해 마을을 켠 채 들고 있다: 로비가 먼저 보이고 마을은 숨은 채 조용하다.
         gameObject.SetActive(false);
+        // 일꾼은 씬을 다시 읽어도 남는다(DontDestroyOnLoad): 숨은 뒤에 남은 일꾼을 다시 쓰니, 마을을 열 때까지 숨어 있다.
+        _workers.AddRange(FindObjectsOfType<Worker>());
+        // 남은 마을 버튼 창은 다시 깨지 않아 Init이 로비 버튼을 잇지 못한다: 마을이 직접 잇는다(처음엔 Init이 지우고 다시 잇는다).
+        _btnLobby.onClick.AddListener(GameSceneClass._gTownSubUi.changeTown);
         // 슬롯은 자기 Awake에서 _bldg를 비우므로, 깨어난 뒤에 채운다.
         SettingSlot();
         // 나가 있던 동안 일꾼이 모은 자원

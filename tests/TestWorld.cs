@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -6,10 +7,12 @@ using DG.Tweening;
 using EnumGame;
 using MovementEffects;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using B = UIRootLobby.eLobbyButtons;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -94,6 +97,68 @@ public abstract class TestWorld : IDisposable
 		set?.Invoke(c);
 		go.SetActive(active);
 		return c;
+	}
+
+	protected static T Add<T>(Transform parent, string name = null, bool active = true, Action<T> set = null) where T : Component
+	{
+		return Scene<T>(parent, c => { c.name = name ?? c.name; set?.Invoke(c); }, active);
+	}
+
+	protected static void Persistent(UnityEventBase e, UnityEngine.Object target, string method)
+	{
+		var calls = (List<PersistentCall>)typeof(UnityEventBase).GetField("m_Calls", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(e);
+		calls.Add(new PersistentCall { target = target, method = method });
+	}
+
+	// The main scene's lobby: its side frame with the boards (their GameObjects in boards, the item board last), the
+	// tabs that switch them, the lobby buttons, hero faces, minion cells and the detail popups.
+	protected static UIRootLobby MainLobby(Transform parent, bool active, out GameObject[] boards)
+	{
+		GameObject[] made = null;
+		UIRootLobby lobby = Add<UIRootLobby>(parent, "Lobby", active, l =>
+		{
+			l.popupCloseScreenObj.AddComponent<Button>();
+			l.subPopupShadowObj.AddComponent<Button>();
+			Transform frame = l.mainFrameObj.transform;
+			UIBoard castle = Add<UIBoard>(frame, "CastleBoard");
+			UIBoard hero = Add<UIBoard>(frame, "HeroBoard", false);
+			UITowerBoard tower = Add<UITowerBoard>(frame, "TowerBoard", false);
+			l._lobbyBoards = new[] { castle, hero, tower, Add<UIBoard>(frame, "ShopBoard", false) };
+			made = new[] { castle.gameObject, hero.gameObject, tower.gameObject, l._lobbyBoards[3].gameObject, new GameObject("ItemBoard") };
+			made[4].SetActive(false);
+			made[4].transform.SetParent(frame, false);
+			l._gridHeroObj = Add<UIBtnConHeroView>(hero.transform, "GridHero").gameObject;
+			l._gridTowerObj = Add<UIBtnConTowerView>(tower.transform, "GridTower").gameObject;
+			tower._grid = l._gridTowerObj.transform;
+			GameObject[] tabs = { l.tabBtnBaseObj, l.tabBtnHeroObj, l.tabBtnTowerObj, l.tabBtnShopObj, l.tabBtnItemObj };
+			for (int i = 0; i < tabs.Length; i++)
+			{
+				Toggle t = tabs[i].AddComponent<Toggle>();
+				t.group = l.heroTglGrpObj;
+				t.isOn = i == 0;
+				t.interactable = i == 0;
+				Persistent(t.onValueChanged, made[i], "SetActive");
+			}
+			l._myButtons = new Button[16];
+			for (int i = 0; i < 16; i++)
+			{
+				l._myButtons[i] = Add<Button>(frame, i == 0 ? "BattleButton" : ((B)i).ToString(), i != (int)B.TowerBuild && (i < (int)B.PickTop1 || i > (int)B.PickBottom3), b => b.gameObject.AddComponent<Image>());
+				if (i == 0) { Add<Text>(l._myButtons[0].transform, "BattleText"); Add<Text>(l._myButtons[0].transform, "waveText"); }
+			}
+			l.heroFaceImgObjs = new Image[5];
+			for (int i = 0; i < 5; i++) l.heroFaceImgObjs[i] = Add<Image>(frame, "Face" + i, false);
+			l._minionCellList = Array.ConvertAll(new[] { ePrefabs.MinionHumanBow, ePrefabs.MinionHumanSword }, m => Add<UILobbyMinionCell>(castle.transform, m.ToString(), true, c =>
+			{
+				c.gameObject.AddComponent<Image>();
+				c.gameObject.AddComponent<Button>();
+				c._minionType = m;
+			}));
+			l.heroDetailPopupObj = Add<UIHeroDetailPopup>(l.subPopupObj.transform, null, false).gameObject;
+			l.towerDetailPopupObj = Add<UITowerDetailPopup>(l.subPopupObj.transform, null, false).gameObject;
+			l._towerRemovePopupObj = Add<UIPopupTowerRemove>(l.transform, null, false).gameObject;
+		});
+		boards = made;
+		return lobby;
 	}
 
 	// A tap, as Unity's press does it: the button becomes the selection, then its onClick runs.

@@ -18,14 +18,10 @@ public class TownTests : TestWorld
 		UserData._myJewel = 900;
 	}
 
-	// What the loading screen does: saved progress and the town's art.
+	// What the loading screen does: data, art and saved progress.
 	static void Load()
 	{
-		UserData.init();
-		UserTownData.Init();
-		DBLoader.setSpineBldgAssetDic(Resources.LoadAll<SkeletonDataAsset>("TownSpine"));
-		DBLoader.setSpriteDic(Resources.LoadAll<Sprite>("UI/ETC"));
-		DBLoader.setSpriteDic(Resources.LoadAll<Sprite>("UI/IconTown"));
+		new GameObject("GameAwake").AddComponent<UIGameAwake>();
 	}
 
 	static UITownSlot Slot(UIRootTown town, int no)
@@ -33,15 +29,16 @@ public class TownTests : TestWorld
 		return Scene<UITownSlot>(town.transform, s => { s.gameObject.AddComponent<Button>(); s._slotNo = no; });
 	}
 
-	// The main scene as it holds the town: sound and the town button bar (both kept over a reload), top bar, currency bar,
-	// the lobby (off here) and the town, on, with its map slots and the build list, hidden, holding the list's cells.
+	// The main scene as it holds the town: sound, network and the town button bar (kept over a reload), top bar, currency bar,
+	// the lobby (off until the town's lobby button) and the town, on, with its map slots and the build list, hidden, holding the list's cells.
 	static UIRootTown BuildTown(bool reload = false)
 	{
 		if (!reload) Scene<MGSound>(null);
+		if (!reload) Scene<MGNetwork>(null);
 		Scene<UIRootTopBars.UIRootTopBar>(null);
 		Scene<UIShowCurrency>(null);
 		if (!reload) Scene<UIRootTownSub>(null, s => s._townBtnObj.AddComponent<Button>());
-		Scene<UIRootLobby>(null, l => GameSceneClass._gLobbyUiRoot = l, false);
+		GameSceneClass._gLobbyUiRoot = MainLobby(null, false, out _);
 		UIRootTown town = Scene<UIRootTown>(null, t =>
 		{
 			t._slots = new[] { Slot(t, 0), Slot(t, 1), Slot(t, 2) };
@@ -169,12 +166,20 @@ public class TownTests : TestWorld
 		Frames(30);
 		Assert.Equal((5, 0), (storage._upgradeCnt, PlayerPrefEx.getInt("_bldgLocalPush")));
 
-		// Back from a battle MainScene is read again: the worker kept over the load is the town's again, none added.
+		// Back to the lobby and a battle from there: MainScene is read again. The worker kept over the load is the town's
+		// again, none added, and stays hidden behind the lobby; the new town's lobby button brings the lobby back.
+		Tap(town._btnLobby);
+		Assert.True(GameSceneClass._gLobbyUiRoot.gameObject.activeSelf);
 		MGScene.instance.changeSceneWithLoading(eSceneName.Lobby);
 		for (int i = 0; i < 300 && SceneManager._active != "MainScene"; i++) Frames(1);
 		town = BuildTown(true);
 		Frames(60);
-		Assert.Single(UnityEngine.Object.FindObjectsOfType<Worker>());
+		Worker worker = Assert.Single(UnityEngine.Object.FindObjectsOfType<Worker>());
+		Assert.False(town.gameObject.activeSelf || worker._spineWorker.gameObject.activeSelf);
+		Tap(GameSceneClass._gTownSubUi._townBtnObj.GetComponent<Button>());
+		Assert.True(town.gameObject.activeSelf);
+		Tap(town._btnLobby);
+		Assert.True(GameSceneClass._gLobbyUiRoot.gameObject.activeSelf && !town.gameObject.activeSelf);
 	}
 
 	[Fact]
