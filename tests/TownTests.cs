@@ -1,7 +1,6 @@
 using Assets.SimpleAndroidNotifications;
 using EnumGame;
 using NiobiumStudios;
-using Spine.Unity;
 using UIhowCurrencys;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -29,11 +28,10 @@ public class TownTests : TestWorld
 		return Scene<UITownSlot>(town.transform, s => { s.gameObject.AddComponent<Button>(); s._slotNo = no; });
 	}
 
-	// The main scene as it holds the town: sound, network and the town button bar (kept over a reload), top bar, currency bar,
+	// The main scene as it holds the town (the loading screen made the sound): network and the town button bar (kept over a reload), top bar, currency bar,
 	// the lobby (off until the town's lobby button) and the town, on, with its map slots and the build list, hidden, holding the list's cells.
 	static UIRootTown BuildTown(bool reload = false)
 	{
-		if (!reload) Scene<MGSound>(null);
 		if (!reload) Scene<MGNetwork>(null);
 		Scene<UIRootTopBars.UIRootTopBar>(null);
 		Scene<UIShowCurrency>(null);
