@@ -78,12 +78,13 @@ public class UIPopupCheckUpdate : MonoBehaviour
         // lookup.
         if (bStoreavailable == true)
         {
-            // A failed store parse still goes on to the compare with "1.0.0" as the store version
-            // below.
+            // A failed store parse goes straight into the game, without the compare below.
             if (someProblemGoAhead == true)
             {
                 Debug.LogWarning("================ someProblemGoAhead!!!");
                 goToGameScene();
+                bStoreavailable = false;
+                return;
             }
 
             string[] currentArr = currentVersion.Split('.');
@@ -134,7 +135,10 @@ public class UIPopupCheckUpdate : MonoBehaviour
 
     void getStoreVersion()
     {
-        StartCoroutine(getStoreVersionAndroid());
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+            StartCoroutine(getStoreVersioniOS());
+        else
+            StartCoroutine(getStoreVersionAndroid());
     }
 
     /// <summary>
