@@ -24,6 +24,7 @@ public class UILevelUp : MonoBehaviour
     private ePrefabs _eKind;
     private Vector3 _pos;
     private string _btnName;
+    private bool _closing;
 
     void Awake ()
     {
@@ -171,8 +172,12 @@ public class UILevelUp : MonoBehaviour
 
     public void OnClose ()
     {
+        if (_closing)
+            return;
+        _closing = true;
         DOTween.To (()=> _cg.alpha , x=> _cg.alpha = x, 0f, 0.2f).OnComplete (() =>
         {
+            _closing = false;
             if (_onEnd != null)
                 _onEnd.Invoke ();
             _gameObject.SetActive (false);

@@ -82,6 +82,7 @@ public class UIPopupReturn : UIPopup
             myWaveData.idx = (int)Math.Ceiling(UserData._myWaveData.idx * nUpVal);
             myWaveData._bWaveSkip = true;
         }
+        myWaveData.idx = (int)(myWaveData.idx * (1 + UserItemData._itemBaseData._itemReturnWave));
 
         myWaveData.groupMaxCount = 3; // 소환할 몬스터 그룹의 총 개수.
         myWaveData.groupPtrnType = 1; // 소환할 몬스터 그룹의 패턴타입.

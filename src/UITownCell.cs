@@ -84,10 +84,10 @@ public class UITownCell : MonoBehaviour
         }
         else if (_upgradeData.IndexName == "bldg_manatree_03")//보석
         {
-            // Unlike the other two manatree entries, this one adds the value instead of
-            // multiplying it. Example: count 2 and value 3 give "+5", not a percentage.
-            _txtName.text = string.Format("{0} (+{1})", Global.getText(_upgradeData.IndexName), _upgradeCnt + _upgradeData.UpgradeVal);
-            _txtPercentVal.text = string.Format("{0}", _upgradeCnt + _upgradeData.UpgradeVal);
+            // Unlike the other two manatree entries, this one is a flat amount, not a percentage.
+            // Example: count 2 and value 3 give "+6".
+            _txtName.text = string.Format("{0} (+{1})", Global.getText(_upgradeData.IndexName), _upgradeCnt * _upgradeData.UpgradeVal);
+            _txtPercentVal.text = string.Format("{0}", _upgradeCnt * _upgradeData.UpgradeVal);
         }
         else if (_upgradeData.IndexName == "bldg_lab_01")
         {

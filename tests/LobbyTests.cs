@@ -169,6 +169,12 @@ public class LobbyTests : TestWorld
 		Assert.Equal(400, UserData._myRealEnhanceStone);
 		Assert.Empty(UserItemData._myGemList);
 		Assert.False(_build._cellList[0]._have);
+		// Cell 1, open now that cell 0 is built, spends its 300 stones too.
+		for (int i = 0; i < 2; i++) UserItemData._myGemList.Add(new Item { _iNo = _build.GetNeedGemIdx(0, 1) });
+		Click(_build._cellList[1]._btn);
+		Click(_build._btnBuy);
+		Assert.True(UserData._myTowerData[ePrefabs.RedTower2]._bOwned);
+		Assert.Equal(100, UserData._myRealEnhanceStone);
 		_build.OnClose();
 
 		_lobby.tglTower.isOn = true;
@@ -187,7 +193,7 @@ public class LobbyTests : TestWorld
 		Click(card._btnEnhance);
 		TowerData td = UserData._myTowerData[ePrefabs.RedTower1];
 		Assert.Equal(2, td._enhanceLv);
-		Assert.Equal(400 - td._accumulatedStone, UserData._myRealEnhanceStone);
+		Assert.Equal(100 - td._accumulatedStone, UserData._myRealEnhanceStone);
 
 		Click(card.transform.Find("Frame"));
 		UITowerDetailPopup popup = _lobby.towerDetailPopupObj.GetComponent<UITowerDetailPopup>();
@@ -277,6 +283,14 @@ public class LobbyTests : TestWorld
 		Assert.True(levelUp.gameObject.activeSelf);
 		Assert.Equal(15, UserData._GateLevel);
 		Assert.Equal(100000 - 250 - price, UserData._myRealGold);
+
+		// A tap elsewhere closes it once: two gate presses right after open it again, and it stays open.
+		UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
+		for (int i = 0; i < 30 && levelUp.gameObject.activeSelf; i++) Frames(1);
+		Press(B.UpgradeGate);
+		Press(B.UpgradeGate);
+		Frames(30);
+		Assert.True(levelUp.gameObject.activeSelf);
 	}
 
 	[Fact]

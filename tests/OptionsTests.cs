@@ -307,11 +307,12 @@ public class OptionsTests : TestWorld
 		Wave(25);
 		UserTownData.SetUpgradeCnt("bldg_lab_02", 4);
 		UserItemData._itemBaseData._itemReturnAddStone = 0.5f;
+		UserItemData._itemBaseData._itemReturnWave = 0.5f;
 		UIPopupReturn popup = Scene<UIPopupReturn>(null);
 		Assert.Equal("87", popup._returnRewardText.text);
-		Assert.Contains("wave 5 ", popup._txtDesc.text);
+		Assert.Contains("wave 7 ", popup._txtDesc.text);
 		Click(popup._returnBtn);
-		Assert.Equal((5, true), (UserData._myWaveData.idx, UserData._myWaveData._bWaveSkip));
+		Assert.Equal((7, true), (UserData._myWaveData.idx, UserData._myWaveData._bWaveSkip));
 	}
 
 	[Fact]

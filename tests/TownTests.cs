@@ -282,5 +282,14 @@ public class TownTests : TestWorld
 		town.OnShowBldgInfo("bldg_barrack", true);
 		Assert.Equal(2, UserData._TownOpen);
 		Assert.False(town._goTutorials[3].activeSelf);
+
+		// The mana tree's max-mana cell shows what Environments adds to the max mana, upgrades times value: 0, then 1.
+		Place(Cell(town, "bldg_manatree")._bldg, 1);
+		town.OnShowBldgInfo("bldg_manatree", true);
+		Frames(1);
+		UITownCell maxMana = town._townCellContent.GetComponentsInChildren<UITownCell>()[2];
+		Assert.Equal("0", maxMana._txtPercentVal.text);
+		Tap(maxMana._btnBuy);
+		Assert.Equal("1", maxMana._txtPercentVal.text);
 	}
 }
