@@ -79,10 +79,10 @@ public class UIItemBoxBoard : MonoBehaviour {
 
 	public void AddKey(int cnt) {
 		UserItemData._keyCnt += cnt;
-		// Reaching the cap stops the timer; 0 is the stopped value set here, which Update does not
-		// restart.
+		// Reaching the cap stops the timer; -1 is the stopped value, from which Update starts a fresh
+		// countdown once keys drop below the cap.
 		if (UserItemData._keyCnt >= UserItemData.GetKeyMaxCnt ()) {
-			UserItemData._keyEndTime = 0;
+			UserItemData._keyEndTime = -1;
 			_txtKeyTime.text = "MAX";
 		}
 		UpdateKey ();
@@ -105,15 +105,15 @@ public class UIItemBoxBoard : MonoBehaviour {
 		}
 		if (UserItemData._keyEndTime > 0) {
 			if (UserItemData._keyEndTime - Util.GetUnixTime () < 0) {
-				// Number of whole reload intervals that passed since the stored end time while the
-				// board was closed.
-				int addKeyCnt = Mathf.Abs (UserItemData._keyEndTime - Util.GetUnixTime ()) / KEY_RELOAD_TIME;
+				// The key due at the stored end time, plus one for each whole reload interval that
+				// passed after it while the board was closed.
+				int addKeyCnt = Mathf.Abs (UserItemData._keyEndTime - Util.GetUnixTime ()) / KEY_RELOAD_TIME + 1;
 				print (addKeyCnt);
 				if(UserItemData._keyCnt >= UserItemData.GetKeyMaxCnt ()){
 					addKeyCnt = 0;
 				}else{
 					// Keeps the partial interval: with a 60 s reload and 150 s elapsed past the
-					// old end time, 2 keys are added and the next key is due in 60 - 150 % 60 = 30
+					// old end time, 3 keys are added and the next key is due in 60 - 150 % 60 = 30
 					// s.
 					UserItemData._keyEndTime = Util.GetUnixTime () + (KEY_RELOAD_TIME-(Util.GetUnixTime ()- UserItemData._keyEndTime) % KEY_RELOAD_TIME);
 					print("UserItemData._keyEndTime : " + UserItemData._keyEndTime);
@@ -168,6 +168,7 @@ public class UIItemBoxBoard : MonoBehaviour {
 		for (int i = 0; i < _rowCell.Count; i++) {
 			Destroy(_rowCell[i]);
 		}
+		_rowCell.Clear ();
 		_boxList.Clear ();
 		MakeItemBox ();
 	}

@@ -211,8 +211,8 @@ public class ItemTests : TestWorld
 	{
 		BuildLobby();
 		int reload = DBLoader.itemEtcDts[0].KeyCoolTime;
-		UserItemData._keyCnt = 1;
-		UserItemData._keyEndTime = Util.GetUnixTime() - 2 * reload - 100;     // board closed for two reloads and more
+		UserItemData._keyCnt = 0;
+		UserItemData._keyEndTime = Util.GetUnixTime() - 2 * reload - 100;     // board closed for two reloads and more: the key due then and two more
 		Open(2);
 		Assert.Equal(3, UserItemData._keyCnt);
 		Assert.Equal("(3/5)", _boxBoard._txtKeyCnt.text);
@@ -246,6 +246,14 @@ public class ItemTests : TestWorld
 		Frames(2);
 		Assert.Equal(keys + DBLoader.itemEtcDts[0].KeyAdsPlusCnt, UserItemData._keyCnt);
 		Assert.Equal(1, UserData._keyAdsCnt);
+		// The ad's key reached the cap; a key spent on a box starts a countdown, no key comes free.
+		UserItemData._myItemBoxList.Add(new Item { _iNo = 12 });
+		_boxBoard.ResetBox();
+		_boxBoard._boxList[0]._btnOpen.onClick.Invoke();
+		Frames(1);
+		Assert.Equal(5, UserItemData._keyCnt);
+		Assert.InRange(UserItemData._keyEndTime - Util.GetUnixTime(), reload - 1, reload);
+		keys--;
 
 		// Escape, the quit popup's Yes: the player ends its objects, and the box board saves the keys as it goes; a restart reads them.
 		Input._held.Add(KeyCode.Escape);
