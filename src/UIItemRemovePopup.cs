@@ -86,6 +86,7 @@ public class UIItemRemovePopup : UIPopup
             _goBox.SetActive(true);
             _goGemItem.SetActive(false);
             index = 1;
+            _itemName.color = Color.white;
         }
         else
         {

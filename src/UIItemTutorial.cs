@@ -162,7 +162,7 @@ public class UIItemTutorial : MonoBehaviour
 				break;
 			case 5:
 				UnityEngine.Object.Destroy(gameObject);
-				break;
+				return;
 		}
 		MoveOn();
 	}
