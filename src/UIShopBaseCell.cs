@@ -21,6 +21,7 @@ public class UIShopBaseCell : MonoBehaviour {
     
     public GameDataEditor.GDEShopData _shopData;
     public GameObject[] _imgKeyList;
+    Vector2[] _basePos; // icon, price and description positions before the first draw
 
     void TextSetting(GameDataEditor.GDEShopData shopData)
     {
@@ -38,9 +39,9 @@ public class UIShopBaseCell : MonoBehaviour {
         else if (shopData.Name.Contains("mana_"))
         {
             _imgIcon.sprite = Global._sprDic["Icon_ShopAutoMana"];
-            // Each mana or sale cell shifts its element down again on every draw, so redrawing one
-            // cell moves it further.
-            _imgIcon.transform.localPosition = (Vector2)_imgIcon.transform.localPosition + Vector2.down * 10;
+            // Mana and sale cells shift their element down from its place before the first draw, so
+            // a redraw does not move it further.
+            _imgIcon.transform.localPosition = _basePos[0] + Vector2.down * 10;
             _imgIcon.transform.GetChild(0).gameObject.SetActive(true);
         }
 
@@ -61,7 +62,11 @@ public class UIShopBaseCell : MonoBehaviour {
     {
         _shopData = shopData;
 
-        // Adds a listener on every draw, so a cell drawn twice handles each click twice.
+        if (_basePos == null)
+            _basePos = new Vector2[] { _imgIcon.transform.localPosition, _btnPriceText.transform.localPosition, _txtDesc.transform.localPosition };
+
+        // Replaces the listener of an earlier draw, so a cell drawn twice still handles each click once.
+        _btnBuy.onClick.RemoveAllListeners();
         _btnBuy.onClick.AddListener(() => { OnClickBuyBtn(); });
 
         print("상품테이블 아이디  : " + string.Format("UI_ShopItemName_{0}", shopData.Name));
@@ -78,7 +83,7 @@ public class UIShopBaseCell : MonoBehaviour {
         else
         {
             _imgSale.SetActive(true);
-            _btnPriceText.transform.localPosition = (Vector2)_btnPriceText.transform.localPosition + Vector2.down * 10;
+            _btnPriceText.transform.localPosition = _basePos[1] + Vector2.down * 10;
         }
 
         // Set even when hidden, so the sale text follows the current data.
@@ -98,7 +103,7 @@ public class UIShopBaseCell : MonoBehaviour {
             _btnPriceText.text = string.Format("${0}", shopData.Price);
             _txtAdCnt.gameObject.SetActive(false);
         }
-        _txtDesc.transform.localPosition = (Vector2)_txtDesc.transform.localPosition + Vector2.down * 7f;
+        _txtDesc.transform.localPosition = _basePos[2] + Vector2.down * 7f;
 
         if (shopData.TapKind == "BATTLE")
         {
@@ -145,9 +150,9 @@ public class UIShopBaseCell : MonoBehaviour {
             {
                 id = UserData._myWaveData._myBestWaveIdx;
             }
-            // Gold reward is GoldFirst + best wave × GoldIncrease, times BasicVal[0], e.g. (100 +
-            // 30 × 5) × 2 = 500.
-            var gold = DBLoader.rewardDts[0].GoldFirst + (UserData._myWaveData._myBestWaveIdx * DBLoader.rewardDts[0].GoldIncrease);
+            // Gold reward is GoldFirst + wave × GoldIncrease (the current wave for gold_1, else the
+            // best), times BasicVal[0], e.g. (100 + 30 × 5) × 2 = 500.
+            var gold = DBLoader.rewardDts[0].GoldFirst + (id * DBLoader.rewardDts[0].GoldIncrease);
             _txtDesc.text = Util.GetThousandCommaText((gold * _shopData.BasicVal[0]));
         }
 
@@ -226,8 +231,9 @@ public class UIShopBaseCell : MonoBehaviour {
 
         if (_shopData.Name.Contains("gold_"))
         {
-            // Uses the same formula as DrawCell so the granted amount matches the shown one.
-            var gold1 = DBLoader.rewardDts[0].GoldFirst + (UserData._myWaveData._myBestWaveIdx * DBLoader.rewardDts[0].GoldIncrease);
+            // Uses the same formula and wave as DrawCell so the granted amount matches the shown one.
+            int id = _shopData.Name.Equals("gold_1") ? UserData._myWaveData.idx : UserData._myWaveData._myBestWaveIdx;
+            var gold1 = DBLoader.rewardDts[0].GoldFirst + (id * DBLoader.rewardDts[0].GoldIncrease);
             GameSceneClass._gUiCurrency.UpdateGold((gold1 * _shopData.BasicVal[0]), true);
         }
 

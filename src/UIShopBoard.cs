@@ -116,8 +116,9 @@ public class UIShopBoard : UIBoard
             bool isOn = (i == (int)type);
             if (isOn)
             {
-                // A listener is added on every reset and never removed, so the selected toggle
-                // gathers one more scroll-reset call per reset.
+                // The listener of an earlier reset is replaced, so the selected toggle keeps one
+                // scroll-reset call.
+                _topTgls[i].onValueChanged.RemoveAllListeners();
                 _topTgls[i].onValueChanged.AddListener(delegate (bool value)
                 {
                     onValueChanged();

@@ -8,6 +8,7 @@ public class UIShopPackageCell : UIShopBaseCell
 	public new void DrawCell(GameDataEditor.GDEShopData shopData)
 	{
 		_shopData = shopData;
+		_btnBuy.onClick.RemoveAllListeners();
 		_btnBuy.onClick.AddListener(() => { OnClickBuyBtn(); });
 		_TitleText.text = Global.getText(string.Format("UI_ShopItemName_{0}", shopData.Name));
 		_txtDesc.text = _TitleText.text;

@@ -80,6 +80,8 @@ public class AdsTests : TestWorld
 			Scene<Image>(c._imgIcon.transform, g => g.name = "Glow");
 			c._imgKeyList = new[] { new GameObject("Key1"), new GameObject("Key2") };
 		});
+		// Drawn twice, as a redrawn cell is: each click still shows one ad and pays once.
+		cell.DrawCell(DBLoader.shopDts.Find(s => s.Name == "res_1"));
 		cell.DrawCell(DBLoader.shopDts.Find(s => s.Name == "res_1"));
 		Assert.Equal("(0/10)", cell._txtAdCnt.text);
 		Assert.True(cell._btnIcon.activeSelf);
@@ -108,12 +110,11 @@ public class AdsTests : TestWorld
 		Frames(1);
 		Assert.Contains("showInterstitial", IronSource.asked);
 		var scene = new Dictionary<string, string> { { "ca_scene", "ON_LOBBY" } };
-		Assert.Equal(new[] { "ca_ad_interstitial_requested", "ca_ad_interstitial_impression", "ca_ad_interstitial_exit", "ca_ad_interstitial_exit" },
+		Assert.Equal(new[] { "ca_ad_interstitial_requested", "ca_ad_interstitial_impression", "ca_ad_interstitial_exit" },
 			AppsFlyer.events.Where(e => e.eventName.StartsWith("ca_")).Select(e => e.eventName));
 		var evs = AppsFlyer.events.Where(e => e.eventName.StartsWith("ca_")).ToList();
 		Assert.Equal(scene, evs[0].eventValues);
 		Assert.Equal("1", evs[2].eventValues["ca_ad_completed"]);
-		Assert.Equal("0", evs[3].eventValues["ca_ad_completed"]);
 		Assert.Equal(1, PlayerPrefEx.getInt("intsAdCnt"));
 	}
 
