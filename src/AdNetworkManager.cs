@@ -201,7 +201,8 @@ public class AdNetworkManager : MonoBehaviour
 			
 			evValues.Add ( AppsFlyerAppEventId.AD_RWD_SCENE	, "ON_LOBBY" );
 			
-			// The completed value is sent only when requested.
+			// The completed value is sent only when requested; the close event passes true without
+			// a value, so it reports 0.
 			if ( bAdCompletOption )
 				evValues.Add ( AppsFlyerAppEventId.AD_INTS_COMPLETED , completeValue.ToString() );
 			
@@ -354,12 +355,15 @@ public class AdNetworkManager : MonoBehaviour
 	void InterstitialAdClosedEvent() {
 		Debug.LogWarning("InterstitialAdClosedEvent");
 
-		// Sent once per interstitial, on close, as completed (it closes only after a successful show).
-		CallAFTrackEventByInterstitial( AppsFlyerAppEventId.AD_INTS_EXIT, true, 1 );
+		CallAFTrackEventByInterstitial( AppsFlyerAppEventId.AD_INTS_EXIT, true );
 	}
 	
 	void InterstitialAdShowSucceededEvent() {
 		Debug.LogWarning("Interstitial screen is about to open.");
+		
+		// Show success is logged under the exit event id with completed value 1.
+		CallAFTrackEventByInterstitial( AppsFlyerAppEventId.AD_INTS_EXIT, true, 1 );
+
 	}
 	void InterstitialAdShowFailedEvent(IronSourceError error) {
 		Debug.LogWarning("InterstitialAdShowFailedEvent failed, code :  " + error.getCode() + ", description : " + error.getDescription());

@@ -110,11 +110,12 @@ public class AdsTests : TestWorld
 		Frames(1);
 		Assert.Contains("showInterstitial", IronSource.asked);
 		var scene = new Dictionary<string, string> { { "ca_scene", "ON_LOBBY" } };
-		Assert.Equal(new[] { "ca_ad_interstitial_requested", "ca_ad_interstitial_impression", "ca_ad_interstitial_exit" },
+		Assert.Equal(new[] { "ca_ad_interstitial_requested", "ca_ad_interstitial_impression", "ca_ad_interstitial_exit", "ca_ad_interstitial_exit" },
 			AppsFlyer.events.Where(e => e.eventName.StartsWith("ca_")).Select(e => e.eventName));
 		var evs = AppsFlyer.events.Where(e => e.eventName.StartsWith("ca_")).ToList();
 		Assert.Equal(scene, evs[0].eventValues);
 		Assert.Equal("1", evs[2].eventValues["ca_ad_completed"]);
+		Assert.Equal("0", evs[3].eventValues["ca_ad_completed"]);
 		Assert.Equal(1, PlayerPrefEx.getInt("intsAdCnt"));
 	}
 
