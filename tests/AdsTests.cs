@@ -80,6 +80,8 @@ public class AdsTests : TestWorld
 			Scene<Image>(c._imgIcon.transform, g => g.name = "Glow");
 			c._imgKeyList = new[] { new GameObject("Key1"), new GameObject("Key2") };
 		});
+		// Drawn twice, as a redrawn cell is: each click still shows one ad and pays once.
+		cell.DrawCell(DBLoader.shopDts.Find(s => s.Name == "res_1"));
 		cell.DrawCell(DBLoader.shopDts.Find(s => s.Name == "res_1"));
 		Assert.Equal("(0/10)", cell._txtAdCnt.text);
 		Assert.True(cell._btnIcon.activeSelf);
