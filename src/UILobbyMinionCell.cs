@@ -116,7 +116,7 @@ public class UILobbyMinionCell : MonoBehaviour
     public void CheckLock()
     {
         // Delayed callbacks can arrive after the cell is hidden or torn down.
-        if (!gameObject.activeSelf) return;
+        if (this == null || !gameObject.activeSelf) return;
         if (_imgGreenBtn == null) return;
 
         if (UserTownData.GetBarrackUnitCheck(_minionType))

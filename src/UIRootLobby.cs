@@ -297,6 +297,7 @@ public class UIRootLobby : MonoBehaviour {
         // Paladin is granted silently, with no get popup, unlike Hunter and Warrior.
         if(UserData._myWaveData.idx >= 1 && UserData._myHeroData[ePrefabs.Paladin]._bOwned == false) {
             UserData._myHeroData[ePrefabs.Paladin]._bOwned = true;
+            PlayerPrefEx.setDic<ePrefabs, HeroData>("_myHeroData", UserData._myHeroData);
             UserData._myHeroDeckList.Add(ePrefabs.Paladin);
             PlayerPrefEx.setList<ePrefabs>("_myHeroDeckList", UserData._myHeroDeckList);
             SetHeroFaceCut(ePrefabs.Paladin.ToString(), true);
@@ -957,6 +958,8 @@ public class UIRootLobby : MonoBehaviour {
                 return;
             }
         }
+        // Before the unlock the tower tab stays shut: a Pick press with no tower selected does nothing.
+        if(_towerEquipShadowObj.activeSelf == false) return;
 
         // 딱히 처리할 이벤트는 없다.
         // 해당 슬롯에 타워가 이미 있나 찾는다.

@@ -191,7 +191,7 @@ public class UIShowHeroBtn : MonoBehaviour
         {
             this.equipBtnObj.SetActive(false);
             this.removeBtnObj.SetActive(false);
-            this.fixedBtnObj.SetActive(false);
+            this.fixedBtnObj.SetActive(true);
         }
 
         refreshStatText();
@@ -428,6 +428,7 @@ public class UIShowHeroBtn : MonoBehaviour
             GameSceneClass._gUiCurrency.UpdateEnhanceStone(-needStone, true);
 
             UserData._myHeroData[eHeroName]._enhanceLv++;
+            PlayerPrefEx.setDic("_myHeroData", UserData._myHeroData);
 
             updateHeroData();
             this.detailPopupObj.refreshHeroPopupData(null, false);

@@ -53,6 +53,7 @@ public class LobbyTests : TestWorld
 		UIRoot root = Add<UIRoot>(null, "UIRoot", true, r => r.gameObject.AddComponent<CanvasScaler>());
 		_game = Add<UIRootGame>(root.transform, "Game", false);
 		_lobby = MainLobby(root.transform, true, out _boards);
+		_lobby._towerEquipShadowObj.SetActive(false);     // shown only once a tower card is picked
 		_top = Add<UIRootTopBar>(root.transform, "TopBar", true, t =>
 		{
 			t._buffBarObj = Add<UIEtcBuffBar>(t.transform);
@@ -309,7 +310,12 @@ public class LobbyTests : TestWorld
 	public void TabsAndTowerSlotsUnlockByWaveAndGateLevelBeforeTheFirstReturn()
 	{
 		SaveProgress(3, 0, 0, 0, 0, 2, 0);
+		var heroes = PlayerPrefEx.getDic<ePrefabs, HeroData>("_myHeroData");
+		heroes[ePrefabs.Paladin]._bOwned = false;     // a new player: the Paladin comes with the first wave
+		PlayerPrefEx.setDic("_myHeroData", heroes);
+		PlayerPrefEx.setList("_myHeroDeckList", new List<ePrefabs>());
 		Open();
+		Assert.Equal(new[] { ePrefabs.Paladin }, UserData._myHeroDeckList);
 		Assert.True(_lobby.tglHero.interactable && _lobby.tglTower.interactable);
 		Assert.False(_lobby.tglShop.interactable || _lobby.tglItem.interactable);
 		Assert.True(_lobby._myButtons[(int)B.TowerBuild].gameObject.activeSelf);
@@ -326,6 +332,15 @@ public class LobbyTests : TestWorld
 		Restart();
 		Open();
 		Assert.Null(GameSceneClass._gUiRoot.transform.Find("UITowerTutorial(Clone)"));
+		Assert.Equal(new[] { ePrefabs.Paladin }, UserData._myHeroDeckList);     // granted once
+
+		// Gate level 2 before wave 3: the slot shows, but a press with no tower picked equips nothing.
+		Restart();
+		PlayerPrefEx.setClass("_myWaveData", new WaveData { idx = 2, _myBestWaveIdx = 2, monLevel = 1, groupMaxCount = 3, groupPtrnType = 1, monSpwanType = 1 });
+		Open();
+		Press(B.PickBottom1);
+		Assert.All(UserData._myTowerDeckList, t => Assert.Equal(ePrefabs.None, t));
+		Assert.False(_lobby.tglTower.isOn);
 	}
 
 	[Fact]
@@ -350,6 +365,7 @@ public class LobbyTests : TestWorld
 		UIShowHeroBtn paladin = HeroCard(ePrefabs.Paladin);
 		Click(paladin._btnEnhanceUp);
 		Assert.Equal("100.1", paladin.attackPowerText.text);
+		Assert.Equal(1, PlayerPrefEx.getDic<ePrefabs, HeroData>("_myHeroData")[ePrefabs.Paladin]._enhanceLv);     // kept as the stone spent is
 
 		Assert.True(_lobby.gameObject.activeSelf && !town.gameObject.activeSelf);     // the lobby first, the town until the first press
 		Click(HeroCard(ePrefabs.Archer).lockHeroBtn);
