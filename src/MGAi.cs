@@ -7,6 +7,7 @@ public class MGAi : MonoBehaviour {
 	List<CONHero> _selectedHeroList;
 	CONHero _selectedHero;
 	Dictionary<ePrefabs, int> _heroSkillCnt;
+	IEnumerator _autoSkill;
 
 	void Awake() {
 		GameSceneClass._gMGAi = this;
@@ -20,25 +21,28 @@ public class MGAi : MonoBehaviour {
 
 	void act() {
 		if (UserData._autoSkillOnOff == 1)
-			StartCoroutine(AutoSkill());
+			StartCoroutine(this._autoSkill = AutoSkill());
 		else
 			this.stopAutoSkill();
 	}
 
 	public void playAutoSkill() {
+		this.stopAutoSkill();
 		this.act();
 	}
 
 	public void stopAutoSkill() {
-		StopCoroutine(AutoSkill());
+		if (this._autoSkill != null)
+			StopCoroutine(this._autoSkill);
 	}
 
 	/// <summary>
 	/// Runs one cast: picks a hero, waits each frame until it can cast or dies, then calls act() to
-	/// start the next round.
+	/// start the next round (a frame later when no hero is out).
 	/// </summary>
 	IEnumerator AutoSkill() {
 		this._selectedHeroList.Clear();
+		this._selectedHero = null;
 		bool bskillDone = false;
 
 		if (GameSceneClass._gMGGame._gHeroManager.getHeroCount(eTeam.Team1) > 0) {
@@ -71,6 +75,8 @@ public class MGAi : MonoBehaviour {
 			yield return null;
 		}
 
+		if (this._selectedHero == null)
+			yield return null;
 		this.act();
 	}
 

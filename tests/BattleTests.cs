@@ -115,6 +115,7 @@ public class BattleTests : TestWorld
 		Assert.Equal(3000f - 10f * 100f / 120f, GamePlayData._baseCurHp, 2);
 		Assert.Equal(GamePlayData._baseCurHp, gate._myCurHP);
 		Assert.Equal(120f, _st._bowmanEn[0].GetComponent<CONCharacter>()._myCurHP);
+
 	}
 
 	[Fact]
@@ -147,6 +148,14 @@ public class BattleTests : TestWorld
 		Open(15, 1, false, new[] { ePrefabs.Paladin });
 		CONHero hero = _mg._gHeroManager.getHero(ePrefabs.Paladin, eTeam.Team1);
 		StartWave(_top, _game);
+		// Turned on and off again, the loop stops: WP that covers the cost casts nothing.
+		_game._autoSkillBtn.onClick.Invoke();
+		_game._autoSkillBtn.onClick.Invoke();
+		Frames(60);
+		GamePlayData._wpDic[eTeam.Team1] = 4f;
+		Frames(1);
+		Assert.Equal(eCharacterStatus.Move, hero.getStatus());
+		GamePlayData._wpDic[eTeam.Team1] = 0f;
 		_game._autoSkillBtn.onClick.Invoke();
 		Assert.Equal(1, PlayerPrefEx.getInt("_autoSkillOnOff"));
 		Frames(60);
@@ -161,6 +170,13 @@ public class BattleTests : TestWorld
 		Assert.Equal(1f, GamePlayData._wpDic[eTeam.Team1], 3);
 		for (int i = 0; i < 300 && hero.getStatus() != eCharacterStatus.Skill; i++) Frames(1);
 		Assert.Equal(eCharacterStatus.Skill, hero.getStatus());
+
+		// Auto skill kept on with no hero in the deck: the battle runs on.
+		Restart();
+		Open(15, 1, false, new ePrefabs[0]);
+		StartWave(_top, _game);
+		Frames(2);
+		Assert.True(Global._bDuringStage);
 	}
 
 	[Fact]
