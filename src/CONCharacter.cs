@@ -765,7 +765,7 @@ public class CONCharacter : CONEntity
             // entity makes this cast throw.
             _myTargetChar = (CONCharacter)_myTarget;
             // Each successful search starts a new watcher, so several watchers can run on the same
-            // target. Each one ends once it clears the target.
+            // target. Each one ends once the target is cleared.
             Timing.RunCoroutine(checkTargetChar());
         }
     }
@@ -773,13 +773,13 @@ public class CONCharacter : CONEntity
     IEnumerator<float> checkTargetChar()
     {
         bool bDone = false;
-        while (bDone == false)
+        while (bDone == false && _myTargetChar != null)
         {
             if (_myTargetChar != null)
             {
                 // The target is dropped once it is dead, flying away, or outside the detect range
-                // on the x axis. After the clear, _myTargetChar is null, so a watcher that was
-                // still waiting loops without ending.
+                // on the x axis. After the clear, _myTargetChar is null, so the other watchers end
+                // too.
                 if (!(_myTargetChar.getStatus() != eCharacterStatus.Death
                     && _myTargetChar.getStatus() != eCharacterStatus.DeathAway
                     && Mathf.Abs(getCenter().x - _myTarget.getCenter().x) < _detectRange))

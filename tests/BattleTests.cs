@@ -116,6 +116,15 @@ public class BattleTests : TestWorld
 		Assert.Equal(GamePlayData._baseCurHp, gate._myCurHP);
 		Assert.Equal(120f, _st._bowmanEn[0].GetComponent<CONCharacter>()._myCurHP);
 
+		// The bowmen search again every fourth frame while the goblin is at the gate; every watcher they start ends with it.
+		var routines = (System.Collections.IList)typeof(MovementEffects.Timing).GetField("_routines", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Func<int> watchers = () => routines.Cast<object>().Count(r => r.GetType().GetField("body").GetValue(r).GetType().Name.Contains("checkTargetChar"));
+		Frames(60);
+		Assert.True(watchers() > 3);
+		gob.getDamage(new sAttackPower(1e6f));
+		for (int i = 0; i < 300 && gob.gameObject.activeSelf; i++) Frames(1);
+		Frames(1);
+		Assert.Equal(0, watchers());
 	}
 
 	[Fact]
