@@ -265,8 +265,8 @@ public class MGStage
 		// 아이템 적용 속도
 		Debug.Log(UserData._currentSpeedRateIdx + "------------");
 		// A speed item of exactly 2.5 skips the 2x charge; any other value spends one 2x charge
-		// per wave while charges remain.
-		if(UserItemData._itemBaseData._itemGameSpeed != 2.5f)
+		// per wave played at 2.5x (rate index 3) while charges remain.
+		if(UserItemData._itemBaseData._itemGameSpeed != 2.5f && UserData._currentSpeedRateIdx == 3)
 		{
 			if(UserData._speed2Cnt > 0)
 			{
@@ -282,8 +282,8 @@ public class MGStage
 			}
 		}
 
-		// The same rule applies to the 3x charge and the item value 3.
-		if(UserItemData._itemBaseData._itemGameSpeed != 3f)
+		// The same rule applies to the 3x charge, the item value 3 and rate index 4.
+		if(UserItemData._itemBaseData._itemGameSpeed != 3f && UserData._currentSpeedRateIdx == 4)
 		{
 			if(UserData._speed3Cnt > 0)
 			{
@@ -486,9 +486,9 @@ public class MGStage
 		int firstLv = (int)Math.Ceiling((double)UserData._FootManData.lv / 5);
 		firstLv = (firstLv <= 11) ? firstLv : 11;
 		int count = UserData._FootManData.lv % 5;
-		// From lv 11 on, all five share one skin; a multiple of 5 also means the whole group has
-		// reached the new skin.
-		if(count == 0 || UserData._FootManData.lv >= 11)
+		// From lv 55 on (firstLv capped at 11), all five share one skin; a multiple of 5 also
+		// means the whole group has reached the new skin.
+		if(count == 0 || UserData._FootManData.lv >= 55)
 		{
 			count = 5;
 		}

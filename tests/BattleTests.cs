@@ -191,22 +191,27 @@ public class BattleTests : TestWorld
 	[Fact]
 	public void AutoManaChargesWpByTheManaTreeAndItemSpeedOnlyInAWaveThatHasIt()
 	{
-		// One auto-mana charge, Mana Speed upgraded 4 times (5 % each), auto battle on so the next wave starts by itself.
+		// One auto-mana charge and one of each speed charge, Mana Speed upgraded 4 times (5 % each), auto battle on so the next wave starts by itself.
 		PlayerPrefEx.setInt("_autoManaCnt", 1);
+		PlayerPrefEx.setInt("_speed2Cnt", 1);
+		PlayerPrefEx.setInt("_speed3Cnt", 1);
 		PlayerPrefEx.setInt("_autoBattleOnOff", 1);
 		PlayerPrefEx.setDic("_upgradeData", new Dictionary<string, int> { { "bldg_manatree_01", 4 } });
 		Open(15, 1, false, new ePrefabs[0]);
 		UserItemData._itemBaseData._itemManaSpeed = 0.1f;
 		StartWave(_top, _game);
 		Assert.Equal(0, UserData._autoManaCnt);
+		Assert.Equal((1, 1), (UserData._speed2Cnt, UserData._speed3Cnt));
 		GamePlayData._wpDic[eTeam.Team1] = 0f;
 		Frames(60);
 		Assert.Equal(1.3f, GamePlayData._wpDic[eTeam.Team1], 2);
 
-		// The next wave starts with no charge left: WP comes from kills only.
+		// The next wave starts with no auto-mana charge left: WP comes from kills only. Played at 3x, it spends the 3x charge alone.
+		UserData._currentSpeedRateIdx = 4;
 		KillWave();
 		for (int i = 0; i < 600 && !Global._bDuringStage; i++) Frames(1);
 		Assert.Equal(16, UserData._myWaveData.idx);
+		Assert.Equal((1, 0), (UserData._speed2Cnt, UserData._speed3Cnt));
 		GamePlayData._wpDic[eTeam.Team1] = 0f;
 		Frames(60);
 		Assert.Equal(0f, GamePlayData._wpDic[eTeam.Team1]);
