@@ -110,7 +110,7 @@ namespace UIRootGames
             if (tempHeroDeckCount > 0)
             {
                 // Sized by the deck count. A deck entry with no matching hero data leaves its slot
-                // null, and the foreach below would then throw on it.
+                // null, and the loops below skip it.
                 heroButtons = new Button[tempHeroDeckCount];
                 for (int i = 0; i < UserData._myHeroDeckList.Count; i++)
                 {
@@ -131,6 +131,8 @@ namespace UIRootGames
                 // own button.
                 foreach (Button button in heroButtons)
                 {
+                    if (button == null)
+                        continue;
                     GameObject btnObj = button.gameObject;
                     button.GetComponent<Button>().onClick.RemoveAllListeners();
                     button.GetComponent<Button>().onClick.AddListener(() =>
@@ -220,7 +222,7 @@ namespace UIRootGames
             {
                 foreach (UIHeroSlotButton heroSlotButton in _myHeroButtons)
                 {
-                    if (inGo == heroSlotButton._btnObj)
+                    if (heroSlotButton != null && inGo == heroSlotButton._btnObj)
                     {
                         
                         GameSceneClass._gMGGame._gHeroManager.pushedHero(heroSlotButton._myKind, eTeam.Team1);
