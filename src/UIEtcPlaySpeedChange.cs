@@ -53,7 +53,7 @@ public class UIEtcPlaySpeedChange : MonoBehaviour
         });
 
         // idxMax is an exclusive bound; later checks override earlier ones, so with speed3
-        // available the cycle covers indexes 0 to 4.
+        // available the cycle runs up to index 4.
         int idxMax = 2;
         if(UserData._FirstReturn > 0)
         {
@@ -73,6 +73,9 @@ public class UIEtcPlaySpeedChange : MonoBehaviour
         }
 
         currentIdx++;
+        // 2.5x is passed over while it is not owned, as OnEnable would reset it.
+        if (currentIdx == 3 && UserItemData._itemBaseData._itemGameSpeed < 2.5f && UserData._speed2Cnt <= 0)
+            currentIdx++;
 
         if (currentIdx < 0 || currentIdx >= idxMax)
         {

@@ -232,7 +232,7 @@ public class BattleScreenTests : TestWorld
 		for (int i = 0; i < 3; i++) _game._speedBtn.onClick.Invoke();
 		Assert.Equal(0, UserData._currentSpeedRateIdx);
 		UserData._speed3Cnt = 1;
-		for (int i = 0; i < 4; i++) _game._speedBtn.onClick.Invoke();
+		for (int i = 0; i < 3; i++) _game._speedBtn.onClick.Invoke();
 		Assert.Equal(3f, Time.timeScale);
 		UserData._speedInfinite = 0; UserData._speed3Cnt = 0;
 		_speed.gameObject.SetActive(false);
