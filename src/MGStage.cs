@@ -522,7 +522,7 @@ public class MGStage
 			int firstLv = (int)Math.Ceiling((double)UserData._FootManData.lv / 5);
 			firstLv = (firstLv <= 11) ? firstLv : 11;
 			int count = UserData._FootManData.lv % 5;
-			// Unlike UpdateFootManSkin this has no lv 11 rule, so count follows lv % 5 at every
+			// Unlike UpdateFootManSkin this has no lv 55 rule, so count follows lv % 5 at every
 			// level and names the footman whose skin just changed.
 			if(count == 0)
 			{
