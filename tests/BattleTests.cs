@@ -115,6 +115,16 @@ public class BattleTests : TestWorld
 		Assert.Equal(3000f - 10f * 100f / 120f, GamePlayData._baseCurHp, 2);
 		Assert.Equal(GamePlayData._baseCurHp, gate._myCurHP);
 		Assert.Equal(120f, _st._bowmanEn[0].GetComponent<CONCharacter>()._myCurHP);
+
+		// The bowmen search again every fourth frame while the goblin is at the gate; every watcher they start ends with it.
+		var routines = (System.Collections.IList)typeof(MovementEffects.Timing).GetField("_routines", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Func<int> watchers = () => routines.Cast<object>().Count(r => r.GetType().GetField("body").GetValue(r).GetType().Name.Contains("checkTargetChar"));
+		Frames(60);
+		Assert.True(watchers() > 3);
+		gob.getDamage(new sAttackPower(1e6f));
+		for (int i = 0; i < 300 && gob.gameObject.activeSelf; i++) Frames(1);
+		Frames(1);
+		Assert.Equal(0, watchers());
 	}
 
 	[Fact]
@@ -147,6 +157,14 @@ public class BattleTests : TestWorld
 		Open(15, 1, false, new[] { ePrefabs.Paladin });
 		CONHero hero = _mg._gHeroManager.getHero(ePrefabs.Paladin, eTeam.Team1);
 		StartWave(_top, _game);
+		// Turned on and off again, the loop stops: WP that covers the cost casts nothing.
+		_game._autoSkillBtn.onClick.Invoke();
+		_game._autoSkillBtn.onClick.Invoke();
+		Frames(60);
+		GamePlayData._wpDic[eTeam.Team1] = 4f;
+		Frames(1);
+		Assert.Equal(eCharacterStatus.Move, hero.getStatus());
+		GamePlayData._wpDic[eTeam.Team1] = 0f;
 		_game._autoSkillBtn.onClick.Invoke();
 		Assert.Equal(1, PlayerPrefEx.getInt("_autoSkillOnOff"));
 		Frames(60);
@@ -161,27 +179,39 @@ public class BattleTests : TestWorld
 		Assert.Equal(1f, GamePlayData._wpDic[eTeam.Team1], 3);
 		for (int i = 0; i < 300 && hero.getStatus() != eCharacterStatus.Skill; i++) Frames(1);
 		Assert.Equal(eCharacterStatus.Skill, hero.getStatus());
+
+		// Auto skill kept on with no hero in the deck: the battle runs on.
+		Restart();
+		Open(15, 1, false, new ePrefabs[0]);
+		StartWave(_top, _game);
+		Frames(2);
+		Assert.True(Global._bDuringStage);
 	}
 
 	[Fact]
 	public void AutoManaChargesWpByTheManaTreeAndItemSpeedOnlyInAWaveThatHasIt()
 	{
-		// One auto-mana charge, Mana Speed upgraded 4 times (5 % each), auto battle on so the next wave starts by itself.
+		// One auto-mana charge and one of each speed charge, Mana Speed upgraded 4 times (5 % each), auto battle on so the next wave starts by itself.
 		PlayerPrefEx.setInt("_autoManaCnt", 1);
+		PlayerPrefEx.setInt("_speed2Cnt", 1);
+		PlayerPrefEx.setInt("_speed3Cnt", 1);
 		PlayerPrefEx.setInt("_autoBattleOnOff", 1);
 		PlayerPrefEx.setDic("_upgradeData", new Dictionary<string, int> { { "bldg_manatree_01", 4 } });
 		Open(15, 1, false, new ePrefabs[0]);
 		UserItemData._itemBaseData._itemManaSpeed = 0.1f;
 		StartWave(_top, _game);
 		Assert.Equal(0, UserData._autoManaCnt);
+		Assert.Equal((1, 1), (UserData._speed2Cnt, UserData._speed3Cnt));
 		GamePlayData._wpDic[eTeam.Team1] = 0f;
 		Frames(60);
 		Assert.Equal(1.3f, GamePlayData._wpDic[eTeam.Team1], 2);
 
-		// The next wave starts with no charge left: WP comes from kills only.
+		// The next wave starts with no auto-mana charge left: WP comes from kills only. Played at 3x, it spends the 3x charge alone.
+		UserData._currentSpeedRateIdx = 4;
 		KillWave();
 		for (int i = 0; i < 600 && !Global._bDuringStage; i++) Frames(1);
 		Assert.Equal(16, UserData._myWaveData.idx);
+		Assert.Equal((1, 0), (UserData._speed2Cnt, UserData._speed3Cnt));
 		GamePlayData._wpDic[eTeam.Team1] = 0f;
 		Frames(60);
 		Assert.Equal(0f, GamePlayData._wpDic[eTeam.Team1]);
