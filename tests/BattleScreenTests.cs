@@ -47,7 +47,7 @@ public class BattleScreenTests : TestWorld
 			_quit = Scene<UIPopupQuit>(r.transform, q => q._myButtons = new[] { Btn(q, "YesButton"), Btn(q, "NoButton") }, false);
 			r.quitPopupObj = _quit.gameObject;
 		});
-		Scene<UIRootLobby>(root.transform, l => { l._gateHpText = new GameObject().AddComponent<Text>(); l.heroFaceImgObjs = new[] { Scene<Image>(l.transform), Scene<Image>(l.transform) }; GameSceneClass._gLobbyUiRoot = l; }, false).InitHerosUiData();
+		Scene<UIRootLobby>(root.transform, l => { l._gateHpText = new GameObject().AddComponent<Text>(); l.heroFaceImgObjs = new[] { Scene<Image>(l.transform), Scene<Image>(l.transform), Scene<Image>(l.transform) }; GameSceneClass._gLobbyUiRoot = l; }, false).InitHerosUiData();
 		_top = Scene<UIRootTopBar>(root.transform, t =>
 		{
 			t._bossHpBarObj = Scene<UIShowBossHp>(t.transform, null, false).gameObject;
@@ -89,7 +89,8 @@ public class BattleScreenTests : TestWorld
 	{
 		UserData._autoSkillOnOff = 1; PlayerPrefEx.setInt("_autoSkillOnOff", 1);
 		UserData._autoBattleOnOff = 1; PlayerPrefEx.setInt("_autoBattleOnOff", 1);
-		StartBattle(14, ePrefabs.Paladin, ePrefabs.Hunter);
+		UserData._myHeroData.Remove(ePrefabs.Archer);     // a deck hero with no hero data gets no button
+		StartBattle(14, ePrefabs.Paladin, ePrefabs.Hunter, ePrefabs.Archer);
 
 		Transform slots = _game._heroSlotObj.transform;
 		Assert.Equal(2, slots.childCount);

@@ -35,8 +35,10 @@ namespace MGHero {
 			this._heroDic[(int)inHero._myTeam][inKind] = inHero;
 		}
 
-		// 로비의 본진 앞 idx 자리에 영웅을 세운다 (있으면 다시 쓴다)
+		// 로비의 본진 앞 idx 자리에 영웅을 세운다 (있으면 다시 쓴다, 영웅 데이터가 없으면 null)
 		public CONEntity createHeroInLobby(ePrefabs inKind, int idx) {
+			if (!UserData._myHeroData.ContainsKey(inKind))
+				return null;
 			CONHero hero = this.getHero(inKind, eTeam.Team1);
 			if (hero == null) {
 				hero = (CONHero)GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(inKind, eTeam.Team1);

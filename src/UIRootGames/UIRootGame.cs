@@ -156,13 +156,15 @@ namespace UIRootGames
                     }
                 }
             }
-            // Runs even when the deck is empty, in which case it does nothing; each deck hero is
-            // pushed and set to Idle.
+            // Runs even when the deck is empty, in which case it does nothing; each deck hero that
+            // is out is pushed and set to Idle.
             for (l = 0, ll = UserData._myHeroDeckList.Count; l < ll; l++)
             {
 
                 GameSceneClass._gMGGame._gHeroManager.sendPushed(UserData._myHeroDeckList[l]);
-                GameSceneClass._gMGGame._gHeroManager.getHero(UserData._myHeroDeckList[l], eTeam.Team1).setStatus(eCharacterStatus.Idle);
+                CONHero hero = GameSceneClass._gMGGame._gHeroManager.getHero(UserData._myHeroDeckList[l], eTeam.Team1);
+                if (hero != null)
+                    hero.setStatus(eCharacterStatus.Idle);
             }
 
             _waveBarObj.SetActive(true);
