@@ -773,7 +773,7 @@ public class CONCharacter : CONEntity
     IEnumerator<float> checkTargetChar()
     {
         bool bDone = false;
-        while (bDone == false && _myTargetChar != null)
+        while (bDone == false)
         {
             if (_myTargetChar != null)
             {
@@ -788,6 +788,8 @@ public class CONCharacter : CONEntity
                     bDone = true;
                 }
             }
+            else
+                bDone = true;
             yield return Timing.WaitForOneFrame;
         }
     }
