@@ -854,13 +854,13 @@ public class CONCharacter : CONEntity
             {
                 // Team2 units are kept from walking past the first base: a unit at or beyond its x
                 // position is pushed back to 2 units in front of it and switched to Delay.
-                float f원전과marle거리;
-                Vector3 temp;
-                temp = GameSceneClass._gMGGame._gStageManager._baseEn[0]._myTransform.position;
-                f원전과marle거리 = temp.x;
-                if (_myTransform.position.x <= f원전과marle거리)
+                float baseX;
+                Vector3 basePos;
+                basePos = GameSceneClass._gMGGame._gStageManager._baseEn[0]._myTransform.position;
+                baseX = basePos.x;
+                if (_myTransform.position.x <= baseX)
                 {
-                    _myTransform.position = new Vector3(f원전과marle거리 + 2, _myTransform.position.y, _myTransform.position.z);
+                    _myTransform.position = new Vector3(baseX + 2, _myTransform.position.y, _myTransform.position.z);
                     setStatus(eCharacterStatus.Delay);
                 }
             }
