@@ -756,11 +756,11 @@ public class CONCharacter : CONEntity
 
     private void findSingleTargetFn()
     {
-        CONEntity temp = GameSceneClass._gMGGame._gTeamManager.findSingleTargetNear(_myOppoTeam, _detectRange, getCenter(), _attackType);
+        CONEntity target = GameSceneClass._gMGGame._gTeamManager.findSingleTargetNear(_myOppoTeam, _detectRange, getCenter(), _attackType);
 
-        if (temp != null)
+        if (target != null)
         {
-            _myTarget = temp;
+            _myTarget = target;
             // Assumes every entity findSingleTargetNear returns is a CONCharacter; any other
             // entity makes this cast throw.
             _myTargetChar = (CONCharacter)_myTarget;
@@ -1315,10 +1315,10 @@ public class CONCharacter : CONEntity
     private void searchLRTarget()
     {
         // This search reaches five times the attack range, wider than the normal detect search.
-        CONEntity temp = GameSceneClass._gMGGame._gTeamManager.findSingleTargetNear(_myOppoTeam, _attackRange*5f, getCenter(), _attackType);
-        if (temp != null)
+        CONEntity target = GameSceneClass._gMGGame._gTeamManager.findSingleTargetNear(_myOppoTeam, _attackRange*5f, getCenter(), _attackType);
+        if (target != null)
         {
-            _myTarget = temp;
+            _myTarget = target;
             _myTargetChar = (CONCharacter)_myTarget;
             if (_myTransform.position.x - _myTarget._myTransform.position.x > 0)
                 _moveDir = eMoveDir.Left;
