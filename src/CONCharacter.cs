@@ -38,7 +38,7 @@ public class CONCharacter : CONEntity
     public float _detectRange;
     public float _attackRange;
     public bool _bSkillShot;
-    private CONEffect _tempEff;
+    private CONEffect _stunEff;
     private StringBuilder _aniSb;
     protected int _atkCount;
     protected eMoveDir _moveDir;
@@ -1129,8 +1129,8 @@ public class CONCharacter : CONEntity
     {
         // The stun effect is parented so it follows the unit, then unparented and deactivated when
         // the stun ends, so the pool can reuse it.
-        _tempEff = (CONEffect)GameSceneClass._gMGPool.createObj(ePrefabs.Fx_Stun, new Vector3(_myTransform.position.x, _myTransform.position.y + _charConfigDt.HPBarPos + 0.5f, _myTransform.position.z));
-        _tempEff.transform.parent = _myTransform;
+        _stunEff = (CONEffect)GameSceneClass._gMGPool.createObj(ePrefabs.Fx_Stun, new Vector3(_myTransform.position.x, _myTransform.position.y + _charConfigDt.HPBarPos + 0.5f, _myTransform.position.z));
+        _stunEff.transform.parent = _myTransform;
 
         checkDeath();
         while (getStatus() == eCharacterStatus.Stun)
@@ -1138,8 +1138,8 @@ public class CONCharacter : CONEntity
             yield return null;
         }
 
-        _tempEff.transform.parent = null;
-        _tempEff.setActive(false);
+        _stunEff.transform.parent = null;
+        _stunEff.setActive(false);
         NextState();
     }
 
