@@ -187,9 +187,8 @@ public class CONCharacter : CONEntity
     {
         if (_myHpControll == null)
         {
-            var tempEn = GameSceneClass._gMGPool.createObjAsChild(ePrefabs.HPGauge, 
+            _myHpControll = (CONHpGauge)GameSceneClass._gMGPool.createObjAsChild(ePrefabs.HPGauge, 
                 new Vector3(0f, _charConfigDt.HPBarPos, 0f), _myTransform);
-            _myHpControll = (CONHpGauge)tempEn;
             _myHpControll.InitHp(this);
         }
     }
