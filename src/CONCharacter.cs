@@ -250,7 +250,7 @@ public class CONCharacter : CONEntity
             // Knock-back strength is the pre-hit HP share clamped to 0.4 to 1. For example, full
             // HP 200 and 50 left before a killing blow gives 0.25, raised to 0.4, while a one-shot
             // from full HP gives 1.
-            _deathAwayRate = Mathf.Clamp((float)hpBeforeDamage / (float)_myCharDt.getHP(), 0.4f, 1f);
+            _deathAwayRate = Mathf.Clamp(hpBeforeDamage / _myCharDt.getHP(), 0.4f, 1f);
 
             death();
             bDeath = true;
