@@ -619,29 +619,29 @@ public class MGStage
 		if(minionType == ePrefabs.MinionHumanSword)
 		{
 			// 프리팹, 팀1
-			CONEntity tmpEntity = GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(ePrefabs.MinionHumanSword, eTeam.Team1);
+			CONEntity minion = GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(ePrefabs.MinionHumanSword, eTeam.Team1);
 			
 			// 첫번째 그룹의 레벨
 			int firstLv = (int)Math.Ceiling((double)UserData._FootManData.lv / 5);
 			firstLv = (firstLv <= 11) ? firstLv : 11;
 
-			((CONCharacter)tmpEntity).changeSkin(string.Format("Level{0}", (firstLv > 0) ? firstLv : 1));
-			((CONCharacter)tmpEntity).initChar(UserData._FootManData.lv, UserData._FootManData.enhanceLv);
-			return tmpEntity;
+			((CONCharacter)minion).changeSkin(string.Format("Level{0}", (firstLv > 0) ? firstLv : 1));
+			((CONCharacter)minion).initChar(UserData._FootManData.lv, UserData._FootManData.enhanceLv);
+			return minion;
 		}
 		// 폭탄병
 		if(minionType == ePrefabs.MinionHumanBomb)
 		{
 			// 프리팹, 팀1
-			CONEntity tmpEntity = GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(ePrefabs.MinionHumanBomb, eTeam.Team1);
+			CONEntity minion = GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(ePrefabs.MinionHumanBomb, eTeam.Team1);
 			// idx picks one of two fixed lanes, and any idx other than 0 takes the second lane.
 			if(idx == 0)
 			{
-				tmpEntity.transform.position = new Vector2(-7.39f, 9 - 0.67f);
+				minion.transform.position = new Vector2(-7.39f, 9 - 0.67f);
 			}
 			else
 			{
-				tmpEntity.transform.position = new Vector2(-7.39f, 9 - 7.67f);
+				minion.transform.position = new Vector2(-7.39f, 9 - 7.67f);
 			}
 
 			int lv = (int)Math.Ceiling((float)UserData._BombManData.lv / 2);
@@ -650,22 +650,22 @@ public class MGStage
 				lv = lv -1;
 			}
 			lv = (lv <= 6) ? lv : 6;
-			((CONCharacter)tmpEntity).changeSkin(string.Format("Level{0}", (lv > 0) ? lv : 1));
-			((CONCharacter)tmpEntity).initChar(UserData._BombManData.lv, UserData._BombManData.enhanceLv);
-			return tmpEntity;
+			((CONCharacter)minion).changeSkin(string.Format("Level{0}", (lv > 0) ? lv : 1));
+			((CONCharacter)minion).initChar(UserData._BombManData.lv, UserData._BombManData.enhanceLv);
+			return minion;
 		}
 		// 투석기
 		if(minionType == ePrefabs.MinionCatapult)
 		{
 			// 프리팹, 팀1
-			CONEntity tmpEntity = GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(ePrefabs.MinionCatapult, eTeam.Team1);
+			CONEntity minion = GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(ePrefabs.MinionCatapult, eTeam.Team1);
 			if(idx == 0)
 			{
-				tmpEntity.transform.position = new Vector2(-10.98f, 9 - 4.25f);
+				minion.transform.position = new Vector2(-10.98f, 9 - 4.25f);
 			}
 			else
 			{
-				tmpEntity.transform.position = new Vector2(-10.98f, 9 - 6.21f);
+				minion.transform.position = new Vector2(-10.98f, 9 - 6.21f);
 			}
 
 			int lv = (int)Math.Ceiling((float)UserData._CatapultData.lv / 2);
@@ -674,9 +674,9 @@ public class MGStage
 				lv = lv -1;
 			}
 			lv = (lv <= 6) ? lv : 6;
-			((CONCharacter)tmpEntity).changeSkin(string.Format("Level{0}", (lv > 0) ? lv : 1));
-			((CONCharacter)tmpEntity).initChar(UserData._CatapultData.lv, UserData._CatapultData.enhanceLv);
-			return tmpEntity;
+			((CONCharacter)minion).changeSkin(string.Format("Level{0}", (lv > 0) ? lv : 1));
+			((CONCharacter)minion).initChar(UserData._CatapultData.lv, UserData._CatapultData.enhanceLv);
+			return minion;
 		}
 
 		// Types other than the three handled here give null.
