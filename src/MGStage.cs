@@ -958,48 +958,48 @@ public class MGStage
 	//====================================================
 	public float GetMinionAttackPower(ePrefabs minionType)
 	{
-		CONEntity[] tmps = null;
+		CONEntity[] minions = null;
 
 		switch(minionType)
 		{
 			case ePrefabs.MinionHumanBow:
-				int tmpLength = getCurBowmanNum();
+				int bowmanNum = getCurBowmanNum();
 				// Above level 9 all nine slots count. Below that, the count of filled slots is
 				// used, and slots are filled from index 0.
 				if(UserData._BowManData.lv > 9)
 				{
-					tmpLength = 9;
+					bowmanNum = 9;
 				}
 				
-				float tmpBow = 0;
-				for(int i = 0; i < tmpLength; i++) 
+				float bowPower = 0;
+				for(int i = 0; i < bowmanNum; i++) 
 				{
-					tmpBow +=  getBowmanAttackPower(i);
+					bowPower +=  getBowmanAttackPower(i);
 				}
-				return tmpBow;
+				return bowPower;
 			case ePrefabs.MinionHumanSword:
-				tmps = _footManEn;
+				minions = _footManEn;
 				break;
 			case ePrefabs.MinionHumanBomb:
-				tmps = _bombmanEn;
+				minions = _bombmanEn;
 				break;
 			case ePrefabs.MinionCatapult:
-				tmps = _catapultEn;
+				minions = _catapultEn;
 				break;			
 		}
 
-		if(tmps == null) return 0;
+		if(minions == null) return 0;
 
-		float tmp = 0;
+		float power = 0;
 
-		for(int i=0; i<tmps.Length; i++)
+		for(int i=0; i<minions.Length; i++)
 		{
 			// Units fill slots from index 0, so the first empty slot ends the sum.
-			if(tmps[i] == null) break;
-			tmp +=  ((CONCharacter)tmps[i])._myCharDt.getAttackDamage();
+			if(minions[i] == null) break;
+			power +=  ((CONCharacter)minions[i])._myCharDt.getAttackDamage();
 		}
 		
-		return tmp;
+		return power;
 	}
 
 	public void updateBowmanPowerUiInLobby()
