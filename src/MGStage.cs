@@ -1059,11 +1059,11 @@ public class MGStage
 		// ePrefabs.None.
 		for(int i = 0; i < 6; i++)
 		{
-			ePrefabs tmpPre = UserData._myTowerDeckList[i];
-			if(tmpPre != ePrefabs.None)
+			ePrefabs towerKind = UserData._myTowerDeckList[i];
+			if(towerKind != ePrefabs.None)
 			{
-				nCharacter = GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(tmpPre, eTeam.Team1);
-				((CONCharacter)nCharacter).initChar(UserData._myTowerData[tmpPre]._myLv, 0);  //딥카피 된 레벨
+				nCharacter = GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(towerKind, eTeam.Team1);
+				((CONCharacter)nCharacter).initChar(UserData._myTowerData[towerKind]._myLv, 0);  //딥카피 된 레벨
 
 				switch( (eTowerSlot)i )
 				{
