@@ -1142,13 +1142,13 @@ public class MGStage
 		// return bonus pay 100 + 4*20 = 180 on wave 5.
 		double reward = rewdDt.GoldFirst + (UserData._myWaveData.idx - 1) * (rewdDt.GoldIncrease + (rewdDt.ReturnGold * UserData._FirstReturn)) ; 
 
-		double Coolness = 0;
+		double killPercent = 0;
 		if(dTeam == eTeam.Team1)
 		{
 			// On a loss, gold is scaled by the percentage of monsters killed. Killing half of them
 			// pays half.
-			Coolness = Global.GetPercentage(MGGameStatistics._instance.checkKillMonster(), GameSceneClass._gMGGame._gWaveManager.monMaxNumInWave, 2);
-			reward *= (Coolness / 100);
+			killPercent = Global.GetPercentage(MGGameStatistics._instance.checkKillMonster(), GameSceneClass._gMGGame._gWaveManager.monMaxNumInWave, 2);
+			reward *= (killPercent / 100);
 
 			// 졌으면 젬 0개.
 			GameSceneClass._gUiCurrency.UpdateWood(0, true);
