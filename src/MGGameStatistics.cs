@@ -127,12 +127,12 @@ public class MGGameStatistics : MonoBehaviour {
 							}
 						} else {
 							var _mData = DBLoader.GetMonDropData ("Boss");
-							var _itemNo = UnityEngine.Random.Range (1, 1000);
+							var _getNum = UnityEngine.Random.Range (1, 1000);
 							var _getPercent = _mData.GetPercent * 10f; 
 							if (UserData._FirstReturn == 0 && UserData._myWaveData.idx < 31)
 								_getPercent *= DBLoader.itemEtcDts [0].DropValue;
 
-							if (_itemNo <= _getPercent) {
+							if (_getNum <= _getPercent) {
 								var _getIndex = Util.GetRandomRange(_mData.DropPercent);
 								var _getItemIdx = _mData.GetItemList [_getIndex];
 								Item _item = new Item ();
