@@ -158,14 +158,14 @@ public class UserItemData
     //특정 타입의 젬을 갯수만큼 제거.
     public static void RemoveGem(int iNo, int iCnt = 1)
     {
-        int iTemp = 0;
+        int iRemoved = 0;
         // itemArray is the same list as _myGemList, so each removal shifts the later entries left.
         List<Item> itemArray = _myGemList;
         for (int i = 0; i < itemArray.Count; ++i)
         {
             // Stops after iCnt removals. If fewer matches exist, it removes all of them and
             // returns without error.
-            if (iTemp == iCnt)
+            if (iRemoved == iCnt)
                 break;
 
             if (itemArray[i]._iNo == iNo)
@@ -173,7 +173,7 @@ public class UserItemData
                 _myGemList.Remove(itemArray[i]);
                 // Steps back so the element shifted into slot i is checked next.
                 --i;
-                ++iTemp;
+                ++iRemoved;
             }
         }
     }
