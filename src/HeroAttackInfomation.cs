@@ -136,9 +136,8 @@ public class UserItemData
     /// </summary>
     public static int GetKeyMaxCnt()
     {
-        int result = DBLoader.itemEtcDts[0].KeyBasicCnt +
+        return DBLoader.itemEtcDts[0].KeyBasicCnt +
             (_keyMaxUpgradeCnt) * DBLoader.itemEtcDts[0].KeyUpMaxCnt;
-        return result;
     }
 
     /// <summary>
