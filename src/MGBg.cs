@@ -15,20 +15,20 @@ public class MGBg : MonoBehaviour {
 		this._sb = new StringBuilder();
 		this._subObjList = new List<GameObject>();
 
-		GameObject objTemp = Instantiate<GameObject>(Global._prefabDic[ePrefabs.BgStage03]);
-		Transform tTemp = objTemp.transform;
+		GameObject bgObj = Instantiate<GameObject>(Global._prefabDic[ePrefabs.BgStage03]);
+		Transform bgTs = bgObj.transform;
 
 		// Collects children Sub00, Sub01 and so on, stopping at the first missing name. The format
 		// only prefixes "Sub0", so index 10 looks for "Sub010".
 		int i = 0;
-		Transform childTemp = null;
+		Transform subTs = null;
 		while (true) {
 			this._sb.Remove(0, this._sb.Length);
 			_sb.AppendFormat("Sub0{0}", i);
-			childTemp = tTemp.Find(this._sb.ToString());
+			subTs = bgTs.Find(this._sb.ToString());
 
-			if (childTemp != null) {
-				this._subObjList.Add(childTemp.gameObject);
+			if (subTs != null) {
+				this._subObjList.Add(subTs.gameObject);
 				i += 1;
 			}
 			else {
