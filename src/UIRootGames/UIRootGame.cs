@@ -106,12 +106,12 @@ namespace UIRootGames
                 childObj = _heroSlotObj.transform.GetChild(l);
                 Destroy(childObj.gameObject);
             }
-            int tempHeroDeckCount = UserData._myHeroDeckList.Count;
-            if (tempHeroDeckCount > 0)
+            int heroDeckCount = UserData._myHeroDeckList.Count;
+            if (heroDeckCount > 0)
             {
                 // Sized by the deck count. A deck entry with no matching hero data leaves its slot
                 // null, and the loops below skip it.
-                heroButtons = new Button[tempHeroDeckCount];
+                heroButtons = new Button[heroDeckCount];
                 for (int i = 0; i < UserData._myHeroDeckList.Count; i++)
                 {
                     if (UserData._myHeroData.TryGetValue(UserData._myHeroDeckList[i], out HeroData heroData) == true)
