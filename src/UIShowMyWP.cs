@@ -23,7 +23,7 @@ public class UIShowMyWP : MonoBehaviour
         Global._wpIconPos = this._temp.position;
         // The gauge is 400 units wide, split into _maxWP equal parts. For example, _maxWP of 5
         // gives dividers at 80, 160, 240 and 320.
-        float mox = 400f / Environments._maxWP;
+        float lineGap = 400f / Environments._maxWP;
 
         for (int i = 0; i < this._gageLine.Length; i++)
         {
@@ -32,7 +32,7 @@ public class UIShowMyWP : MonoBehaviour
             if (i < Environments._maxWP - 1)
             {
                 this._gageLine[i].gameObject.SetActive(true);
-                this._gageLine[i].localPosition = new Vector2(mox * (i + 1), this._gageLine[i].localPosition.y);
+                this._gageLine[i].localPosition = new Vector2(lineGap * (i + 1), this._gageLine[i].localPosition.y);
             }
         }
     }
