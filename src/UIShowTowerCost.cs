@@ -30,7 +30,7 @@ public class UIShowTowerCost : MonoBehaviour
     }
     public void refreshTowerCost()
     {
-        // Skipped until the game exists. OnEnable is the only caller shown here.
+        // Skipped until the game exists. OnEnable is its only caller.
         if (GameSceneClass._gMGGame == null)
         {
             return;
