@@ -26,7 +26,7 @@ public class UIEtcAutoSkillButton : MonoBehaviour
     {
         if (gameObject.activeInHierarchy)
         {
-            setAutoBattleText();
+            setAutoSkillText();
             // Also runs on every enable so the AI matches the saved setting when the screen
             // appears.
             GameSceneClass._gMGAi.playAutoSkill();
@@ -44,11 +44,11 @@ public class UIEtcAutoSkillButton : MonoBehaviour
             UserData._autoSkillOnOff = 0;
         }
         PlayerPrefEx.setInt("_autoSkillOnOff", UserData._autoSkillOnOff);
-        setAutoBattleText();
+        setAutoSkillText();
         GameSceneClass._gMGAi.playAutoSkill();
     }
 
-    void setAutoBattleText()
+    void setAutoSkillText()
     {
         if(UserData._autoSkillOnOff == 1)
         {
