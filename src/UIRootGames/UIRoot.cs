@@ -43,7 +43,7 @@ public class UIRoot : MonoBehaviour
 
     public void ShowSimpleAlert(string text)
     {
-        GameObject acceptPopup = Instantiate(Global._prefabDic[ePrefabs.UISimpleAlert]) as GameObject;
+        GameObject acceptPopup = Instantiate(Global._prefabDic[ePrefabs.UISimpleAlert]);
         acceptPopup.transform.SetParent(_rootCanvas.transform);
         acceptPopup.transform.localScale = Vector3.one;
         acceptPopup.GetComponent<UISimpleAlert>()._txtDesc.text = text;
