@@ -848,25 +848,25 @@ public class MGStage
 
 		// The slot is the level within its 9-step band. For example, bowLv 10 maps to slot 1,
 		// index 0, which already holds an archer.
-		int iterator = bowLv % 9;
-		if(iterator == 0)
+		int bowSlot = bowLv % 9;
+		if(bowSlot == 0)
 		{
-			iterator = 9;
+			bowSlot = 9;
 		}
-		if(iterator >= 1 && iterator <= 3)
+		if(bowSlot >= 1 && bowSlot <= 3)
 		{
 			posX = 0;
-			posYSet = -0.57f * (iterator - 1);
+			posYSet = -0.57f * (bowSlot - 1);
 		}
-		else if(iterator >= 4 && iterator <= 6)
+		else if(bowSlot >= 4 && bowSlot <= 6)
 		{
 			posX = -0.65f;
-			posYSet = -0.57f * (iterator - 4);
+			posYSet = -0.57f * (bowSlot - 4);
 		}
-		else if(iterator >= 7 && iterator <= 9)
+		else if(bowSlot >= 7 && bowSlot <= 9)
 		{
 			posX = -1.3f;
-			posYSet = -0.57f * (iterator - 7);
+			posYSet = -0.57f * (bowSlot - 7);
 		}
 
 		// A new archer is built only while skin 1 is used (levels 1 to 9). From then on the archer
@@ -874,18 +874,18 @@ public class MGStage
 		if(bowSkinLv == 1)
 		{
 			CONEntity nCharacter = GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(ePrefabs.MinionHumanBow, eTeam.Team1);
-			nCharacter._myTransform.position = new Vector3(genX + posX, posY + posYSet, posZ - (posZGap * (iterator+1)));
+			nCharacter._myTransform.position = new Vector3(genX + posX, posY + posYSet, posZ - (posZGap * (bowSlot+1)));
 			((CONCharacter)nCharacter).changeSkin("Level1");
 			((CONCharacter)nCharacter).initChar(bowLv, UserData._BowManData.enhanceLv);
-			_bowmanEn[iterator-1] = nCharacter;
+			_bowmanEn[bowSlot-1] = nCharacter;
 		}
 
 		if(bowSkinLv > 1)
 		{
 			_sb.Remove(0, _sb.Length); // 리셋
 			_sb.AppendFormat("Level{0}", bowSkinLv);
-			((CONCharacter)_bowmanEn[iterator-1]).changeSkin(_sb.ToString());
-			((CONCharacter)_bowmanEn[iterator-1]).initChar(bowLv, UserData._BowManData.enhanceLv);
+			((CONCharacter)_bowmanEn[bowSlot-1]).changeSkin(_sb.ToString());
+			((CONCharacter)_bowmanEn[bowSlot-1]).initChar(bowLv, UserData._BowManData.enhanceLv);
 		}
 
 		updateBowmanPowerUiInLobby();
