@@ -1032,11 +1032,11 @@ public class MGStage
 			if (_footManEn[i] != null)
 			{
 				((CONCharacter)_footManEn[i]).clearTarget();
-				// count is always 0, so every footman returns in front of the Team1 base.
-				int count = 0;
+				// baseIdx is always 0, so every footman returns in front of the Team1 base.
+				int baseIdx = 0;
 				_footManEn[i].setPosition(
 					new Vector3(
-						GameSceneClass._gMGGame._gStageManager._baseEn[count]._myTransform.position.x + 5.5f,
+						GameSceneClass._gMGGame._gStageManager._baseEn[baseIdx]._myTransform.position.x + 5.5f,
 						_footManEn[i]._myTransform.position.y,
 						_footManEn[i]._myTransform.position.z)
 				);
