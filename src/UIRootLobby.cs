@@ -54,7 +54,7 @@ public class UIRootLobby : MonoBehaviour {
 
 
     public Text _upgradeGateText, _upgradeBowmanText, _gateLevelText, _bowmanLevelText, _gateHpText, _bowmanDamageText;
-    private int _towerUpgradeGold, _bowmanUpgradeGold, _bombUpgradeGold, _towerBuildJewel;
+    private int _gateUpgradeGold, _bowmanUpgradeGold, _bombUpgradeGold, _towerBuildJewel;
 
     public Text _baseEnhanceLvText;
     public Text _baseEnhanceNeedNumText;
@@ -710,9 +710,9 @@ public class UIRootLobby : MonoBehaviour {
                
                 // Gate cost = CostFirst + CostIncrease * (level - 1). For example, with 100 and 50
                 // at level 3 the cost is 100 + 50 * 2 = 200.
-                _towerUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
+                _gateUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
 						
-				if(UserData._myRealGold >= _towerUpgradeGold) {
+				if(UserData._myRealGold >= _gateUpgradeGold) {
 
                     // The second affordable press onward opens the bulk level-up button.
                     // OnCallBackEnd resets the count.
@@ -724,7 +724,7 @@ public class UIRootLobby : MonoBehaviour {
 
 					// Gold is spent before the level rises. The price shown afterwards comes from
 					// refreshUpgradePrice using the new level.
-					GameSceneClass._gUiCurrency.UpdateGold(-_towerUpgradeGold, true);
+					GameSceneClass._gUiCurrency.UpdateGold(-_gateUpgradeGold, true);
 
                     // update Data
                     UserData._GateLevel++;
@@ -1224,14 +1224,14 @@ public class UIRootLobby : MonoBehaviour {
     /// Same cost formula as refreshUpgradePrice. The text turns red when the gold is short.
     /// </summary>
     public void CheckMinon() { 
-        _towerUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
-        if(UserData._myRealGold < _towerUpgradeGold) {
+        _gateUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
+        if(UserData._myRealGold < _gateUpgradeGold) {
             _upgradeGateText.color = Color.red;
         }else
         {
             _upgradeGateText.color = Color.white;
         }
-        _upgradeGateText.text = Util.GetThousandCommaText(_towerUpgradeGold);
+        _upgradeGateText.text = Util.GetThousandCommaText(_gateUpgradeGold);
         _gateLevelText.text = UserData._GateLevel.ToString();
 
         //미니온 미오픈 시
@@ -1285,14 +1285,14 @@ public class UIRootLobby : MonoBehaviour {
     }
 
     public void refreshUpgradePrice() {
-        _towerUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
+        _gateUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
         
-        if(UserData._myRealGold < _towerUpgradeGold) {
+        if(UserData._myRealGold < _gateUpgradeGold) {
             _upgradeGateText.color = Color.red;
         } else {
             _upgradeGateText.color = Color.white;
         }
-        _upgradeGateText.text = Util.GetThousandCommaText(_towerUpgradeGold);
+        _upgradeGateText.text = Util.GetThousandCommaText(_gateUpgradeGold);
         
         _gateLevelText.text = UserData._GateLevel.ToString();
 
