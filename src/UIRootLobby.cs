@@ -1435,7 +1435,7 @@ public class UIRootLobby : MonoBehaviour {
     }
 
     public void ShowCastleLvUp() {
-        GameSceneClass._gLevelUpBtn.OnShow(_myButtons[1].transform.position, ePrefabs.Castle, OnCallbackLv10, OnCallbackLv100, OnCallBackEnd, _myButtons[1].name);
+        GameSceneClass._gLevelUpBtn.OnShow(_myButtons[(int)eLobbyButtons.UpgradeGate].transform.position, ePrefabs.Castle, OnCallbackLv10, OnCallbackLv100, OnCallBackEnd, _myButtons[(int)eLobbyButtons.UpgradeGate].name);
     }
 
     private void OnCallBackEnd() {
