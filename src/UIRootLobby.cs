@@ -1516,7 +1516,7 @@ public class UIRootLobby : MonoBehaviour {
     public void TownLocalPushCheck() {
         if(UserData._bldgLocalPush == 0) {    
             string _buildName = string.Empty;
-            int count = 0, bldgNo = -1;
+            int soonestEndTime = 0, bldgNo = -1;
 
 
             foreach(var item in UserData._myBldgData) {
@@ -1529,12 +1529,12 @@ public class UIRootLobby : MonoBehaviour {
                 //30분 이상이며(1800초 이상) 로컬 푸쉬 예약 시간보다 클때 최대로 작은 시간이 걸리는 건물골라냄
 
                 if(remainSec >= 1780) {
-                    // A count of 0 means nothing has been chosen yet. After that, an earlier end
+                    // A soonestEndTime of 0 means nothing has been chosen yet. After that, an earlier end
                     // time replaces the current choice.
-                    if(count == 0 || count > item.Value._endTime) {
+                    if(soonestEndTime == 0 || soonestEndTime > item.Value._endTime) {
                         if(item.Value._endTime > 0) {
                             bldgNo = item.Value._bldgNo;
-                            count = item.Value._endTime;
+                            soonestEndTime = item.Value._endTime;
                             _buildName = item.Value.GetBldgData().IndexName;
                         }
                     }
@@ -1546,7 +1546,7 @@ public class UIRootLobby : MonoBehaviour {
             
             if(_buildName != string.Empty && bldgNo != -1) {
 
-                int remainSec = count - Util.GetUnixTime();
+                int remainSec = soonestEndTime - Util.GetUnixTime();
 
                 UserData._bldgLocalPush = bldgNo;
                 PlayerPrefEx.setInt("_bldgLocalPush", UserData._bldgLocalPush);
