@@ -1344,12 +1344,12 @@ public class UIRootLobby : MonoBehaviour {
     /// Every claim also schedules a reminder LocalPushRewardTime seconds ahead.
     /// </summary>
     public void OnClaimPrizeTimedRewards(int index) {
-        Reward obj = TimedRewards.instance.GetReward(index);
+        Reward prize = TimedRewards.instance.GetReward(index);
 
 
-        if(obj.unit.Equals("Wood&Ore")) {
-            GameSceneClass._gUiCurrency.UpdateWood(obj.reward, true);
-            GameSceneClass._gUiCurrency.UpdateJewel(obj.reward, true);
+        if(prize.unit.Equals("Wood&Ore")) {
+            GameSceneClass._gUiCurrency.UpdateWood(prize.reward, true);
+            GameSceneClass._gUiCurrency.UpdateJewel(prize.reward, true);
 
         }
 
