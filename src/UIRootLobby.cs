@@ -370,15 +370,15 @@ public class UIRootLobby : MonoBehaviour {
             if(UserData._myHeroData.ContainsKey(eHero) == false) {
                 continue;
             }
-            HeroUIData _tempHeroUIData = new HeroUIData();
+            HeroUIData newHeroUIData = new HeroUIData();
 
-            _tempHeroUIData._faceSpr = new Sprite[2];
-            _tempHeroUIData._faceSpr[0] = Global._sprDic[eHero.ToString()];
-            _tempHeroUIData._faceSpr[1] = Global._sprDic[eHero.ToString() + "Off"];
+            newHeroUIData._faceSpr = new Sprite[2];
+            newHeroUIData._faceSpr[0] = Global._sprDic[eHero.ToString()];
+            newHeroUIData._faceSpr[1] = Global._sprDic[eHero.ToString() + "Off"];
 
             HeroUIData _checkData;
             if(UserData._myHeroUiData.TryGetValue(eHero, out _checkData) == false && _checkData == null) {
-                UserData._myHeroUiData.Add(eHero, _tempHeroUIData);
+                UserData._myHeroUiData.Add(eHero, newHeroUIData);
             }
         }
 
