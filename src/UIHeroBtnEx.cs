@@ -19,8 +19,8 @@ public class UIHeroBtnEx : MonoBehaviour {
         string heroName = gameObject.name;
 
         float wpCost = 0;
-        if(Global._charGrowthDtDic.TryGetValue((ePrefabs)Enum.Parse(typeof(ePrefabs), heroName), out GameDataEditor.GDECharacterGrowthData tmpData)) {
-            wpCost = tmpData.SummonCost;
+        if(Global._charGrowthDtDic.TryGetValue((ePrefabs)Enum.Parse(typeof(ePrefabs), heroName), out GameDataEditor.GDECharacterGrowthData growthData)) {
+            wpCost = growthData.SummonCost;
         }
 
         _wpCostText.text = wpCost.ToString();
