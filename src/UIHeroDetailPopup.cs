@@ -39,7 +39,7 @@ public class UIHeroDetailPopup : MonoBehaviour {
 
     UIShowHeroBtn _heroBtnObj;
 
-    CONHero _tmpHeroEn;
+    CONHero _pickHeroEn;
 
     #region Initialize
 
@@ -65,14 +65,14 @@ public class UIHeroDetailPopup : MonoBehaviour {
     /// it and keeps it inactive so it only supplies stats.
     /// </summary>
     public void setHeroEnDt() {
-        _tmpHeroEn = GameSceneClass._gMGGame._gHeroManager.getHero(UICursorData._pickHeroName, EnumGame.eTeam.Team1);
+        _pickHeroEn = GameSceneClass._gMGGame._gHeroManager.getHero(UICursorData._pickHeroName, EnumGame.eTeam.Team1);
 
-        if(_tmpHeroEn == null) {
-            _tmpHeroEn = (CONHero)GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(UICursorData._pickHeroName, EnumGame.eTeam.Team1);
-            GameSceneClass._gMGGame._gHeroManager.addHeroDicList(UICursorData._pickHeroName, _tmpHeroEn);
-            _tmpHeroEn.setActive(false);
+        if(_pickHeroEn == null) {
+            _pickHeroEn = (CONHero)GameSceneClass._gMGGame._gTeamManager.createTeamCharacter(UICursorData._pickHeroName, EnumGame.eTeam.Team1);
+            GameSceneClass._gMGGame._gHeroManager.addHeroDicList(UICursorData._pickHeroName, _pickHeroEn);
+            _pickHeroEn.setActive(false);
         }  else { 
-            _tmpHeroEn.initChar(UserData._myHeroData[UICursorData._pickHeroName]._myLv);
+            _pickHeroEn.initChar(UserData._myHeroData[UICursorData._pickHeroName]._myLv);
         }
     }
 
@@ -89,7 +89,7 @@ public class UIHeroDetailPopup : MonoBehaviour {
 
         int lv = UserData._myHeroData[UICursorData._pickHeroName]._myLv;
 		_txtEnhanceLv.text = UserData._myHeroData[UICursorData._pickHeroName]._enhanceLv.ToString();
-        // Must run before updateHeroDetailPopup, which calls _tmpHeroEn.SetSkillData outside the
+        // Must run before updateHeroDetailPopup, which calls _pickHeroEn.SetSkillData outside the
         // null check.
         setHeroEnDt();
 
@@ -123,50 +123,50 @@ public class UIHeroDetailPopup : MonoBehaviour {
         manaText.text = defaultMansCost.ToString();
 
 
-        _tmpHeroEn = GameSceneClass._gMGGame._gHeroManager.getHero(UICursorData._pickHeroName, EnumGame.eTeam.Team1);
+        _pickHeroEn = GameSceneClass._gMGGame._gHeroManager.getHero(UICursorData._pickHeroName, EnumGame.eTeam.Team1);
 
         heroEnhanceLv = UserData._myHeroData[UICursorData._pickHeroName]._enhanceLv;
-        if (_tmpHeroEn != null) {
+        if (_pickHeroEn != null) {
 
-            _tmpHeroEn.SetSkillData();
+            _pickHeroEn.SetSkillData();
 
             print("저장된 용병 객체 존재함 : " + UICursorData._pickHeroName);
             // Applies the enhance level first so the damage and other stats below include it.
-            _tmpHeroEn._myCharDt.initEnhancePower(heroEnhanceLv);
+            _pickHeroEn._myCharDt.initEnhancePower(heroEnhanceLv);
             
             // damage
             _mySb.Remove(0, _mySb.Length);
 
             // Shows the bonus apart from the base, e.g. base 10 and total 12.5 gives "10 +2.5";
             // with no bonus only the total shows.
-            float extraDmg = _tmpHeroEn._myCharDt.getAttackDamage() - _tmpHeroEn._myCharDt.getBaseAttackDamage();
+            float extraDmg = _pickHeroEn._myCharDt.getAttackDamage() - _pickHeroEn._myCharDt.getBaseAttackDamage();
             if (extraDmg != 0) {
-                _mySb.AppendFormat("{0} +{1}", _tmpHeroEn._myCharDt.getBaseAttackDamage().ToString("0.#"), extraDmg.ToString("0.#"));
+                _mySb.AppendFormat("{0} +{1}", _pickHeroEn._myCharDt.getBaseAttackDamage().ToString("0.#"), extraDmg.ToString("0.#"));
             } else {
-                _mySb.AppendFormat("{0}", _tmpHeroEn._myCharDt.getAttackDamage().ToString("0.#"));
+                _mySb.AppendFormat("{0}", _pickHeroEn._myCharDt.getAttackDamage().ToString("0.#"));
             }
 
             _charDamageText.text = _mySb.ToString();
 
             // Seconds per hit: attack clip time scaled by attack speed plus the after-delay, e.g.
             // 1.2 / (1 + 0.2) + 0.5 = 1.5s.
-            float hitDelayTime = _tmpHeroEn.getAniTime("Attack") / (1 + _tmpHeroEn._myCharDt.getAttackSpeed()) + _tmpHeroEn._myCharDt.getAttackAfterDelay();
+            float hitDelayTime = _pickHeroEn.getAniTime("Attack") / (1 + _pickHeroEn._myCharDt.getAttackSpeed()) + _pickHeroEn._myCharDt.getAttackAfterDelay();
             _charHitSpeedText.text = string.Format("{0}s", hitDelayTime.ToString("#0.#"));
 
-            _txtAttackMaxCount.text = _tmpHeroEn._myCharDt.getAttackMaxCount().ToString();
-            _charRangeText.text = _tmpHeroEn._myCharDt.getAttackRange().ToString("##.#");
+            _txtAttackMaxCount.text = _pickHeroEn._myCharDt.getAttackMaxCount().ToString();
+            _charRangeText.text = _pickHeroEn._myCharDt.getAttackRange().ToString("##.#");
 
-            if (_tmpHeroEn._myCharDt.getAttackType().Equals("Melee")) {
+            if (_pickHeroEn._myCharDt.getAttackType().Equals("Melee")) {
                 _charTargetText.text = Global.getText("UI_Stat_Description_1");
             } else {
                 _charTargetText.text = Global.getText("UI_Stat_Description_2");
             }
 
             // skill
-            manaText.text = _tmpHeroEn.getSkillWp().ToString();
+            manaText.text = _pickHeroEn.getSkillWp().ToString();
 
             _mySb.Remove(0, _mySb.Length);
-            _mySb.AppendFormat("{0}s", System.Math.Round(_tmpHeroEn.getSkillCoolTime(), 2));
+            _mySb.AppendFormat("{0}s", System.Math.Round(_pickHeroEn.getSkillCoolTime(), 2));
             _skillCooltimeText.text = _mySb.ToString();
         }
 
@@ -180,9 +180,9 @@ public class UIHeroDetailPopup : MonoBehaviour {
         _mySb.Remove(0, _mySb.Length);
         _mySb.AppendFormat("UI_Hero_Skill_{0}", UICursorData._pickHeroName);
 
-        _tmpHeroEn.SetSkillData();
+        _pickHeroEn.SetSkillData();
         // The localized skill text is a format string whose {0} takes the skill damage.
-        _skillDetailText.text = string.Format(Global.getText(_mySb.ToString()), _tmpHeroEn.getSkillDamage());
+        _skillDetailText.text = string.Format(Global.getText(_mySb.ToString()), _pickHeroEn.getSkillDamage());
 
 
 
