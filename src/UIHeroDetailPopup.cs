@@ -76,14 +76,14 @@ public class UIHeroDetailPopup : MonoBehaviour {
         }
     }
 
-    public void refreshHeroPopupData(GameObject tObj, bool sort = true) {
+    public void refreshHeroPopupData(GameObject heroCard, bool sort = true) {
         if(_mySb == null) return;
 
         // Moves the top bar behind the popup; closeBtnClick puts it back in front.
         if(sort) GameSceneClass._gTopBarUiRoot.transform.SetAsFirstSibling();
 
-        if(tObj != null) {
-            _heroBtnObj = tObj.GetComponent<UIShowHeroBtn>();
+        if(heroCard != null) {
+            _heroBtnObj = heroCard.GetComponent<UIShowHeroBtn>();
         }
 
 

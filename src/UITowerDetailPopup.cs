@@ -111,7 +111,7 @@ public class UITowerDetailPopup : MonoBehaviour
     /// Reloads the picked tower from UserData and redraws; sort moves the top bar to first sibling
     /// so the popup renders above it.
     /// </summary>
-    public void refreshTowerPopupData(GameObject tObj, bool sort = true)
+    public void refreshTowerPopupData(GameObject towerCard, bool sort = true)
     {
         // Awake has not run yet, so there is nothing to fill.
         if (_myTowerDt == null)
@@ -123,9 +123,9 @@ public class UITowerDetailPopup : MonoBehaviour
             GameSceneClass._gTopBarUiRoot.transform.SetAsFirstSibling();
         }
 
-        if (tObj != null)
+        if (towerCard != null)
         {
-            _towerBtnObj = tObj.GetComponent<UIShowTowerBtn>();
+            _towerBtnObj = towerCard.GetComponent<UIShowTowerBtn>();
         }
 
 
