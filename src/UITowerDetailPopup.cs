@@ -238,12 +238,12 @@ public class UITowerDetailPopup : MonoBehaviour
         _mySb.Remove(0, _mySb.Length);
         // Shows base damage plus the bonus separately, e.g. base 12 with total 15 shows "12 +3";
         // with no bonus only the total is shown.
-        float totalDamage = _myTowerDt.getAttackDamage();
-        totalDamage -= _myTowerDt.getBaseAttackDamage();
+        float extraDamage = _myTowerDt.getAttackDamage();
+        extraDamage -= _myTowerDt.getBaseAttackDamage();
 
-        if (totalDamage != 0)
+        if (extraDamage != 0)
         {
-            _mySb.AppendFormat("{0} +{1}", _myTowerDt.getBaseAttackDamage().ToString("0.#"), totalDamage.ToString("0.#")); //기초 데미지(
+            _mySb.AppendFormat("{0} +{1}", _myTowerDt.getBaseAttackDamage().ToString("0.#"), extraDamage.ToString("0.#")); //기초 데미지(
         }
         else
         {
