@@ -255,9 +255,9 @@ public class UITowerDetailPopup : MonoBehaviour
         // with 0.4 s delay shows "1.1s". Needs the skeleton assigned above.
         float duration = picSkelGrap.skeletonDataAsset.GetSkeletonData(true).FindAnimation("Attack").duration;
 
-        float attackSpeed = (duration + _myTowerDt.getAttackAfterDelay());
+        float hitInterval = (duration + _myTowerDt.getAttackAfterDelay());
         _mySb.Remove(0, _mySb.Length);
-        _mySb.AppendFormat("{0}s", (attackSpeed - 0.05f).ToString("0.#")); // 기초 공격 속도
+        _mySb.AppendFormat("{0}s", (hitInterval - 0.05f).ToString("0.#")); // 기초 공격 속도
         _towerHitSpeedText.text = _mySb.ToString();
         _towerRangeText.text = _myTowerDt.getAttackRange().ToString(); // 기초 사정거리
 
