@@ -378,15 +378,15 @@ public class UITowerDetailPopup : MonoBehaviour
     {
         refreshTowerPopupData(null);
 
-        int idx1 = UserData._myTowerData[UICursorData._pickTowerName]._myDeckNum - 1;
+        int deckIndex = UserData._myTowerData[UICursorData._pickTowerName]._myDeckNum - 1;
         int myLv = UserData._myTowerData[UICursorData._pickTowerName]._myLv;
         int enhanceLv = UserData._myTowerData[UICursorData._pickTowerName]._enhanceLv;
         int reinforce1Lv = UserData._myTowerData[UICursorData._pickTowerName]._reinforce1Lv;
         int reinforce2Lv = UserData._myTowerData[UICursorData._pickTowerName]._reinforce2Lv;
 
-        if (idx1 > -1)
+        if (deckIndex > -1)
         {
-            GameSceneClass._gMGGame._gStageManager._equipTowerEn[idx1].initTower(myLv, enhanceLv, reinforce1Lv, reinforce2Lv);
+            GameSceneClass._gMGGame._gStageManager._equipTowerEn[deckIndex].initTower(myLv, enhanceLv, reinforce1Lv, reinforce2Lv);
         }
         if (_towerBtnObj != null)
         {
