@@ -203,7 +203,7 @@ public class UIShowHeroBtn : MonoBehaviour
         eHeroName = (ePrefabs)System.Enum.Parse(typeof(ePrefabs), gameObject.name);
 
 
-        int level = UserData._myHeroData[eHeroName]._myDeckNum - 1;
+        int deckIndex = UserData._myHeroData[eHeroName]._myDeckNum - 1;
         int myLv = UserData._myHeroData[eHeroName]._myLv;
     }
 
@@ -261,7 +261,7 @@ public class UIShowHeroBtn : MonoBehaviour
 
             UserData._myHeroData[eHeroName]._myLv++;
 
-            int level = UserData._myHeroData[eHeroName]._myDeckNum - 1;
+            int deckIndex = UserData._myHeroData[eHeroName]._myDeckNum - 1;
             int myLv = UserData._myHeroData[eHeroName]._myLv;
 
             if (detailPopupObj != null && detailPopupObj.gameObject.activeSelf)
@@ -291,7 +291,7 @@ public class UIShowHeroBtn : MonoBehaviour
     {
         UserData._myHeroData[eHeroName]._myLv = UserData._myHeroData[eHeroName]._myLv + plusLv;
 
-        int level = UserData._myHeroData[eHeroName]._myDeckNum - 1;
+        int deckIndex = UserData._myHeroData[eHeroName]._myDeckNum - 1;
         int myLv = UserData._myHeroData[eHeroName]._myLv;
 
         if (detailPopupObj != null && detailPopupObj.gameObject.activeSelf)
