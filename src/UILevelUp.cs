@@ -126,7 +126,7 @@ public class UILevelUp : MonoBehaviour
             }
             else if(eKind >= ePrefabs.Paladin && eKind < ePrefabs.Claymore)
             {
-                int level = UserData._myHeroData[(ePrefabs)eKind]._myLv;
+                int level = UserData._myHeroData[eKind]._myLv;
                 level -=1;
                 _priceLv10 = DBLoader.upgradeDts[5].CostFirst * 10
                         + DBLoader.upgradeDts[5].CostIncrease * Util.GetSumNfromM(level, (level) + 10);
@@ -135,7 +135,7 @@ public class UILevelUp : MonoBehaviour
             }
             else if(eKind >= ePrefabs.Ballista && eKind < ePrefabs.Max)
             {
-                int level = UserData._myTowerData[(ePrefabs)eKind]._myLv;
+                int level = UserData._myTowerData[eKind]._myLv;
                 level -=1;
                 _priceLv10 = DBLoader.upgradeDts[6].CostFirst * 10
                         + DBLoader.upgradeDts[6].CostIncrease * Util.GetSumNfromM(level, (level) + 10);
