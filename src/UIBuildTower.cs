@@ -93,10 +93,10 @@ public class UIBuildTower : UIPopup
                 {
                     // Assumes the grade is the single last character of the index name, e.g. "…3"
                     // becomes "…2".
-                    string lastword = temp.IndexName.Substring(0, temp.IndexName.Length - 1);
-                    lastword += td._starGrade - 1;
+                    string prevGradeName = temp.IndexName.Substring(0, temp.IndexName.Length - 1);
+                    prevGradeName += td._starGrade - 1;
 
-                    TowerData prevGradeTower = UserData._myTowerData[(ePrefabs)Enum.Parse(typeof(ePrefabs), lastword)];
+                    TowerData prevGradeTower = UserData._myTowerData[(ePrefabs)Enum.Parse(typeof(ePrefabs), prevGradeName)];
                     newCheck = prevGradeTower._bOwned;
                     if (td._bOwned)
                     {
