@@ -79,21 +79,21 @@ public class UIBuildTower : UIPopup
             _tabNewIcon[i].SetActive(false);
         }
 
-        foreach (var temp in DBLoader.characterBasicDts)
+        foreach (var basicDt in DBLoader.characterBasicDts)
         {
-            if (temp.Type.Contains("Tower"))
+            if (basicDt.Type.Contains("Tower"))
             {
                 bool newCheck = false;
                 // Throws if the index name is not an ePrefabs member or has no entry in the tower
                 // dictionary.
-                TowerData td = UserData._myTowerData[(ePrefabs)Enum.Parse(typeof(ePrefabs), temp.IndexName)];
+                TowerData td = UserData._myTowerData[(ePrefabs)Enum.Parse(typeof(ePrefabs), basicDt.IndexName)];
                 // Grades 2 and 3 count as new only when the previous grade (same name with its
                 // last character replaced) is owned and this one is not.
                 if (td._starGrade == 2 || td._starGrade == 3)
                 {
                     // Assumes the grade is the single last character of the index name, e.g. "…3"
                     // becomes "…2".
-                    string prevGradeName = temp.IndexName.Substring(0, temp.IndexName.Length - 1);
+                    string prevGradeName = basicDt.IndexName.Substring(0, basicDt.IndexName.Length - 1);
                     prevGradeName += td._starGrade - 1;
 
                     TowerData prevGradeTower = UserData._myTowerData[(ePrefabs)Enum.Parse(typeof(ePrefabs), prevGradeName)];
@@ -116,23 +116,23 @@ public class UIBuildTower : UIPopup
                     // matches, tabIdx stays -1 and indexing _tabNewIcon below throws.
                     for (idx = 0; idx < 5; idx++)
                     {
-                        if (temp.IndexName.Contains(GetTowerType(idx)))
+                        if (basicDt.IndexName.Contains(GetTowerType(idx)))
                         {
                             tabIdx = idx;
                             break;
                         }
                     }
 
-                    print(temp.IndexName + " " + tabIdx);
+                    print(basicDt.IndexName + " " + tabIdx);
 
                     // Gem index uses grade minus one as the cell index, so grade 1 maps to cell 0.
                     int gemIdx = GetNeedGemIdx(tabIdx, td._starGrade - 1);
                     int upgradeCnt = 0;
-                    if (GetNeedGemCnt(temp.IndexName) <= UserItemData.GetMyItemCnt(gemIdx))
+                    if (GetNeedGemCnt(basicDt.IndexName) <= UserItemData.GetMyItemCnt(gemIdx))
                     {
                         upgradeCnt++;
                     }
-                    if (GetNeedStoneCnt(temp.IndexName) <= UserData._myRealEnhanceStone)
+                    if (GetNeedStoneCnt(basicDt.IndexName) <= UserData._myRealEnhanceStone)
                     {
                         upgradeCnt++;
                     }
@@ -154,11 +154,11 @@ public class UIBuildTower : UIPopup
         gameObject.SetActive(true);
         List<string> tower = new List<string>();
 
-        foreach (var temp in DBLoader.characterBasicDts)
+        foreach (var basicDt in DBLoader.characterBasicDts)
         {
-            if (temp.Type.Contains("Tower") && temp.IndexName.Contains(GetTowerType(_tabIdx)))
+            if (basicDt.Type.Contains("Tower") && basicDt.IndexName.Contains(GetTowerType(_tabIdx)))
             {
-                tower.Add(temp.IndexName);
+                tower.Add(basicDt.IndexName);
             }
         }
 
