@@ -140,7 +140,7 @@ public class UITownCell : MonoBehaviour
     {
         _upgradeCnt = UserTownData.GetUpgradeCnt(_upgradeData.IndexName);
 
-        List<GameObject> tmpList = new List<GameObject>();
+        List<GameObject> shownCostObjs = new List<GameObject>();
 
         // A temporary Bldg built from the data at the current count works out costs without
         // touching the player's saved building.
@@ -157,7 +157,7 @@ public class UITownCell : MonoBehaviour
         else 
         {
             _goldObj.SetActive(true);
-            tmpList.Add(_goldObj);
+            shownCostObjs.Add(_goldObj);
 
             _goldPrice.text = Util.GetThousandCommaText(bldg.GetNeedGold());
         }
@@ -171,7 +171,7 @@ public class UITownCell : MonoBehaviour
         else
         {
             _woodObj.SetActive(true);
-            tmpList.Add(_woodObj);
+            shownCostObjs.Add(_woodObj);
 
             _woodPrice.text = Util.GetThousandCommaText(bldg.GetNeedWood());
         }
@@ -183,21 +183,21 @@ public class UITownCell : MonoBehaviour
         else
         {
             _jewelObj.SetActive(true);
-            tmpList.Add(_jewelObj);
+            shownCostObjs.Add(_jewelObj);
 
             _jewelPrice.text = Util.GetThousandCommaText(bldg.GetNeedJewel());
         }
 
 
 
-        for (int i = 0; i < tmpList.Count; i++)
+        for (int i = 0; i < shownCostObjs.Count; i++)
         {
             //중앙정렬 3개 이하면 중앙정렬
-            RectTransform a = tmpList[i].GetComponent<RectTransform>();
+            RectTransform a = shownCostObjs[i].GetComponent<RectTransform>();
             // Integer division: 3 / Count is at least 3 only when one resource shows, so a single
             // cost widens to 135px and two or three stay at 90px. An empty list skips the loop, so
             // it never divides by zero.
-            a.sizeDelta = new Vector2(90 * ((3 / tmpList.Count >= 3) ? 1.5f : 1f), a.sizeDelta.y);
+            a.sizeDelta = new Vector2(90 * ((3 / shownCostObjs.Count >= 3) ? 1.5f : 1f), a.sizeDelta.y);
         }
 
 
