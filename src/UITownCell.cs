@@ -193,11 +193,11 @@ public class UITownCell : MonoBehaviour
         for (int i = 0; i < shownCostObjs.Count; i++)
         {
             //중앙정렬 3개 이하면 중앙정렬
-            RectTransform a = shownCostObjs[i].GetComponent<RectTransform>();
+            RectTransform rect = shownCostObjs[i].GetComponent<RectTransform>();
             // Integer division: 3 / Count is at least 3 only when one resource shows, so a single
             // cost widens to 135px and two or three stay at 90px. An empty list skips the loop, so
             // it never divides by zero.
-            a.sizeDelta = new Vector2(90 * ((3 / shownCostObjs.Count >= 3) ? 1.5f : 1f), a.sizeDelta.y);
+            rect.sizeDelta = new Vector2(90 * ((3 / shownCostObjs.Count >= 3) ? 1.5f : 1f), rect.sizeDelta.y);
         }
 
 
