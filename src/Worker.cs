@@ -338,7 +338,7 @@ public class Worker : MonoBehaviour
             }
             else
             {
-                _endTime = Util.GetUnixTime() + (int)(DBLoader.extraValDts[0].WorkerTime);
+                _endTime = Util.GetUnixTime() + DBLoader.extraValDts[0].WorkerTime;
             }
 
             GetItem();
