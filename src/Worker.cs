@@ -182,21 +182,21 @@ public class Worker : MonoBehaviour
 
                     seq.AppendCallback(() =>
                     {
-                        bool check = true;
+                        bool pulseIcon = true;
                         if (_workerType == eWorkerType.JewelWorker)
                         {
                             // A storage check of 1 or 3 means jewel storage is full and 2 or 3
                             // means wood storage is full; in those cases the bar icon does not
                             // pulse, but the update call below still runs.
                             if (Util.GetStorageMaxCheck() == 1 || Util.GetStorageMaxCheck() == 3)
-                                check = false;
+                                pulseIcon = false;
                         }
                         else if (_workerType == eWorkerType.WoodWorker)
                         {
                             if (Util.GetStorageMaxCheck() == 2 || Util.GetStorageMaxCheck() == 3)
-                                check = false;
+                                pulseIcon = false;
                         }
-                        if (check == true)
+                        if (pulseIcon == true)
                             GameSceneClass._gUiCurrency.IconScale(_workerType);
 
                         // The amount is recomputed at arrival instead of reused from the label, so
