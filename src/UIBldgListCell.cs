@@ -225,7 +225,7 @@ public class UIBldgListCell : MonoBehaviour
         _goGageLaout.SetActive(true);
         GageSetting();
         // Kills any running sequence and completes it before a new one is made.
-        DG.Tweening.TweenExtensions.Kill(_seq, true);
+        _seq.Kill(true);
         _seq = DOTween.Sequence();
         // The coroutine tag includes _bldgNo so that only this building's timer is killed when it
         // finishes.
