@@ -239,10 +239,10 @@ public class UIBldgListCell : MonoBehaviour
         int time = Util.GetUnixTime();
         // Seconds left. Example: need 100s with 25s left gives percent 0.75 and a 174px bar out of
         // 232.
-        int curTime = _bldg._endTime - time;
-        float percent = 1f - (float)curTime / (float)_bldg.GetNeedTime();
+        int remainSec = _bldg._endTime - time;
+        float percent = 1f - (float)remainSec / (float)_bldg.GetNeedTime();
         _rtGageBar.sizeDelta = new Vector2(232 * percent, _rtGageBar.sizeDelta.y);
-        _txtGageTime.text = string.Format("{0}", Util.GetReplaceTime(curTime));
+        _txtGageTime.text = string.Format("{0}", Util.GetReplaceTime(remainSec));
 
     }
 
@@ -257,12 +257,12 @@ public class UIBldgListCell : MonoBehaviour
             int time = Util.GetUnixTime();
             // _startTime is overwritten with the current time on every tick.
             _bldg._startTime = time;
-            int curTime = _bldg._endTime - _bldg._startTime;
-            float percent = 1f - (float)curTime / (float)_bldg.GetNeedTime();
+            int remainSec = _bldg._endTime - _bldg._startTime;
+            float percent = 1f - (float)remainSec / (float)_bldg.GetNeedTime();
             _rtGageBar.sizeDelta = new Vector2(232 * percent, _rtGageBar.sizeDelta.y);
-            _txtGageTime.text = string.Format("{0}", Util.GetReplaceTime(curTime));
+            _txtGageTime.text = string.Format("{0}", Util.GetReplaceTime(remainSec));
 
-            if (curTime < 0 || (UserData._buildInstantly == 1 && !(_bldg.GetBldgData().IndexName == "bldg_workerhut" && _bldg._upgradeCnt == 0)))
+            if (remainSec < 0 || (UserData._buildInstantly == 1 && !(_bldg.GetBldgData().IndexName == "bldg_workerhut" && _bldg._upgradeCnt == 0)))
             {
                 // Applies the new level before the counters, map label and slots refresh, so they
                 // all read the upgraded value.
