@@ -180,10 +180,10 @@ public class UILobbyMinionCell : MonoBehaviour
         GameSceneClass._gMGGame._gStageManager.LevelUpMinion(_minionType);
         DrawCell();
 
-        int cnt = 2;
-        if (UserData.GetMinionLevel(_minionType) < 9) { cnt = 9; }
+        int tapsNeeded = 2;
+        if (UserData.GetMinionLevel(_minionType) < 9) { tapsNeeded = 9; }
         
-        if (_btnCnt >= cnt)
+        if (_btnCnt >= tapsNeeded)
         {
             GameSceneClass._gLevelUpBtn.OnShow(_btnUpgrade.transform.position, _minionType,
                 OnCallbackLv10, OnCallbackLv100, OnCallBackEnd, _btnUpgrade.name);
