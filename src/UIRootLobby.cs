@@ -54,7 +54,7 @@ public class UIRootLobby : MonoBehaviour {
 
 
     public Text _upgradeGateText, _upgradeBowmanText, _gateLevelText, _bowmanLevelText, _gateHpText, _bowmanDamageText;
-    private int _towerUpgradeGold, _bowmanUpgradeGold, _bombUpgradeGold, _towerBuildJewel;
+    private int _gateUpgradeGold, _bowmanUpgradeGold, _bombUpgradeGold, _towerBuildJewel;
 
     public Text _baseEnhanceLvText;
     public Text _baseEnhanceNeedNumText;
@@ -370,15 +370,15 @@ public class UIRootLobby : MonoBehaviour {
             if(UserData._myHeroData.ContainsKey(eHero) == false) {
                 continue;
             }
-            HeroUIData _tempHeroUIData = new HeroUIData();
+            HeroUIData newHeroUIData = new HeroUIData();
 
-            _tempHeroUIData._faceSpr = new Sprite[2];
-            _tempHeroUIData._faceSpr[0] = Global._sprDic[eHero.ToString()];
-            _tempHeroUIData._faceSpr[1] = Global._sprDic[eHero.ToString() + "Off"];
+            newHeroUIData._faceSpr = new Sprite[2];
+            newHeroUIData._faceSpr[0] = Global._sprDic[eHero.ToString()];
+            newHeroUIData._faceSpr[1] = Global._sprDic[eHero.ToString() + "Off"];
 
             HeroUIData _checkData;
             if(UserData._myHeroUiData.TryGetValue(eHero, out _checkData) == false && _checkData == null) {
-                UserData._myHeroUiData.Add(eHero, _tempHeroUIData);
+                UserData._myHeroUiData.Add(eHero, newHeroUIData);
             }
         }
 
@@ -710,9 +710,9 @@ public class UIRootLobby : MonoBehaviour {
                
                 // Gate cost = CostFirst + CostIncrease * (level - 1). For example, with 100 and 50
                 // at level 3 the cost is 100 + 50 * 2 = 200.
-                _towerUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
+                _gateUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
 						
-				if(UserData._myRealGold >= _towerUpgradeGold) {
+				if(UserData._myRealGold >= _gateUpgradeGold) {
 
                     // The second affordable press onward opens the bulk level-up button.
                     // OnCallBackEnd resets the count.
@@ -724,7 +724,7 @@ public class UIRootLobby : MonoBehaviour {
 
 					// Gold is spent before the level rises. The price shown afterwards comes from
 					// refreshUpgradePrice using the new level.
-					GameSceneClass._gUiCurrency.UpdateGold(-_towerUpgradeGold, true);
+					GameSceneClass._gUiCurrency.UpdateGold(-_gateUpgradeGold, true);
 
                     // update Data
                     UserData._GateLevel++;
@@ -1224,14 +1224,14 @@ public class UIRootLobby : MonoBehaviour {
     /// Same cost formula as refreshUpgradePrice. The text turns red when the gold is short.
     /// </summary>
     public void CheckMinon() { 
-        _towerUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
-        if(UserData._myRealGold < _towerUpgradeGold) {
+        _gateUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
+        if(UserData._myRealGold < _gateUpgradeGold) {
             _upgradeGateText.color = Color.red;
         }else
         {
             _upgradeGateText.color = Color.white;
         }
-        _upgradeGateText.text = Util.GetThousandCommaText(_towerUpgradeGold);
+        _upgradeGateText.text = Util.GetThousandCommaText(_gateUpgradeGold);
         _gateLevelText.text = UserData._GateLevel.ToString();
 
         //미니온 미오픈 시
@@ -1285,14 +1285,14 @@ public class UIRootLobby : MonoBehaviour {
     }
 
     public void refreshUpgradePrice() {
-        _towerUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
+        _gateUpgradeGold = DBLoader.upgradeDts[0].CostFirst + (DBLoader.upgradeDts[0].CostIncrease * (UserData._GateLevel - 1));
         
-        if(UserData._myRealGold < _towerUpgradeGold) {
+        if(UserData._myRealGold < _gateUpgradeGold) {
             _upgradeGateText.color = Color.red;
         } else {
             _upgradeGateText.color = Color.white;
         }
-        _upgradeGateText.text = Util.GetThousandCommaText(_towerUpgradeGold);
+        _upgradeGateText.text = Util.GetThousandCommaText(_gateUpgradeGold);
         
         _gateLevelText.text = UserData._GateLevel.ToString();
 
@@ -1344,12 +1344,12 @@ public class UIRootLobby : MonoBehaviour {
     /// Every claim also schedules a reminder LocalPushRewardTime seconds ahead.
     /// </summary>
     public void OnClaimPrizeTimedRewards(int index) {
-        Reward obj = TimedRewards.instance.GetReward(index);
+        Reward prize = TimedRewards.instance.GetReward(index);
 
 
-        if(obj.unit.Equals("Wood&Ore")) {
-            GameSceneClass._gUiCurrency.UpdateWood(obj.reward, true);
-            GameSceneClass._gUiCurrency.UpdateJewel(obj.reward, true);
+        if(prize.unit.Equals("Wood&Ore")) {
+            GameSceneClass._gUiCurrency.UpdateWood(prize.reward, true);
+            GameSceneClass._gUiCurrency.UpdateJewel(prize.reward, true);
 
         }
 
@@ -1435,7 +1435,7 @@ public class UIRootLobby : MonoBehaviour {
     }
 
     public void ShowCastleLvUp() {
-        GameSceneClass._gLevelUpBtn.OnShow(_myButtons[1].transform.position, ePrefabs.Castle, OnCallbackLv10, OnCallbackLv100, OnCallBackEnd, _myButtons[1].name);
+        GameSceneClass._gLevelUpBtn.OnShow(_myButtons[(int)eLobbyButtons.UpgradeGate].transform.position, ePrefabs.Castle, OnCallbackLv10, OnCallbackLv100, OnCallBackEnd, _myButtons[(int)eLobbyButtons.UpgradeGate].name);
     }
 
     private void OnCallBackEnd() {
@@ -1516,7 +1516,7 @@ public class UIRootLobby : MonoBehaviour {
     public void TownLocalPushCheck() {
         if(UserData._bldgLocalPush == 0) {    
             string _buildName = string.Empty;
-            int count = 0, bldgNo = -1;
+            int soonestEndTime = 0, bldgNo = -1;
 
 
             foreach(var item in UserData._myBldgData) {
@@ -1529,12 +1529,12 @@ public class UIRootLobby : MonoBehaviour {
                 //30분 이상이며(1800초 이상) 로컬 푸쉬 예약 시간보다 클때 최대로 작은 시간이 걸리는 건물골라냄
 
                 if(remainSec >= 1780) {
-                    // A count of 0 means nothing has been chosen yet. After that, an earlier end
+                    // A soonestEndTime of 0 means nothing has been chosen yet. After that, an earlier end
                     // time replaces the current choice.
-                    if(count == 0 || count > item.Value._endTime) {
+                    if(soonestEndTime == 0 || soonestEndTime > item.Value._endTime) {
                         if(item.Value._endTime > 0) {
                             bldgNo = item.Value._bldgNo;
-                            count = item.Value._endTime;
+                            soonestEndTime = item.Value._endTime;
                             _buildName = item.Value.GetBldgData().IndexName;
                         }
                     }
@@ -1546,7 +1546,7 @@ public class UIRootLobby : MonoBehaviour {
             
             if(_buildName != string.Empty && bldgNo != -1) {
 
-                int remainSec = count - Util.GetUnixTime();
+                int remainSec = soonestEndTime - Util.GetUnixTime();
 
                 UserData._bldgLocalPush = bldgNo;
                 PlayerPrefEx.setInt("_bldgLocalPush", UserData._bldgLocalPush);

@@ -111,7 +111,7 @@ public class UITowerDetailPopup : MonoBehaviour
     /// Reloads the picked tower from UserData and redraws; sort moves the top bar to first sibling
     /// so the popup renders above it.
     /// </summary>
-    public void refreshTowerPopupData(GameObject tObj, bool sort = true)
+    public void refreshTowerPopupData(GameObject towerCard, bool sort = true)
     {
         // Awake has not run yet, so there is nothing to fill.
         if (_myTowerDt == null)
@@ -123,9 +123,9 @@ public class UITowerDetailPopup : MonoBehaviour
             GameSceneClass._gTopBarUiRoot.transform.SetAsFirstSibling();
         }
 
-        if (tObj != null)
+        if (towerCard != null)
         {
-            _towerBtnObj = tObj.GetComponent<UIShowTowerBtn>();
+            _towerBtnObj = towerCard.GetComponent<UIShowTowerBtn>();
         }
 
 
@@ -238,12 +238,12 @@ public class UITowerDetailPopup : MonoBehaviour
         _mySb.Remove(0, _mySb.Length);
         // Shows base damage plus the bonus separately, e.g. base 12 with total 15 shows "12 +3";
         // with no bonus only the total is shown.
-        float totalDamage = _myTowerDt.getAttackDamage();
-        totalDamage -= _myTowerDt.getBaseAttackDamage();
+        float extraDamage = _myTowerDt.getAttackDamage();
+        extraDamage -= _myTowerDt.getBaseAttackDamage();
 
-        if (totalDamage != 0)
+        if (extraDamage != 0)
         {
-            _mySb.AppendFormat("{0} +{1}", _myTowerDt.getBaseAttackDamage().ToString("0.#"), totalDamage.ToString("0.#")); //기초 데미지(
+            _mySb.AppendFormat("{0} +{1}", _myTowerDt.getBaseAttackDamage().ToString("0.#"), extraDamage.ToString("0.#")); //기초 데미지(
         }
         else
         {
@@ -255,9 +255,9 @@ public class UITowerDetailPopup : MonoBehaviour
         // with 0.4 s delay shows "1.1s". Needs the skeleton assigned above.
         float duration = picSkelGrap.skeletonDataAsset.GetSkeletonData(true).FindAnimation("Attack").duration;
 
-        float attackSpeed = (duration + _myTowerDt.getAttackAfterDelay());
+        float hitInterval = (duration + _myTowerDt.getAttackAfterDelay());
         _mySb.Remove(0, _mySb.Length);
-        _mySb.AppendFormat("{0}s", (attackSpeed - 0.05f).ToString("0.#")); // 기초 공격 속도
+        _mySb.AppendFormat("{0}s", (hitInterval - 0.05f).ToString("0.#")); // 기초 공격 속도
         _towerHitSpeedText.text = _mySb.ToString();
         _towerRangeText.text = _myTowerDt.getAttackRange().ToString(); // 기초 사정거리
 
@@ -378,15 +378,15 @@ public class UITowerDetailPopup : MonoBehaviour
     {
         refreshTowerPopupData(null);
 
-        int idx1 = UserData._myTowerData[UICursorData._pickTowerName]._myDeckNum - 1;
+        int deckIndex = UserData._myTowerData[UICursorData._pickTowerName]._myDeckNum - 1;
         int myLv = UserData._myTowerData[UICursorData._pickTowerName]._myLv;
         int enhanceLv = UserData._myTowerData[UICursorData._pickTowerName]._enhanceLv;
         int reinforce1Lv = UserData._myTowerData[UICursorData._pickTowerName]._reinforce1Lv;
         int reinforce2Lv = UserData._myTowerData[UICursorData._pickTowerName]._reinforce2Lv;
 
-        if (idx1 > -1)
+        if (deckIndex > -1)
         {
-            GameSceneClass._gMGGame._gStageManager._equipTowerEn[idx1].initTower(myLv, enhanceLv, reinforce1Lv, reinforce2Lv);
+            GameSceneClass._gMGGame._gStageManager._equipTowerEn[deckIndex].initTower(myLv, enhanceLv, reinforce1Lv, reinforce2Lv);
         }
         if (_towerBtnObj != null)
         {
