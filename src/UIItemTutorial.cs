@@ -44,7 +44,6 @@ public class UIItemTutorial : MonoBehaviour
 		{
 			// Step 0 grants item number 11 once and advances the saved step so a restart does not
 			// grant it again.
-			new Item();
 			Item item = new Item();
 			item._iNo = 11;
 			item._idx = UserItemData._myItemBoxList.Count;
@@ -135,7 +134,7 @@ public class UIItemTutorial : MonoBehaviour
 	}
 
 	/// <summary>
-	/// _step never becomes -1 in the shown code, so Step1 is not reached here; step 5 destroys the
+	/// _step never becomes -1, so Step1 is not reached here; step 5 destroys the
 	/// object.
 	/// </summary>
 	public void Controller()
