@@ -112,7 +112,7 @@ public class UIShopBaseCell : MonoBehaviour {
                
                 
                 _TitleText.text = Global.getText(string.Format("{0}_title", shopData.Name));
-                _txtDesc.text = string.Format(Global.getText(string.Format("{0}_desc", shopData.Name)),Util.GetReplaceTime((int)_shopData.BasicVal[0]));
+                _txtDesc.text = string.Format(Global.getText(string.Format("{0}_desc", shopData.Name)),Util.GetReplaceTime(_shopData.BasicVal[0]));
                 _imgIcon.gameObject.SetActive(false);
                 _imgWork.SetActive(true);
             }
@@ -160,7 +160,7 @@ public class UIShopBaseCell : MonoBehaviour {
         if (shopData.TapKind == "KEY")
         {
             _TitleText.text = Global.getText("key_1_title");
-            _txtDesc.text = string.Format(Global.getText("key_1_desc"), (int)_shopData.BasicVal[0]);
+            _txtDesc.text = string.Format(Global.getText("key_1_desc"), _shopData.BasicVal[0]);
 
             _imgKeyList[0].SetActive(shopData.Name != "key_3");
             _imgKeyList[1].SetActive(shopData.Name == "key_3");
@@ -204,7 +204,7 @@ public class UIShopBaseCell : MonoBehaviour {
             {
                 // 광고가 일반 광고나, 보상형 광고나 성공했다고 가정을 하고, 광고 성공시 AdReward를 호출한다.
 
-                AdNetworkManager.instance.ShowRewardAd(_shopData.Name, (int)_shopData.BasicVal[0], AdReward);
+                AdNetworkManager.instance.ShowRewardAd(_shopData.Name, _shopData.BasicVal[0], AdReward);
             }
         }
         else
@@ -217,16 +217,16 @@ public class UIShopBaseCell : MonoBehaviour {
     {
         if (_shopData.Name.Contains("res_"))
         {
-            GameSceneClass._gUiCurrency.UpdateWood((int)_shopData.BasicVal[0], true);
-            GameSceneClass._gUiCurrency.UpdateJewel((int)_shopData.BasicVal[0], true);
+            GameSceneClass._gUiCurrency.UpdateWood(_shopData.BasicVal[0], true);
+            GameSceneClass._gUiCurrency.UpdateJewel(_shopData.BasicVal[0], true);
         }
         if (_shopData.Name.Contains("speed_"))
         {
-            UserData.UpdateSpeed2((int)_shopData.BasicVal[0]);
+            UserData.UpdateSpeed2(_shopData.BasicVal[0]);
         }
         if (_shopData.Name.Contains("mana_"))
         {
-            UserData.UpdateMana((int)_shopData.BasicVal[0]);
+            UserData.UpdateMana(_shopData.BasicVal[0]);
         }
 
         if (_shopData.Name.Contains("gold_"))
