@@ -233,14 +233,14 @@ public class UIShopBaseCell : MonoBehaviour {
         {
             // Uses the same formula and wave as DrawCell so the granted amount matches the shown one.
             int id = _shopData.Name.Equals("gold_1") ? UserData._myWaveData.idx : UserData._myWaveData._myBestWaveIdx;
-            var gold1 = DBLoader.rewardDts[0].GoldFirst + (id * DBLoader.rewardDts[0].GoldIncrease);
-            GameSceneClass._gUiCurrency.UpdateGold((gold1 * _shopData.BasicVal[0]), true);
+            var gold = DBLoader.rewardDts[0].GoldFirst + (id * DBLoader.rewardDts[0].GoldIncrease);
+            GameSceneClass._gUiCurrency.UpdateGold((gold * _shopData.BasicVal[0]), true);
         }
 
         // Counts the watched ad and updates the label at once.
-        int tCnt = PlayerPrefEx.getInt(string.Format("_{0}_AdCount", _shopData.Index));
-        PlayerPrefEx.setInt(string.Format("_{0}_AdCount", _shopData.Index), tCnt + 1);
+        int cnt = PlayerPrefEx.getInt(string.Format("_{0}_AdCount", _shopData.Index));
+        PlayerPrefEx.setInt(string.Format("_{0}_AdCount", _shopData.Index), cnt + 1);
 
-        _txtAdCnt.text = string.Format("({0}/10)", tCnt + 1);
+        _txtAdCnt.text = string.Format("({0}/10)", cnt + 1);
     }
 }
