@@ -145,9 +145,9 @@ public class UIShopBoard : UIBoard
 	public void PackageCheck()
 	{
 		// Index 3 is the Package scroll; every child there is expected to carry UIShopPackageCell.
-		for (int i = 0; i < _scrolls[3].content.childCount; ++i)
+		for (int i = 0; i < _scrolls[(int)eShopType.Package].content.childCount; ++i)
 		{
-			UIShopPackageCell cell = _scrolls[3].content.GetChild(i).GetComponent<UIShopPackageCell>();
+			UIShopPackageCell cell = _scrolls[(int)eShopType.Package].content.GetChild(i).GetComponent<UIShopPackageCell>();
 
 			if (cell.gameObject.activeSelf == true)
 			{ cell.BuyCheck();}
@@ -158,9 +158,9 @@ public class UIShopBoard : UIBoard
 	public void BattleCellCheck()
 	{ 
 		// Index 1 is the Battle scroll; only active cells are checked.
-		for (int i = 0; i < _scrolls[1].content.childCount; ++i)
+		for (int i = 0; i < _scrolls[(int)eShopType.Battle].content.childCount; ++i)
 		{
-			UIShopBaseCell cell = _scrolls[1].content.GetChild(i).GetComponent<UIShopBaseCell>();
+			UIShopBaseCell cell = _scrolls[(int)eShopType.Battle].content.GetChild(i).GetComponent<UIShopBaseCell>();
 
 			if (cell.gameObject.activeSelf == true)
 				cell.CheckPurchased();
