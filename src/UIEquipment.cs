@@ -289,19 +289,19 @@ public class UIEquipment : MonoBehaviour
         switch (slotIdx)
         {
             case 0:
-                return 0;
+                return (int)eEquipment.Weapon;
 
             case 1:
-                return 0;
+                return (int)eEquipment.Weapon;
 
             case 2:
-                return 2;
+                return (int)eEquipment.Armory;
 
             case 3:
-                return 3;
+                return (int)eEquipment.Accessories;
 
             case 4:
-                return 3;
+                return (int)eEquipment.Accessories;
         }
 
         return -1;
