@@ -711,8 +711,8 @@ public class UIItemInfoPopup : UIPopup
                 float iMin = 0.0f;
                 float iMax = 0.0f;
                 int counter = 0;
-                sItemOption _tempItemoption;
-                _tempItemoption = new sItemOption();
+                sItemOption option;
+                option = new sItemOption();
 
                 // First option is always Stat Option, and is Always "Fixed(Data GDS)" / Value ranger is there.   
                 if (i == 0)
@@ -805,8 +805,8 @@ public class UIItemInfoPopup : UIPopup
                     resultRan = (rand == 1 ? 3f : 2.5f);
                 }          
 
-                _tempItemoption.SetOption(abilIndex, suffixIndex, etcIndex, resultRan);
-                item._optionList.Add(_tempItemoption);
+                option.SetOption(abilIndex, suffixIndex, etcIndex, resultRan);
+                item._optionList.Add(option);
             }
         }
     }
