@@ -437,30 +437,30 @@ public class UIItemInfoPopup : UIPopup
                             // value becomes {1}, so the range moves to {2}/{3}. The ability text
                             // is itself the format string.
                             _txtOptionList[i].text = string.Format(descStr + " <color=silver>[{2} ~ {3}]</color>",
-                                (bKOR ? suffixData.ItemTarget : suffixData.ItemTargetEng), (_item._optionList[i]._value + ((data).UpgradeValue * _item._upgradeCnt)), (int)minVal, (int)maxVal);
+                                (bKOR ? suffixData.ItemTarget : suffixData.ItemTargetEng), (_item._optionList[i]._value + (data.UpgradeValue * _item._upgradeCnt)), (int)minVal, (int)maxVal);
                         }
                         else
                         {
                             _txtOptionList[i].text = string.Format(descStr + " <color=silver>[{2} ~ {3}]</color>",
-                                (bKOR ? suffixData.ItemTarget : suffixData.ItemTargetEng), (_item._optionList[i]._value + ((data).UpgradeValue * _item._upgradeCnt)).ToString("#0.##"), minVal, maxVal);
+                                (bKOR ? suffixData.ItemTarget : suffixData.ItemTargetEng), (_item._optionList[i]._value + (data.UpgradeValue * _item._upgradeCnt)).ToString("#0.##"), minVal, maxVal);
                         }
                     }
                     else
                     {
                         if (minVal % 1 == 0 && maxVal % 1 == 0)
                         {
-                            _txtOptionList[i].text = string.Format(descStr + " <color=silver>[{1} ~ {2}]</color>", _item._optionList[i]._value + ((data).UpgradeValue * _item._upgradeCnt), (int)minVal, (int)maxVal);
+                            _txtOptionList[i].text = string.Format(descStr + " <color=silver>[{1} ~ {2}]</color>", _item._optionList[i]._value + (data.UpgradeValue * _item._upgradeCnt), (int)minVal, (int)maxVal);
                         }
                         else
                         {
-                            _txtOptionList[i].text = string.Format(descStr + " <color=silver>[{1} ~ {2}]</color>", (_item._optionList[i]._value + ((data).UpgradeValue * _item._upgradeCnt)).ToString("#0.##"), minVal, maxVal);
+                            _txtOptionList[i].text = string.Format(descStr + " <color=silver>[{1} ~ {2}]</color>", (_item._optionList[i]._value + (data.UpgradeValue * _item._upgradeCnt)).ToString("#0.##"), minVal, maxVal);
                         }
                     }
 
                     // 만약, 강화했다면.
                     if (_item._upgradeCnt > 0)
                     {
-                        _txtOptionList[i].text = string.Format("{0} <color=red>+{1}</color>", _txtOptionList[i].text, ((data).UpgradeValue * _item._upgradeCnt).ToString("#0.##"));
+                        _txtOptionList[i].text = string.Format("{0} <color=red>+{1}</color>", _txtOptionList[i].text, (data.UpgradeValue * _item._upgradeCnt).ToString("#0.##"));
                     }
 
                 }
