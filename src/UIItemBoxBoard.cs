@@ -176,7 +176,7 @@ public class UIItemBoxBoard : MonoBehaviour {
 		int itemCnt = 0;
 		// Row count rounds up, e.g. 7 boxes give 3 rows with the last row's two spare slots
 		// hidden.
-		for (int i = 0; i < (int)System.Math.Ceiling((double)(UserItemData._myItemBoxList.Count / 3f)); i++) {
+		for (int i = 0; i < (int)System.Math.Ceiling(UserItemData._myItemBoxList.Count / 3f); i++) {
 			GameObject cell = Instantiate (_cell) as GameObject;
 			cell.gameObject.SetActive (true);
 			Transform cellTrans = cell.transform;
