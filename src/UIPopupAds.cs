@@ -41,9 +41,7 @@ public class UIPopupAds : MonoBehaviour
 
         // Gold is (GoldFirst + (wave - 1) * GoldIncrease) * GoldAds; with 100, 10, wave 5 and 2
         // that is 280.
-        double gold = (rewardDt.GoldFirst + (UserData._myWaveData.idx - 1) * rewardDt.GoldIncrease) * rewardDt.GoldAds;
-
-        rewardGold = gold;
+        rewardGold = (rewardDt.GoldFirst + (UserData._myWaveData.idx - 1) * rewardDt.GoldIncrease) * rewardDt.GoldAds;
 
         goldText.text = Util.GetNumberByKMBT(rewardGold);
 
