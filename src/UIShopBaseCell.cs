@@ -112,7 +112,7 @@ public class UIShopBaseCell : MonoBehaviour {
                
                 
                 _TitleText.text = Global.getText(string.Format("{0}_title", shopData.Name));
-                _txtDesc.text = string.Format(Global.getText(string.Format("{0}_desc", shopData.Name)),Util.GetReplaceTime((int)_shopData.BasicVal[0]));
+                _txtDesc.text = string.Format(Global.getText(string.Format("{0}_desc", shopData.Name)),Util.GetReplaceTime(_shopData.BasicVal[0]));
                 _imgIcon.gameObject.SetActive(false);
                 _imgWork.SetActive(true);
             }
@@ -160,7 +160,7 @@ public class UIShopBaseCell : MonoBehaviour {
         if (shopData.TapKind == "KEY")
         {
             _TitleText.text = Global.getText("key_1_title");
-            _txtDesc.text = string.Format(Global.getText("key_1_desc"), (int)_shopData.BasicVal[0]);
+            _txtDesc.text = string.Format(Global.getText("key_1_desc"), _shopData.BasicVal[0]);
 
             _imgKeyList[0].SetActive(shopData.Name != "key_3");
             _imgKeyList[1].SetActive(shopData.Name == "key_3");
@@ -204,7 +204,7 @@ public class UIShopBaseCell : MonoBehaviour {
             {
                 // 광고가 일반 광고나, 보상형 광고나 성공했다고 가정을 하고, 광고 성공시 AdReward를 호출한다.
 
-                AdNetworkManager.instance.ShowRewardAd(_shopData.Name, (int)_shopData.BasicVal[0], AdReward);
+                AdNetworkManager.instance.ShowRewardAd(_shopData.Name, _shopData.BasicVal[0], AdReward);
             }
         }
         else
@@ -217,30 +217,30 @@ public class UIShopBaseCell : MonoBehaviour {
     {
         if (_shopData.Name.Contains("res_"))
         {
-            GameSceneClass._gUiCurrency.UpdateWood((int)_shopData.BasicVal[0], true);
-            GameSceneClass._gUiCurrency.UpdateJewel((int)_shopData.BasicVal[0], true);
+            GameSceneClass._gUiCurrency.UpdateWood(_shopData.BasicVal[0], true);
+            GameSceneClass._gUiCurrency.UpdateJewel(_shopData.BasicVal[0], true);
         }
         if (_shopData.Name.Contains("speed_"))
         {
-            UserData.UpdateSpeed2((int)_shopData.BasicVal[0]);
+            UserData.UpdateSpeed2(_shopData.BasicVal[0]);
         }
         if (_shopData.Name.Contains("mana_"))
         {
-            UserData.UpdateMana((int)_shopData.BasicVal[0]);
+            UserData.UpdateMana(_shopData.BasicVal[0]);
         }
 
         if (_shopData.Name.Contains("gold_"))
         {
             // Uses the same formula and wave as DrawCell so the granted amount matches the shown one.
             int id = _shopData.Name.Equals("gold_1") ? UserData._myWaveData.idx : UserData._myWaveData._myBestWaveIdx;
-            var gold1 = DBLoader.rewardDts[0].GoldFirst + (id * DBLoader.rewardDts[0].GoldIncrease);
-            GameSceneClass._gUiCurrency.UpdateGold((gold1 * _shopData.BasicVal[0]), true);
+            var gold = DBLoader.rewardDts[0].GoldFirst + (id * DBLoader.rewardDts[0].GoldIncrease);
+            GameSceneClass._gUiCurrency.UpdateGold((gold * _shopData.BasicVal[0]), true);
         }
 
         // Counts the watched ad and updates the label at once.
-        int tCnt = PlayerPrefEx.getInt(string.Format("_{0}_AdCount", _shopData.Index));
-        PlayerPrefEx.setInt(string.Format("_{0}_AdCount", _shopData.Index), tCnt + 1);
+        int cnt = PlayerPrefEx.getInt(string.Format("_{0}_AdCount", _shopData.Index));
+        PlayerPrefEx.setInt(string.Format("_{0}_AdCount", _shopData.Index), cnt + 1);
 
-        _txtAdCnt.text = string.Format("({0}/10)", tCnt + 1);
+        _txtAdCnt.text = string.Format("({0}/10)", cnt + 1);
     }
 }
