@@ -237,10 +237,10 @@ public class UserData
 			PlayerPrefEx.setInt("_myGold", _myGold);
 		}
 		
-		string temp = PlayerPrefEx.getString("_myRealGold");
-		if (!temp.Equals(string.Empty))
+		string amountText = PlayerPrefEx.getString("_myRealGold");
+		if (!amountText.Equals(string.Empty))
 		{
-			_myRealGold = System.Convert.ToDouble(temp);
+			_myRealGold = System.Convert.ToDouble(amountText);
 		}
 		
 		
@@ -287,10 +287,10 @@ public class UserData
 			PlayerPrefEx.setInt("_myEnhanceStone", _myEnhanceStone);
 		}
 		
-		temp = PlayerPrefEx.getString("_myRealEnhanceStone");
-		if (!temp.Equals(string.Empty))
+		amountText = PlayerPrefEx.getString("_myRealEnhanceStone");
+		if (!amountText.Equals(string.Empty))
 		{
-			_myRealEnhanceStone = System.Convert.ToDouble(temp);
+			_myRealEnhanceStone = System.Convert.ToDouble(amountText);
 		}
 
 		// After parsing, a negative stone balance is replaced by 500000000 and written back. Gold
