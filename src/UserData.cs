@@ -930,23 +930,23 @@ public class UserData
 	/// </summary>
 	public static float GetTowerEnhanceAvgLv()
 	{
-		int tempGetTowerEnhance = 0;
-		int tempDeck = _myTowerDeckList.Count;
+		int towerEnhanceSum = 0;
+		int deckCount = _myTowerDeckList.Count;
 				
-		for (int i = 0; i < tempDeck; ++i)
+		for (int i = 0; i < deckCount; ++i)
 		{
 			ePrefabs kind = _myTowerDeckList[i];
 			
 			if (_myTowerData.ContainsKey(kind))
 			{
-				tempGetTowerEnhance += _myTowerData[kind]._enhanceLv;
+				towerEnhanceSum += _myTowerData[kind]._enhanceLv;
 			}
 		}
 
-		if (tempDeck == 0)
+		if (deckCount == 0)
 			return 0.0f;
 
-		return Mathf.Round((float)tempGetTowerEnhance / tempDeck);
+		return Mathf.Round((float)towerEnhanceSum / deckCount);
 	}
 
 	/// <summary>
@@ -955,23 +955,23 @@ public class UserData
 	/// </summary>
 	public static float GetHeroEnhanceAvgLv()
 	{
-		int tempGetHeroEnhance = 0;
-		int tempDeck = _myHeroDeckList.Count;
+		int heroEnhanceSum = 0;
+		int deckCount = _myHeroDeckList.Count;
 		
-		for (int i = 0; i < tempDeck; ++i)
+		for (int i = 0; i < deckCount; ++i)
 		{
 			ePrefabs kind = _myHeroDeckList[i];
 			
 			if (_myHeroData.ContainsKey(kind))
 			{
-				tempGetHeroEnhance += _myHeroData[kind]._enhanceLv;
+				heroEnhanceSum += _myHeroData[kind]._enhanceLv;
 			}
 		}
 
-		if (tempDeck == 0)
+		if (deckCount == 0)
 			return 0.0f;
 		
-		return Mathf.Round((float)tempGetHeroEnhance / tempDeck);
+		return Mathf.Round((float)heroEnhanceSum / deckCount);
 	}
 
 	/// <summary>
