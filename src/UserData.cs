@@ -866,14 +866,12 @@ public class UserData
 	/// </summary>
 	public static void SetTalentsUpgrade(string indexName)
 	{
-		int tempLv = PlayerPrefEx.getInt(indexName);
-		PlayerPrefEx.setInt(indexName, tempLv + 1); 
+		PlayerPrefEx.setInt(indexName, PlayerPrefEx.getInt(indexName) + 1); 
 	}
 
 	public static int GetTalentsUpgrade(string indexName)
 	{
-		int tempLv = PlayerPrefEx.getInt(indexName);
-		return tempLv;
+		return PlayerPrefEx.getInt(indexName);
 	}
 
 	/// <summary>
@@ -984,9 +982,7 @@ public class UserData
 		float towerEnhanceAvgLv = GetTowerEnhanceAvgLv();
 		float heroEnhanceAvgLv = GetHeroEnhanceAvgLv();
 
-		float tempLv = (minionEnhanceAvgLv + towerEnhanceAvgLv + heroEnhanceAvgLv) / 3;
-
-		return Mathf.RoundToInt(tempLv);
+		return Mathf.RoundToInt((minionEnhanceAvgLv + towerEnhanceAvgLv + heroEnhanceAvgLv) / 3);
 	}
 }
 
