@@ -116,7 +116,7 @@ public class UIPopupReturn : UIPopup
         }
         PlayerPrefEx.setDic<ePrefabs, HeroData>("_myHeroData", UserData._myHeroData);
 
-        for (int nTowerIdx = 1302; nTowerIdx < 1332; nTowerIdx++)
+        for (int nTowerIdx = (int)ePrefabs.Ballista; nTowerIdx < (int)ePrefabs.Max; nTowerIdx++)
         {
             if (UserData._myTowerData.ContainsKey((ePrefabs)nTowerIdx))
             {

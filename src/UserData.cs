@@ -375,7 +375,7 @@ public class UserData
 		{
 			// Tower kinds 1302 to 1331 are tried, filtered by Global._SSdDic the same way. Later
 			// additions to that range are not merged into an existing save.
-			for (int i = 1302; i < 1332; i++)
+			for (int i = (int)ePrefabs.Ballista; i < (int)ePrefabs.Max; i++)
 			{
 				if (Global._SSdDic.ContainsKey(((ePrefabs)i).ToString()))
 				{
