@@ -147,11 +147,11 @@ public class UIPopupReturn : UIPopup
     IEnumerator FadeOut()
     {
         float alpha = 0f;
-        bool bLoaded = true;
+        bool bFading = true;
         GameSceneClass._gTopBarUiRoot.transform.SetAsFirstSibling();
         Global._blackPannel.gameObject.transform.SetAsLastSibling();
 
-        while (bLoaded)
+        while (bFading)
         {
             if (alpha < 1)
             {
@@ -159,7 +159,7 @@ public class UIPopupReturn : UIPopup
             }
             else
             {
-                bLoaded = false;
+                bFading = false;
             }
             yield return new WaitForSeconds(0.025f);
             alpha = Mathf.Clamp(alpha, 0.0f, 1.0f);
