@@ -26,8 +26,6 @@ public class UISetText : MonoBehaviour {
     }
 
     string getText(int strId) {
-        string retStr = null;
-
-        return retStr;
+        return null;
     }
 }
