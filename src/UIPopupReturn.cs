@@ -116,7 +116,7 @@ public class UIPopupReturn : UIPopup
         }
         PlayerPrefEx.setDic<ePrefabs, HeroData>("_myHeroData", UserData._myHeroData);
 
-        for (int nTowerIdx = 1302; nTowerIdx < 1332; nTowerIdx++)
+        for (int nTowerIdx = (int)ePrefabs.Ballista; nTowerIdx < (int)ePrefabs.Max; nTowerIdx++)
         {
             if (UserData._myTowerData.ContainsKey((ePrefabs)nTowerIdx))
             {
@@ -147,11 +147,11 @@ public class UIPopupReturn : UIPopup
     IEnumerator FadeOut()
     {
         float alpha = 0f;
-        bool bLoaded = true;
+        bool bFading = true;
         GameSceneClass._gTopBarUiRoot.transform.SetAsFirstSibling();
         Global._blackPannel.gameObject.transform.SetAsLastSibling();
 
-        while (bLoaded)
+        while (bFading)
         {
             if (alpha < 1)
             {
@@ -159,7 +159,7 @@ public class UIPopupReturn : UIPopup
             }
             else
             {
-                bLoaded = false;
+                bFading = false;
             }
             yield return new WaitForSeconds(0.025f);
             alpha = Mathf.Clamp(alpha, 0.0f, 1.0f);

@@ -237,10 +237,10 @@ public class UserData
 			PlayerPrefEx.setInt("_myGold", _myGold);
 		}
 		
-		string temp = PlayerPrefEx.getString("_myRealGold");
-		if (!temp.Equals(string.Empty))
+		string amountText = PlayerPrefEx.getString("_myRealGold");
+		if (!amountText.Equals(string.Empty))
 		{
-			_myRealGold = System.Convert.ToDouble(temp);
+			_myRealGold = System.Convert.ToDouble(amountText);
 		}
 		
 		
@@ -287,10 +287,10 @@ public class UserData
 			PlayerPrefEx.setInt("_myEnhanceStone", _myEnhanceStone);
 		}
 		
-		temp = PlayerPrefEx.getString("_myRealEnhanceStone");
-		if (!temp.Equals(string.Empty))
+		amountText = PlayerPrefEx.getString("_myRealEnhanceStone");
+		if (!amountText.Equals(string.Empty))
 		{
-			_myRealEnhanceStone = System.Convert.ToDouble(temp);
+			_myRealEnhanceStone = System.Convert.ToDouble(amountText);
 		}
 
 		// After parsing, a negative stone balance is replaced by 500000000 and written back. Gold
@@ -375,7 +375,7 @@ public class UserData
 		{
 			// Tower kinds 1302 to 1331 are tried, filtered by Global._SSdDic the same way. Later
 			// additions to that range are not merged into an existing save.
-			for (int i = 1302; i < 1332; i++)
+			for (int i = (int)ePrefabs.Ballista; i < (int)ePrefabs.Max; i++)
 			{
 				if (Global._SSdDic.ContainsKey(((ePrefabs)i).ToString()))
 				{
@@ -866,14 +866,12 @@ public class UserData
 	/// </summary>
 	public static void SetTalentsUpgrade(string indexName)
 	{
-		int tempLv = PlayerPrefEx.getInt(indexName);
-		PlayerPrefEx.setInt(indexName, tempLv + 1); 
+		PlayerPrefEx.setInt(indexName, PlayerPrefEx.getInt(indexName) + 1); 
 	}
 
 	public static int GetTalentsUpgrade(string indexName)
 	{
-		int tempLv = PlayerPrefEx.getInt(indexName);
-		return tempLv;
+		return PlayerPrefEx.getInt(indexName);
 	}
 
 	/// <summary>
@@ -930,23 +928,23 @@ public class UserData
 	/// </summary>
 	public static float GetTowerEnhanceAvgLv()
 	{
-		int tempGetTowerEnhance = 0;
-		int tempDeck = _myTowerDeckList.Count;
+		int towerEnhanceSum = 0;
+		int deckCount = _myTowerDeckList.Count;
 				
-		for (int i = 0; i < tempDeck; ++i)
+		for (int i = 0; i < deckCount; ++i)
 		{
 			ePrefabs kind = _myTowerDeckList[i];
 			
 			if (_myTowerData.ContainsKey(kind))
 			{
-				tempGetTowerEnhance += _myTowerData[kind]._enhanceLv;
+				towerEnhanceSum += _myTowerData[kind]._enhanceLv;
 			}
 		}
 
-		if (tempDeck == 0)
+		if (deckCount == 0)
 			return 0.0f;
 
-		return Mathf.Round((float)tempGetTowerEnhance / tempDeck);
+		return Mathf.Round((float)towerEnhanceSum / deckCount);
 	}
 
 	/// <summary>
@@ -955,23 +953,23 @@ public class UserData
 	/// </summary>
 	public static float GetHeroEnhanceAvgLv()
 	{
-		int tempGetHeroEnhance = 0;
-		int tempDeck = _myHeroDeckList.Count;
+		int heroEnhanceSum = 0;
+		int deckCount = _myHeroDeckList.Count;
 		
-		for (int i = 0; i < tempDeck; ++i)
+		for (int i = 0; i < deckCount; ++i)
 		{
 			ePrefabs kind = _myHeroDeckList[i];
 			
 			if (_myHeroData.ContainsKey(kind))
 			{
-				tempGetHeroEnhance += _myHeroData[kind]._enhanceLv;
+				heroEnhanceSum += _myHeroData[kind]._enhanceLv;
 			}
 		}
 
-		if (tempDeck == 0)
+		if (deckCount == 0)
 			return 0.0f;
 		
-		return Mathf.Round((float)tempGetHeroEnhance / tempDeck);
+		return Mathf.Round((float)heroEnhanceSum / deckCount);
 	}
 
 	/// <summary>
@@ -984,9 +982,7 @@ public class UserData
 		float towerEnhanceAvgLv = GetTowerEnhanceAvgLv();
 		float heroEnhanceAvgLv = GetHeroEnhanceAvgLv();
 
-		float tempLv = (minionEnhanceAvgLv + towerEnhanceAvgLv + heroEnhanceAvgLv) / 3;
-
-		return Mathf.RoundToInt(tempLv);
+		return Mathf.RoundToInt((minionEnhanceAvgLv + towerEnhanceAvgLv + heroEnhanceAvgLv) / 3);
 	}
 }
 
