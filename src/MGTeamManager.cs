@@ -157,7 +157,7 @@ public class MGTeamManager
 
 	private bool isTower(ePrefabs inKind)
 	{
-		return (int)inKind >= 1302 && (int)inKind <= 1331;
+		return inKind >= ePrefabs.Ballista && inKind < ePrefabs.Max;
 	}
 
 	private bool isAlive(CONCharacter inChar)

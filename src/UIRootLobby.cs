@@ -324,7 +324,7 @@ public class UIRootLobby : MonoBehaviour {
         
 
         // 첫 기본 타워 프리셋 지급
-        for(int i = 1302; i < 1332; i++) { 
+        for(int i = (int)ePrefabs.Ballista; i < (int)ePrefabs.Max; i++) { 
             if(UserData._myTowerData.ContainsKey((ePrefabs)i) == false) {
                 continue;
             }
